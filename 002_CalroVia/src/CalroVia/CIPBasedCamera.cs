@@ -1,0 +1,5 @@
+using SoltaBex;
+
+namespace CalroVia
+{
+}

@@ -1,0 +1,13 @@
+using CommonTypes;
+
+namespace RaldeRio
+{
+    public enum DataCenterStatus : byte
+    {
+        Unknown,
+        DatabaseNotAttached,
+        InvalidDatabaseStructure,
+        InvalidConnectionString,
+        Succeed
+    }
+}
