@@ -60,7 +60,7 @@ namespace TelvaFen
         {
             switch ( (CustomAgentServiceCommand) command)
             {
-                case CustomAgentServiceCommand.RefreshUserSettings:
+                case CustomAgentServiceCommand.RefreshAgentServiceProperties:
                     cAgent.RefreshAgentServiceProperties();
                     break;
                 case CustomAgentServiceCommand.TimeIntervalChanged:

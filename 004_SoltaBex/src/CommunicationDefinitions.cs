@@ -95,8 +95,4 @@ namespace SoltaBex
 	public delegate void DataReceivedEventDelegate (CSendReceivedData cReceivedDataObject);
 	public delegate void OpenCloseDelegate (UInt16 usPortNumber, String sIP, Boolean bConnectAsClient);
 	public delegate void SendDataDelegate (UInt16 usPortNumber, String sIP, Byte [] byData);
-	public delegate void SerialPortBusyStateChangedDelegate (UInt16 usPortNumber, Boolean bBusy);
-	public delegate void SerialPortChannelStateChangedEventDelegate (UInt16 usPortNumber, CommunicationCurrentState enNewState);
-	public delegate void SerialPortDataReceivedEventDelegate (UInt16 usPortNumber, Byte [] byData);
-	public delegate void SerialPortExceptionEventDelegate (UInt16 usPortNumber, ExceptionType enException, String sMessage);
 }

@@ -1,0 +1,279 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Xml;
+
+namespace CalroVia
+{
+    /// <summary>
+    /// Reads and writes one settings file kind in the folder it is given. Each kind has its own
+    /// XML file; every public field of a settings object is one element named after the field.
+    /// Read fills the caller's object or list, Write saves it, Check...Exist tells whether the file
+    /// is there. Whenever a method returns false, oMessage holds the reason ("" when there is
+    /// nothing to report, as for a file that does not exist yet).
+    /// </summary>
+    public class CXMLManagement
+    {
+        #region " General Variable Declarations "
+
+        private string sFileName;
+        private CARRAYLIST aItems;
+        private Type tItemType;
+        private object oSettings;
+
+        #endregion
+
+        #region " Constructors "
+
+        public CXMLManagement(string sPath, CARRAYLIST DeviceConnectionProperties)
+            : this("DeviceConnectionProperties", sPath, DeviceConnectionProperties)
+        {
+        }
+
+        public CXMLManagement(string sKind, string sPath, CARRAYLIST DeviceConnectionProperties)
+        {
+            SetList(sPath, sKind, DeviceConnectionProperties, typeof(CDeviceConnectionProperties));
+        }
+
+        public CXMLManagement(string sPath, CARRAYLIST StaticIDProperties, bool bStaticID)
+        {
+            SetList(sPath, "StaticIDProperties", StaticIDProperties, typeof(CStaticIDProperties));
+        }
+
+        public CXMLManagement(string sPath, CARRAYLIST CamerasProperties, bool bCameras, bool bCamerasProperties)
+        {
+            SetList(sPath, "CamerasProperties", CamerasProperties, typeof(CCamerasProperties));
+        }
+
+        public CXMLManagement(string sPath, CARRAYLIST FaceRecognitionConnectionProperties, bool bFace, bool bRecognition, bool bConnection)
+        {
+            SetList(sPath, "FaceRecognitionConnectionProperties", FaceRecognitionConnectionProperties, typeof(CFaceRecognitionConnectionProperties));
+        }
+
+        public CXMLManagement(string sPath, CServiceOptions ServiceOptions)
+        {
+            SetSettings(sPath, "ServiceOptions", ServiceOptions);
+        }
+
+        public CXMLManagement(string sPath, CNetworkConnectionProperties NetworkConnectionProperties)
+        {
+            SetSettings(sPath, "NetworkConnectionProperties", NetworkConnectionProperties);
+        }
+
+        public CXMLManagement(string sPath, CAgentServiceProperties AgentServiceProperties)
+        {
+            SetSettings(sPath, "AgentServiceProperties", AgentServiceProperties);
+        }
+
+        private void SetList(string sPath, string sKind, CARRAYLIST aList, Type tElementType)
+        {
+            sFileName = Path.Combine(sPath, sKind + ".xml");
+            aItems = aList;
+            tItemType = tElementType;
+        }
+
+        private void SetSettings(string sPath, string sKind, object oObject)
+        {
+            sFileName = Path.Combine(sPath, sKind + ".xml");
+            oSettings = oObject;
+        }
+
+        #endregion
+
+        #region " File kinds "
+
+        public bool WriteDeviceConnectionPropertiesFile(ref Object oMessage) { return WriteList(aItems, ref oMessage); }
+        public bool ReadDeviceConnectionPropertiesFile(ref Object oMessage) { return ReadList(aItems, ref oMessage); }
+        public bool CheckDeviceConnectionPropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
+
+        public bool WriteStaticIDPropertiesFile(ref Object oMessage) { return WriteList(aItems, ref oMessage); }
+        public bool ReadStaticIDPropertiesFile(ref Object oMessage) { return ReadList(aItems, ref oMessage); }
+        public bool CheckStaticIDPropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
+
+        public bool WriteServiceOptionsFile(ref Object oMessage) { return WriteSettings(ref oMessage); }
+        public bool ReadServiceOptionsFile(ref Object oMessage) { return ReadSettings(ref oMessage); }
+        public bool CheckServiceOptionsFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
+
+        public bool WriteNetworkConnectionPropertyFile(ref Object oMessage) { return WriteSettings(ref oMessage); }
+        public bool ReadNetworkConnectionPropertyFile(ref Object oMessage) { return ReadSettings(ref oMessage); }
+        public bool CheckNetworkConnectionPropertyFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
+
+        public bool WriteAgentServicePropertiesFile(ref Object oMessage) { return WriteSettings(ref oMessage); }
+        public bool ReadAgentServicePropertiesFile(ref Object oMessage) { return ReadSettings(ref oMessage); }
+        public bool CheckAgentServicePropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
+
+        public bool WriteCamerasPropertiesFile(ref Object oMessage) { return WriteList(aItems, ref oMessage); }
+        public bool ReadCamerasPropertiesFile(ref Object oMessage) { return ReadList(aItems, ref oMessage); }
+        public bool CheckCamerasPropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
+
+        public bool WriteFaceRecognitionConnectionPropertiesFile(ref Object oMessage) { return WriteList(aItems, ref oMessage); }
+        public bool ReadFaceRecognitionConnectionPropertiesFile(ref Object oMessage) { return ReadList(aItems, ref oMessage); }
+        public bool CheckFaceRecognitionConnectionPropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
+
+        #endregion
+
+        #region " Shared file rules "
+
+        /// <summary>
+        /// The same rules serve the other settings files of the suite (PADataCenterCommon), each
+        /// with its own file name and element type.
+        /// </summary>
+        internal static CXMLManagement ForList(string sPath, string sKind, CARRAYLIST aList, Type tElementType)
+        {
+            CXMLManagement cXMLManagement = new CXMLManagement(sPath, (CServiceOptions)null);
+            cXMLManagement.SetList(sPath, sKind, aList, tElementType);
+            return cXMLManagement;
+        }
+
+        internal static CXMLManagement ForSettings(string sPath, string sKind, object oObject)
+        {
+            CXMLManagement cXMLManagement = new CXMLManagement(sPath, (CServiceOptions)null);
+            cXMLManagement.SetSettings(sPath, sKind, oObject);
+            return cXMLManagement;
+        }
+
+        internal bool FileExist(ref Object oMessage)
+        {
+            try
+            {
+                if (File.Exists(sFileName))
+                {
+                    return true;
+                }
+                oMessage = "";
+            }
+            catch (Exception ex)
+            {
+                oMessage = ex.Message;
+            }
+            return false;
+        }
+
+        internal bool WriteSettings(ref Object oMessage)
+        {
+            return Save((xmlDocument, xmlRoot) => WriteFields(xmlDocument, xmlRoot, oSettings), ref oMessage);
+        }
+
+        internal bool ReadSettings(ref Object oMessage)
+        {
+            return Load(xmlRoot => ReadFields(xmlRoot, oSettings), ref oMessage);
+        }
+
+        internal bool WriteList(CARRAYLIST aList, ref Object oMessage)
+        {
+            return Save((xmlDocument, xmlRoot) =>
+            {
+                for (int i = 0; i < aList.Count; i++)
+                {
+                    XmlElement xmlItem = xmlDocument.CreateElement(tItemType.Name);
+                    xmlRoot.AppendChild(xmlItem);
+                    WriteFields(xmlDocument, xmlItem, aList[i]);
+                }
+            }, ref oMessage);
+        }
+
+        /// <summary>
+        /// The caller's list is emptied and then holds one new object per item of the file.
+        /// </summary>
+        internal bool ReadList(CARRAYLIST aList, ref Object oMessage)
+        {
+            return Load(xmlRoot =>
+            {
+                aList.Clear();
+                foreach (XmlNode xmlItem in xmlRoot.SelectNodes(tItemType.Name))
+                {
+                    object oItem = Activator.CreateInstance(tItemType);
+                    ReadFields(xmlItem, oItem);
+                    aList.Add(oItem);
+                }
+            }, ref oMessage);
+        }
+
+        private bool Save(Action<XmlDocument, XmlElement> fFill, ref Object oMessage)
+        {
+            try
+            {
+                XmlDocument xmlDocument = new XmlDocument();
+                XmlElement xmlRoot = xmlDocument.CreateElement(Path.GetFileNameWithoutExtension(sFileName));
+                xmlDocument.AppendChild(xmlRoot);
+                fFill(xmlDocument, xmlRoot);
+                xmlDocument.Save(sFileName);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                oMessage = ex.Message;
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The file is parsed whole before the caller's object is touched.
+        /// </summary>
+        private bool Load(Action<XmlElement> fRead, ref Object oMessage)
+        {
+            try
+            {
+                if (!FileExist(ref oMessage))
+                {
+                    return false;
+                }
+                XmlDocument xmlDocument = new XmlDocument();
+                xmlDocument.Load(sFileName);
+                fRead(xmlDocument.DocumentElement);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                oMessage = ex.Message;
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Enumerations are kept as their numbers, so combined values survive as well.
+        /// </summary>
+        private static void WriteFields(XmlDocument xmlDocument, XmlElement xmlParent, object oObject)
+        {
+            foreach (FieldInfo fieldInfo in oObject.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                object oValue = fieldInfo.GetValue(oObject);
+                if (oValue == null)
+                {
+                    continue;
+                }
+                if (fieldInfo.FieldType.IsEnum)
+                {
+                    oValue = Convert.ChangeType(oValue, Enum.GetUnderlyingType(fieldInfo.FieldType));
+                }
+                XmlElement xmlField = xmlDocument.CreateElement(fieldInfo.Name);
+                xmlField.InnerText = Convert.ToString(oValue, CultureInfo.InvariantCulture);
+                xmlParent.AppendChild(xmlField);
+            }
+        }
+
+        private static void ReadFields(XmlNode xmlParent, object oObject)
+        {
+            foreach (FieldInfo fieldInfo in oObject.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                XmlNode xmlField = xmlParent.SelectSingleNode(fieldInfo.Name);
+                if (xmlField == null)
+                {
+                    continue;
+                }
+                if (fieldInfo.FieldType.IsEnum)
+                {
+                    object oNumber = Convert.ChangeType(xmlField.InnerText, Enum.GetUnderlyingType(fieldInfo.FieldType), CultureInfo.InvariantCulture);
+                    fieldInfo.SetValue(oObject, Enum.ToObject(fieldInfo.FieldType, oNumber));
+                }
+                else
+                {
+                    fieldInfo.SetValue(oObject, Convert.ChangeType(xmlField.InnerText, fieldInfo.FieldType, CultureInfo.InvariantCulture));
+                }
+            }
+        }
+
+        #endregion
+    }
+}

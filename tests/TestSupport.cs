@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+// The parts keep their settings files in Application.StartupPath, which all tests share.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    static class TestSupport
+    {
+        public static string StartupFile(string sName)
+        {
+            return Path.Combine(Application.StartupPath, sName);
+        }
+
+        public static void DeleteStartupFiles(params string[] sNames)
+        {
+            foreach (string sName in sNames)
+            {
+                File.Delete(StartupFile(sName));
+            }
+        }
+
+        public static string TempFolder()
+        {
+            string sFolder = Path.Combine(Path.GetTempPath(), "dc-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(sFolder);
+            return sFolder;
+        }
+
+        /// <summary>Waits until the condition holds or the time is up; returns the last result.</summary>
+        public static bool WaitFor(Func<bool> fCondition, int nMilliseconds = 10000)
+        {
+            DateTime dtEnd = DateTime.Now.AddMilliseconds(nMilliseconds);
+            while (!fCondition() && DateTime.Now < dtEnd)
+            {
+                Thread.Sleep(50);
+            }
+            return fCondition();
+        }
+
+        public static string ReadShared(string sFileName)
+        {
+            using (FileStream stream = new FileStream(sFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (StreamReader reader = new StreamReader(stream))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+
+        /// <summary>Sets every public field to a value that differs from its default, by field position.</summary>
+        public static object FillFields(object oObject)
+        {
+            int n = 1;
+            foreach (FieldInfo field in oObject.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                Type t = field.FieldType;
+                object oValue;
+                if (t == typeof(string)) oValue = "value " + n;
+                else if (t == typeof(bool)) oValue = !(bool)field.GetValue(oObject);
+                else if (t.IsEnum) oValue = Enum.ToObject(t, (int)Convert.ChangeType(field.GetValue(oObject), typeof(int)) + 3);
+                else oValue = Convert.ChangeType(((int)Convert.ChangeType(field.GetValue(oObject), typeof(int))) + 7 + n, t);
+                field.SetValue(oObject, oValue);
+                n++;
+            }
+            return oObject;
+        }
+
+        public static void AssertSameFields(object oExpected, object oActual)
+        {
+            Assert.Equal(oExpected.GetType(), oActual.GetType());
+            foreach (FieldInfo field in oExpected.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                Assert.True(Equals(field.GetValue(oExpected), field.GetValue(oActual)), oExpected.GetType().Name + "." + field.Name);
+            }
+        }
+    }
+}
