@@ -409,7 +409,7 @@ namespace AgentService
         /// </summary>
         private void ServiceMonitorComplete(ServiceControllerStatus ServiceControllerStatusValue)
         {
-            if (this.InvokeRequired == true)
+            if (this.IsHandleCreated && this.InvokeRequired == true)
             {
                 ServiceMonitorCompleteCallback oServiceMonitorCompleteCallback = new ServiceMonitorCompleteCallback(this.ServiceMonitorComplete);
                 this.BeginInvoke(oServiceMonitorCompleteCallback, new Object[] { ServiceControllerStatusValue });

@@ -248,7 +248,11 @@ namespace CalroVia
                     oValue = Convert.ChangeType(oValue, Enum.GetUnderlyingType(fieldInfo.FieldType));
                 }
                 XmlElement xmlField = xmlDocument.CreateElement(fieldInfo.Name);
-                xmlField.InnerText = Convert.ToString(oValue, CultureInfo.InvariantCulture);
+                string sText = Convert.ToString(oValue, CultureInfo.InvariantCulture);
+                if (sText.Length > 0)
+                {
+                    xmlField.InnerText = sText;
+                }
                 xmlParent.AppendChild(xmlField);
             }
         }
