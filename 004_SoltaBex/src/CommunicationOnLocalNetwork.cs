@@ -226,6 +226,7 @@ namespace SoltaBex
 		{
 			StateObject cState = new StateObject ();
 			cState.WorkSocket = cSocket;
+			cState.usPortNumber = usPortNumber;
 			cSocket.BeginReceive (cState.byBuffer, 0, StateObject.BufferSize, SocketFlags.None, new AsyncCallback (ReadCallback), cState);
 			this.cSocket [usPortNumber] = cSocket;
 			System.Windows.Forms.Application.DoEvents ();
@@ -257,10 +258,10 @@ namespace SoltaBex
 			try
 			{
 				StateObject cState = (StateObject) _IAsyncResult.AsyncState;
-				// The reported port is the remote endpoint's port, which for a server-side socket
-				// is the peer's port, not the local listening port used to index the arrays.
+				// The reported port is the port number of the link, the index of the arrays that
+				// states and sends use, in server mode as well as in client mode.
 				String sRemoteIP = (((IPEndPoint) (Object) (cState.WorkSocket.RemoteEndPoint)).Address.ToString ()).Trim ();
-				UInt16 usRemotePort = (UInt16) (((IPEndPoint) (Object) (cState.WorkSocket.RemoteEndPoint)).Port);
+				UInt16 usRemotePort = cState.usPortNumber;
 				Boolean bIsClient = false;
 				SocketError cError = SocketError.AccessDenied;
 				// EndReceive with an out error reports socket errors through cError instead of
@@ -287,9 +288,13 @@ namespace SoltaBex
 						}
 						break;
 
+					case SocketError.Interrupted:
+						// Mono ends a pending receive with Interrupted when this side's own
+						// Disconnect shuts the socket down; that link is already being closed.
+						break;
+
 					default:
-						// Uses the remote port as the key, so the disconnect targets the array
-						// slot of that port number.
+						// The disconnect targets the array slot of the link's port number.
 						this.Disconnect (usRemotePort, sRemoteIP, bIsClient);
 						break;
 				}
@@ -730,6 +735,7 @@ namespace SoltaBex
 			public const Int32 BufferSize = 1024;
 			public Byte [] byBuffer = new Byte [BufferSize];
 			public Socket WorkSocket;
+			public UInt16 usPortNumber;
 		}
 
 		#endregion

@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using SoltaBex;
+using Xunit;
+
+namespace Tests.SoltaBexLinks
+{
+    /// <summary>LAN links through CDeviceConnection, a server and a client on 127.0.0.1.</summary>
+    public class LanLinkTests
+    {
+        class Link
+        {
+            public readonly CDeviceConnection cConnection = new CDeviceConnection();
+            public readonly List<CommunicationCurrentState> aStates = new List<CommunicationCurrentState>();
+            public readonly List<CSendReceivedData> aReceived = new List<CSendReceivedData>();
+            public readonly CSendReceivedData cEndPoint = new CSendReceivedData();
+
+            public Link(ushort usPort, bool bConnectAsClient)
+            {
+                cConnection.ChannelStateChanged += cData => { lock (aStates) aStates.Add(cData.enCurrentState); };
+                cConnection.DataReceivedEvent += cData => { lock (aReceived) aReceived.Add(cData); };
+                cConnection.ExceptionOccurred += cData => { };
+                cConnection.SetServerProperty(false, "127.0.0.1");
+                cEndPoint.enConnectionType = ConnectionType.LAN;
+                cEndPoint.usPortNumber = usPort;
+                cEndPoint.sIP = "127.0.0.1";
+                cEndPoint.bConnectAsClient = bConnectAsClient;
+            }
+
+            public void Send(string sText)
+            {
+                cEndPoint.byData = System.Text.Encoding.ASCII.GetBytes(sText);
+                cConnection.SendData(cEndPoint);
+            }
+
+            public string ReceivedText()
+            {
+                lock (aReceived) return string.Concat(aReceived.Select(c => System.Text.Encoding.ASCII.GetString(c.byData)));
+            }
+        }
+
+        private static ushort FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            ushort usPort = (ushort)((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return usPort;
+        }
+
+        [Fact]
+        public void A_server_and_a_client_connect_carry_data_both_ways_and_close()
+        {
+            ushort usPort = FreePort();
+            Link server = new Link(usPort, false);
+            Link client = new Link(usPort, true);
+
+            Thread serverOpen = new Thread(() => server.cConnection.OpenConnection(server.cEndPoint));
+            serverOpen.Start();
+            Thread.Sleep(300);
+            client.cConnection.OpenConnection(client.cEndPoint);
+            serverOpen.Join();
+
+            Assert.Equal(new[] { CommunicationCurrentState.Connecting, CommunicationCurrentState.Connected }, client.aStates.ToArray());
+            Assert.Equal(new[] { CommunicationCurrentState.Connecting, CommunicationCurrentState.Connected }, server.aStates.ToArray());
+            Assert.Equal(1, client.cConnection.TotalConnection(ConnectionType.LAN));
+            Assert.Equal(0, client.cConnection.TotalConnection(ConnectionType.COM));
+            Assert.Equal(0, client.cConnection.TotalConnection(ConnectionType.MODEM));
+            Assert.Equal(1, server.cConnection.TotalConnection());
+
+            client.Send("from client");
+            server.Send("from server");
+            Assert.True(TestSupport.WaitFor(() => server.ReceivedText() == "from client" && client.ReceivedText() == "from server"));
+            // Both ends report the data under the link's own port number.
+            Assert.Equal(usPort, server.aReceived[0].usPortNumber);
+            Assert.Equal(usPort, client.aReceived[0].usPortNumber);
+            Assert.Equal("127.0.0.1", server.aReceived[0].sIP);
+
+            client.cConnection.CloseConnection(client.cEndPoint);
+            Assert.True(CommunicationCurrentState.Disconnected == client.aStates.Last(), string.Join(",", client.aStates));
+            Assert.Equal(CommunicationCurrentState.Disconnected, client.cConnection.GetPortState(ConnectionType.LAN, usPort, "127.0.0.1"));
+            Assert.Equal(0, client.cConnection.TotalConnection());
+            server.cConnection.CloseConnection(server.cEndPoint);
+            Assert.True(TestSupport.WaitFor(() => server.cConnection.TotalConnection() == 0));
+        }
+
+        [Fact]
+        public void A_client_with_no_server_fails_and_one_with_a_bad_address_times_out()
+        {
+            ushort usPort = FreePort();
+            Link client = new Link(usPort, true);
+            client.cConnection.OpenConnection(client.cEndPoint);
+            Assert.Equal(CommunicationCurrentState.Failed, client.cConnection.GetPortState(ConnectionType.LAN, usPort, "127.0.0.1"));
+            Assert.Equal(0, client.cConnection.TotalConnection());
+
+            Link badAddress = new Link(usPort, true);
+            badAddress.cEndPoint.sIP = "127.0.1";
+            badAddress.cConnection.SetConnectionTimeout(ConnectionType.LAN, usPort, "127.0.1", 300);
+            badAddress.cConnection.OpenConnection(badAddress.cEndPoint);
+            Assert.Equal(new[] { CommunicationCurrentState.Connecting, CommunicationCurrentState.Timeout }, badAddress.aStates.ToArray());
+        }
+
+        [Fact]
+        public void Port_state_is_unspecified_for_an_unused_port_and_an_unknown_type()
+        {
+            CDeviceConnection cConnection = new CDeviceConnection();
+            Assert.Equal(CommunicationCurrentState.Unspecified, cConnection.GetPortState(ConnectionType.LAN, 4321, "127.0.0.1"));
+            Assert.Equal(CommunicationCurrentState.Unspecified, cConnection.GetPortState(ConnectionType.USB, 1, ""));
+            Assert.Equal(0, cConnection.TotalConnection(ConnectionType.USB));
+        }
+    }
+}
