@@ -24,7 +24,9 @@ namespace SoltaBex
 		TransparentTypeA = 1,
 		TransparentTypeB = 2,
 		TransparentTypeC = 3,
-		TransparentTypeD = 4
+		TransparentTypeD = 4,
+		// The device server reports the devices it reaches over TCP with the protocol value 0.
+		TCP = CustomizedLAP_D
 	}
 
 	/// <summary>
@@ -55,7 +57,14 @@ namespace SoltaBex
 		ElectronicPurse = 800,
 		FuelAndGasoline = 900,
 		Tiara = 1000,
-		VirtualDevice = 2000
+		VirtualDevice = 2000,
+		// Device types of the data center's credit tables and camera captures.
+		OUTPUT_PRINTER = 110,
+		MAIN_GATE_SYSTEM = 120,
+		OUTPUT_PRINTER_WITH_COUNTER = 130,
+		OUTPUT_PRINTER_WITH_ELECTRONIC_PURSE_OPTION = 140,
+		DEVICETYPE_TIMEREXTENDERV1 = 1100,
+		DEVICETYPE_TIMEREXTENDERV2 = 1200
 	}
 
 	/// <summary>

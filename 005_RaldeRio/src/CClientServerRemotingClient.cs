@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using PADataCenterCommon;
+using CalroVia;
 using System.Runtime.Remoting.Channels.Ipc;
 
 using System.Runtime.Remoting;
@@ -10,9 +10,7 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Lifetime;
 using System.Threading;
 
-using CommonTypes;
 using System.Runtime.Serialization.Formatters;
-using DataCenterSettings;
 
 namespace RaldeRio
 {

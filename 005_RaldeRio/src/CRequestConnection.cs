@@ -5,8 +5,6 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 
-using PADataCenterCommon;
-using PADeviceClient;
 using CalroVia;
 
 namespace RaldeRio

@@ -1,8 +1,7 @@
 using System.Windows.Forms;
 using System.Threading;
 using System.Net;
-using CommonTypes;
-using PADataCenterCommon;
+using CalroVia;
 
 namespace RaldeRio
 {

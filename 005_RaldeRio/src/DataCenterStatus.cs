@@ -1,5 +1,3 @@
-using CommonTypes;
-
 namespace RaldeRio
 {
     public enum DataCenterStatus : byte

@@ -9,6 +9,8 @@ namespace RaldeRio
 
     using PADataCenterCommon;
     using PADeviceClient;
+    using CalroVia;
+    using SoltaBex;
 
     public partial class frmDevicesCamerasLink : Form
     {
@@ -465,13 +467,13 @@ namespace RaldeRio
 
                             switch (_SDeviceProperty.enDeviceType)
                             {
-                                case DeviceType.dtDataCenter:
+                                case DeviceType.InOutControl:
                                     cmnPacketType.Items.Add(rmText.GetObject("cmbPacketType_StoreData").ToString());
                                     break;
-                                case DeviceType.dtCheckPoint:
+                                case DeviceType.ElectronicPurse:
                                     cmnPacketType.Items.Add(rmText.GetObject("cmbPacketType_CheckAccount").ToString());
                                     break;
-                                case DeviceType.dtLoginOutPost:
+                                case DeviceType.Parking:
                                     cmnPacketType.Items.Add(rmText.GetObject("cmbPacketType_Login").ToString());
                                     cmnPacketType.Items.Add(rmText.GetObject("cmbPacketType_VehicleInput").ToString());
                                     cmnPacketType.Items.Add(rmText.GetObject("cmbPacketType_VehicleOutput").ToString());
@@ -837,29 +839,29 @@ namespace RaldeRio
 
                             switch (_SDeviceProperty.enDeviceType)
                             {
-                                case DeviceType.dtDataCenter:
+                                case DeviceType.InOutControl:
                                     if (sPacketType.Equals(rmText.GetObject("cmbPacketType_StoreData").ToString()))
-                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.ePacketType_StoreData;
+                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.StoreData;
                                     break;
-                                case DeviceType.dtCheckPoint:
+                                case DeviceType.ElectronicPurse:
                                     if (sPacketType.Equals(rmText.GetObject("cmbPacketType_CheckAccount").ToString()))
-                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.ePacketType_CheckAccount;
+                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.CheckAccount;
                                     if (sPacketType.Equals(rmText.GetObject("cmbPacketType_CheckPassword").ToString()))
-                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.ePacketType_CheckPassword;
+                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.CheckPassword;
                                     if (sPacketType.Equals(rmText.GetObject("cmbPacketType_CheckFingerPrint").ToString()))
-                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.ePacketType_CheckFingerPrint;
+                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.CheckFingerPrint;
                                     break;
-                                case DeviceType.dtLoginOutPost:
+                                case DeviceType.Parking:
                                     if (sPacketType.Equals(rmText.GetObject("cmbPacketType_Login").ToString()))
-                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.ePacketType_Login;
+                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.Login;
                                     if (sPacketType.Equals(rmText.GetObject("cmbPacketType_VehicleInput").ToString()))
-                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.ePacketType_VehicleInput;
+                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.VehicleInput;
                                     if (sPacketType.Equals(rmText.GetObject("cmbPacketType_VehicleOutput").ToString()))
-                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.ePacketType_VehicleOutput;
+                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.VehicleOutput;
                                     if (sPacketType.Equals(rmText.GetObject("cmbPacketType_CheckPassword").ToString()))
-                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.ePacketType_CheckPassword;
+                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.CheckPassword;
                                     if (sPacketType.Equals(rmText.GetObject("cmbPacketType_CheckFingerPrint").ToString()))
-                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.ePacketType_CheckFingerPrint;
+                                        _CDevicesCamerasLinkProperties.enPacketType = CDevicesCamerasLinkProperties.EPacketType.CheckFingerPrint;
                                     break;
                             }
                             break;
@@ -980,7 +982,7 @@ namespace RaldeRio
                     {
                         switch (enDeviceType)
                         {
-                            case DeviceType.dtDataCenter:
+                            case DeviceType.InOutControl:
                                 if (!sPacketType.Equals(rmText.GetObject("cmbPacketType_StoreData").ToString()))
                                 {
                                     MessageBox.Show(rmText.GetObject("message_packet_type_not_match").ToString() + sPacketType +
@@ -990,7 +992,7 @@ namespace RaldeRio
                                     bRecordsValidation = false;
                                 }
                                 break;
-                            case DeviceType.dtCheckPoint:
+                            case DeviceType.ElectronicPurse:
                                 if (!sPacketType.Equals(rmText.GetObject("cmbPacketType_CheckAccount").ToString()) &&
                                     !sPacketType.Equals(rmText.GetObject("cmbPacketType_CheckPassword").ToString()) &&
                                     !sPacketType.Equals(rmText.GetObject("cmbPacketType_CheckFingerPrint").ToString()))
@@ -1004,7 +1006,7 @@ namespace RaldeRio
                                 break;
                             // A Login packet never allows ReplaceCapturedImage; the other packet
                             // types accepted for this device type do.
-                            case DeviceType.dtLoginOutPost:
+                            case DeviceType.Parking:
                                 if (!sPacketType.Equals(rmText.GetObject("cmbPacketType_Login").ToString()))
                                 {
                                     if (!sPacketType.Equals(rmText.GetObject("cmbPacketType_VehicleInput").ToString()) &&

@@ -10,7 +10,7 @@ namespace RaldeRio
     using System.Threading;
     using System.Windows.Forms;
     using PADataCenterCommon;
-    using PADeviceClient;
+    using CalroVia;
 
     /// <summary>
     /// This dialog lists the scheduled tasks kept in the settings file under the start-up path. Add

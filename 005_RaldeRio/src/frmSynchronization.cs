@@ -6,7 +6,8 @@ using System.Resources;
 using System.Threading;
 using System.Windows.Forms;
 using PADataCenterCommon;
-using PADeviceClient;
+using CalroVia;
+using SoltaBex;
 
 namespace RaldeRio
 {
@@ -963,7 +964,7 @@ namespace RaldeRio
             DataColumn dcTargetTypeValue = new DataColumn("TargetTypeValue", typeof(PADataCenterCommon.ETargetType));
             DataColumn dcTargets = new DataColumn("Targets", typeof(string));
 
-            DataColumn dcDeviceTypeValue = new DataColumn("DeviceTypeValue", typeof(PADeviceClient.DeviceType));
+            DataColumn dcDeviceTypeValue = new DataColumn("DeviceTypeValue", typeof(SoltaBex.DeviceType));
 
             // The order of these Add calls sets the grid's column order.
             dtSynchronizationTimeTable.Columns.Add(dcActivate);
@@ -1301,35 +1302,35 @@ namespace RaldeRio
                             drSynchronizationTimeTable["TargetType"] = rmLayoutManager.GetObject(cmbTargetType.Name + "_DeviceType").ToString().Trim();
                             switch (synchronizationtimetableproperties.enDeviceType)
                             {
-                                case PADeviceClient.DeviceType.Device_InOutControl:
+                                case SoltaBex.DeviceType.InOutControl:
                                     drSynchronizationTimeTable["Targets"] = rmLayoutManager.GetObject(cmbDeviceType.Name + "_InOutControl").ToString().Trim();
                                     break;
-                                case PADeviceClient.DeviceType.Device_DisplayBoard1to3Color:
+                                case SoltaBex.DeviceType.DisplayBoard1to3Color:
                                     drSynchronizationTimeTable["Targets"] = rmLayoutManager.GetObject(cmbDeviceType.Name + "_DisplayBoard1to3Color").ToString().Trim();
                                     break;
-                                case PADeviceClient.DeviceType.Device_ExchangeRateDisplayBoard:
+                                case SoltaBex.DeviceType.ExchangeRateDisplayBoard:
                                     drSynchronizationTimeTable["Targets"] = rmLayoutManager.GetObject(cmbDeviceType.Name + "_ExchangeRateDisplayBoard").ToString().Trim();
                                     break;
-                                case PADeviceClient.DeviceType.Device_FullColorDisplayBoard:
+                                case SoltaBex.DeviceType.FullColorDisplayBoard:
                                     drSynchronizationTimeTable["Targets"] = rmLayoutManager.GetObject(cmbDeviceType.Name + "_FullColorDisplayBoard").ToString().Trim();
                                     break;
-                                case PADeviceClient.DeviceType.Device_Jeton:
+                                case SoltaBex.DeviceType.Jeton:
                                     drSynchronizationTimeTable["Targets"] = rmLayoutManager.GetObject(cmbDeviceType.Name + "_Jeton").ToString().Trim();
                                     break;
-                                case PADeviceClient.DeviceType.Device_Parking:
+                                case SoltaBex.DeviceType.Parking:
                                     drSynchronizationTimeTable["Targets"] = rmLayoutManager.GetObject(cmbDeviceType.Name + "_Parking").ToString().Trim();
                                     break;
-                                case PADeviceClient.DeviceType.Device_QueueSystem:
+                                case SoltaBex.DeviceType.QueueSystem:
                                     drSynchronizationTimeTable["Targets"] = rmLayoutManager.GetObject(cmbDeviceType.Name + "_QueueSystem").ToString().Trim();
                                     break;
-                                // DeviceType.Invalid shows an empty Targets cell.
-                                case PADeviceClient.DeviceType.Invalid:
+                                // DeviceType.Unspecified shows an empty Targets cell.
+                                case SoltaBex.DeviceType.Unspecified:
                                     drSynchronizationTimeTable["Targets"] = "";
                                     break;
-                                case PADeviceClient.DeviceType.Device_ElectronicPurse:
+                                case SoltaBex.DeviceType.ElectronicPurse:
                                     drSynchronizationTimeTable["Targets"] = rmLayoutManager.GetObject(cmbDeviceType.Name + "_ElectronicPurse").ToString().Trim();
                                     break;
-                                case PADeviceClient.DeviceType.Device_FuelAndGasoline:
+                                case SoltaBex.DeviceType.FuelAndGasoline:
                                     drSynchronizationTimeTable["Targets"] = rmLayoutManager.GetObject(cmbDeviceType.Name + "_FuelAndGasoline").ToString().Trim();
                                     break;
                             }
@@ -1762,50 +1763,50 @@ namespace RaldeRio
                         synchronizationtimetableproperties.byTargetType = (byte)cmbTargetType.SelectedIndex;
                         // Only one field carries the target. DeviceType stores enDeviceType with
                         // empty sTargets. StaticID and DeviceName store the text with
-                        // DeviceType.Invalid. All stores neither.
+                        // DeviceType.Unspecified. All stores neither.
                         switch (cmbTargetType.SelectedIndex)
                         {
                             case (int)ETargetType.All:
                                 synchronizationtimetableproperties.sTargets = "";
-                                synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Invalid;
+                                synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.Unspecified;
                                 break;
                             case (int)ETargetType.DeviceType:
                                 synchronizationtimetableproperties.sTargets = "";
                                 switch (cmbDeviceType.SelectedIndex)
                                 {
                                     case 0:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_InOutControl;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.InOutControl;
                                         break;
                                     case 1:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_Jeton;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.Jeton;
                                         break;
                                     case 2:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_Parking;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.Parking;
                                         break;
                                     case 3:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_DisplayBoard1to3Color;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.DisplayBoard1to3Color;
                                         break;
                                     case 4:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_FullColorDisplayBoard;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.FullColorDisplayBoard;
                                         break;
                                     case 5:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_ExchangeRateDisplayBoard;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.ExchangeRateDisplayBoard;
                                         break;
                                     case 6:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_QueueSystem;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.QueueSystem;
                                         break;
                                     case 7:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_ElectronicPurse;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.ElectronicPurse;
                                         break;
                                     case 8:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_FuelAndGasoline;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.FuelAndGasoline;
                                         break;
                                 }
                                 break;
                             case (int)ETargetType.StaticID:
                             case (int)ETargetType.DeviceName:
                                 synchronizationtimetableproperties.sTargets = txtTargets.Text.Trim();
-                                synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Invalid;
+                                synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.Unspecified;
                                 break;
                         }
 
@@ -1892,33 +1893,33 @@ namespace RaldeRio
                         // For DeviceType rows, the Targets cell holds the device type's display
                         // name rather than stored targets. The combo is restored from
                         // DeviceTypeValue instead.
-                        switch ((PADeviceClient.DeviceType)selectedRows[0].Cells["DeviceTypeValue"].Value)
+                        switch ((SoltaBex.DeviceType)selectedRows[0].Cells["DeviceTypeValue"].Value)
                         {
-                            case PADeviceClient.DeviceType.Device_InOutControl:
+                            case SoltaBex.DeviceType.InOutControl:
                                 cmbDeviceType.SelectedIndex = 0;
                                 break;
-                            case PADeviceClient.DeviceType.Device_Jeton:
+                            case SoltaBex.DeviceType.Jeton:
                                 cmbDeviceType.SelectedIndex = 1;
                                 break;
-                            case PADeviceClient.DeviceType.Device_Parking:
+                            case SoltaBex.DeviceType.Parking:
                                 cmbDeviceType.SelectedIndex = 2;
                                 break;
-                            case PADeviceClient.DeviceType.Device_DisplayBoard1to3Color:
+                            case SoltaBex.DeviceType.DisplayBoard1to3Color:
                                 cmbDeviceType.SelectedIndex = 3;
                                 break;
-                            case PADeviceClient.DeviceType.Device_FullColorDisplayBoard:
+                            case SoltaBex.DeviceType.FullColorDisplayBoard:
                                 cmbDeviceType.SelectedIndex = 4;
                                 break;
-                            case PADeviceClient.DeviceType.Device_ExchangeRateDisplayBoard:
+                            case SoltaBex.DeviceType.ExchangeRateDisplayBoard:
                                 cmbDeviceType.SelectedIndex = 5;
                                 break;
-                            case PADeviceClient.DeviceType.Device_QueueSystem:
+                            case SoltaBex.DeviceType.QueueSystem:
                                 cmbDeviceType.SelectedIndex = 6;
                                 break;
-                            case PADeviceClient.DeviceType.Device_ElectronicPurse:
+                            case SoltaBex.DeviceType.ElectronicPurse:
                                 cmbDeviceType.SelectedIndex = 7;
                                 break;
-                            case PADeviceClient.DeviceType.Device_FuelAndGasoline:
+                            case SoltaBex.DeviceType.FuelAndGasoline:
                                 cmbDeviceType.SelectedIndex = 8;
                                 break;
                         }
@@ -2232,45 +2233,45 @@ namespace RaldeRio
                         {
                             case (int)ETargetType.All:
                                 synchronizationtimetableproperties.sTargets = "";
-                                synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Invalid;
+                                synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.Unspecified;
                                 break;
                             case (int)ETargetType.DeviceType:
                                 synchronizationtimetableproperties.sTargets = "";
                                 switch (cmbDeviceType.SelectedIndex)
                                 {
                                     case 0:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_InOutControl;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.InOutControl;
                                         break;
                                     case 1:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_Jeton;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.Jeton;
                                         break;
                                     case 2:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_Parking;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.Parking;
                                         break;
                                     case 3:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_DisplayBoard1to3Color;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.DisplayBoard1to3Color;
                                         break;
                                     case 4:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_FullColorDisplayBoard;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.FullColorDisplayBoard;
                                         break;
                                     case 5:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_ExchangeRateDisplayBoard;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.ExchangeRateDisplayBoard;
                                         break;
                                     case 6:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_QueueSystem;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.QueueSystem;
                                         break;
                                     case 7:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_ElectronicPurse;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.ElectronicPurse;
                                         break;
                                     case 8:
-                                        synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Device_FuelAndGasoline;
+                                        synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.FuelAndGasoline;
                                         break;
                                 }
                                 break;
                             case (int)ETargetType.StaticID:
                             case (int)ETargetType.DeviceName:
                                 synchronizationtimetableproperties.sTargets = txtTargets.Text.Trim();
-                                synchronizationtimetableproperties.enDeviceType = PADeviceClient.DeviceType.Invalid;
+                                synchronizationtimetableproperties.enDeviceType = SoltaBex.DeviceType.Unspecified;
                                 break;
                         }
 

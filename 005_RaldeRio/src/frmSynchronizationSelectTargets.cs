@@ -6,6 +6,8 @@ using System.Threading;
 using System.Resources;
 using System.Reflection;
 using PADeviceClient;
+using CalroVia;
+using SoltaBex;
 
 namespace RaldeRio
 {

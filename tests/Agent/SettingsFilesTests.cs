@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using CalroVia;
+using PADataCenterCommon;
 using Xunit;
 
 namespace Tests.Agent
@@ -66,6 +67,19 @@ namespace Tests.Agent
             RoundTripSettings<CServiceOptions>(cServiceCommon.WriteServiceOptionsFile, cServiceCommon.ReadServiceOptionsFile, cServiceCommon.CheckServiceOptionsFileExist);
             RoundTripSettings<CNetworkConnectionProperties>(cServiceCommon.WriteNetworkConnectionPropertyFile, cServiceCommon.ReadNetworkConnectionPropertyFile, cServiceCommon.CheckNetworkConnectionPropertyFileExist);
             RoundTripSettings<CAgentServiceProperties>(cServiceCommon.WriteAgentServicePropertiesFile, cServiceCommon.ReadAgentServicePropertiesFile, cServiceCommon.CheckAgentServicePropertiesFileExist);
+        }
+
+        [Fact]
+        public void Each_data_center_file_kind_reads_back_field_for_field()
+        {
+            CSynchronizationProperty cSynchronization = new CSynchronizationProperty();
+            RoundTripList(typeof(CSynchronizationTimeTableProperties), cSynchronization.WriteSynchronizationTimeTablePropertiesFile, cSynchronization.ReadSynchronizationTimeTablePropertiesFile, cSynchronization.CheckSynchronizationTimeTablePropertiesFileExist);
+            RoundTripSettings<CSynchronizationProperties>(cSynchronization.WriteSynchronizationPropertiesFile, cSynchronization.ReadSynchronizationPropertiesFile, cSynchronization.CheckSynchronizationPropertiesFileExist);
+            CScheduleTasksItemsProperty cSchedule = new CScheduleTasksItemsProperty();
+            RoundTripList(typeof(CScheduleTasksItems), cSchedule.WriteScheduleTasksItemsPropertyFile, cSchedule.ReadScheduleTasksItemsPropertyFile, cSchedule.CheckScheduleTasksItemsPropertyFileExist);
+            CDevicesCamerasLink cLink = new CDevicesCamerasLink();
+            RoundTripList(typeof(CDevicesCamerasLinkProperties), cLink.WriteDevicesCamerasLinkPropertiesFile, cLink.ReadDevicesCamerasLinkPropertiesFile, cLink.CheckDevicesCamerasLinkPropertiesFileExist);
+            Assert.Equal(4, Directory.GetFiles(sFolder).Length);
         }
 
         [Fact]

@@ -125,6 +125,22 @@ namespace CalroVia
 
 			eRequestParkingPlaceFromDatabase = 4100,
 			gStoreParkingCapturedImageToDatabase = 4305,
+
+			/// <summary>
+			/// The names the data center service uses: each is the member above of the same
+			/// meaning, so one value travels under both names.
+			/// </summary>
+			UPLOAD_INOUT_CONTROL_DATA = gStoreInOutControlDataToDatabase,
+			UPLOAD_INOUT_CONTROL_CAPTURED_IMAGE = gStoreInOutControlCapturedImageToDatabase,
+			GET_CARD_INFORMATION_UNDER_NEGATIVE_CONDITION = eRequestElectronicPurseAccountFromDatabase,
+			UPLOAD_ELECTRONIC_PURSE_CAPTURED_IMAGE = gStoreElectronicPurseCapturedImageToDatabase,
+			PAYING_PARK_COMMAND = eRequestParkingPlaceFromDatabase,
+			LOG_UPLOAD_PARKING_CAPTURED_IMAGE = gStoreParkingCapturedImageToDatabase,
+			DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE = gSynchronizeData,
+			DOWNLOAD_ELECTRONIC_PURSE_CREDIT_TABLE = gSynchronizeDataTotal,
+			P_CMD_SYNCHRONIZE = gSynchronizeData,
+			P_CMD_RECORD_RESTORE_DATA_4M = gSynchronizeDataTotal,
+			READ_PARKING_TABLE_SETTINGS = 4000,
 		}
 
 		/// <summary>
@@ -145,6 +161,16 @@ namespace CalroVia
 			CommandDoseNotSupported,
 			ParametersDoseNotSupported,
 			DeviceIsBusy,
+			See_CommandID_NAK,
+
+			/// <summary>
+			/// The names the data center service uses for the members above.
+			/// </summary>
+			ACK = Ack,
+			NAK = Nack,
+			P_RES_ACK = Nack,
+			P_RES_ABORT = See_CommandID_NAK,
+			P_RES_REC_OK = Ack,
 		}
 
 		public volatile ushort						usTransmitterID;			
@@ -152,7 +178,7 @@ namespace CalroVia
 		public volatile byte						byDeviceID;
 		public volatile CalviTroCommand			enCommandID;
 		public volatile CalviTroResponse			enResponseID;
-		public volatile CARRAYLIST					byData;						
+		public volatile byte[]						byData;						
 		public volatile CARRAYLIST					byPacket;					
 		public volatile bool						bSendPacketWithAcknowledge;
 		public volatile bool						bSendPacketWithoutAcknowledge;
@@ -192,7 +218,7 @@ namespace CalroVia
 					{
 						// A short packet holds only the two transmitter ID bytes followed by the
 						// data. For example, 3 data bytes give a 5-byte packet.
-						byPacket = new CARRAYLIST(TypeCode.Byte, 2 + byData.Count);
+						byPacket = new CARRAYLIST(TypeCode.Byte, 2 + byData.Length);
 					}
 					else
 					{
@@ -209,7 +235,7 @@ namespace CalroVia
 
 						if (byData != null)
 						{
-							for (int i = 0; i < byData.Count; i++)
+							for (int i = 0; i < byData.Length; i++)
 							{
 								byPacket[n++] = byData[i];
 							}
@@ -227,7 +253,7 @@ namespace CalroVia
 					// response (1).
 					if (byData != null)
 					{
-						byPacket = new CARRAYLIST(TypeCode.Byte, 8 + byData.Count);
+						byPacket = new CARRAYLIST(TypeCode.Byte, 8 + byData.Length);
 					}
 					else
 					{
@@ -251,7 +277,7 @@ namespace CalroVia
 
 						if (byData != null)
 						{
-							for (int i = 0; i < byData.Count; i++)
+							for (int i = 0; i < byData.Length; i++)
 							{
 								byPacket[n++] = byData[i];
 							}
@@ -298,11 +324,11 @@ namespace CalroVia
 							int iDiff = byPacket.Count - n;
 							if (iDiff > 0)
 							{
-								byData = new CARRAYLIST(TypeCode.Byte, iDiff);
+								byData = new byte[iDiff];
 
-								for (int i = 0; i < byData.Count; i++)
+								for (int i = 0; i < byData.Length; i++)
 								{
-									byData[i] = byPacket[n++];
+									byData[i] = (byte)byPacket[n++];
 								}
 							}
 							else
@@ -335,11 +361,11 @@ namespace CalroVia
 								int iDiff = byPacket.Count - n;
 								if (iDiff > 0)
 								{
-									byData = new CARRAYLIST(TypeCode.Byte, iDiff);
+									byData = new byte[iDiff];
 
-									for (int i = 0; i < byData.Count; i++)
+									for (int i = 0; i < byData.Length; i++)
 									{
-										byData[i] = byPacket[n++];
+										byData[i] = (byte)byPacket[n++];
 									}
 								}
 								else

@@ -1,11 +1,12 @@
 namespace CalroVia
 {
 	/// <summary>
-	/// Unknown is the only task type. RaiseHostToClient uses it for malformed command responses.
+	/// RaiseHostToClient uses Unknown for malformed command responses.
 	/// </summary>
 	public enum ETaskType : byte
 	{
 		Unknown,
+		SynchronizationItem,
 	}
 
 	public enum ETaskState : byte
@@ -13,6 +14,7 @@ namespace CalroVia
 		Done,
 		Failed,
 		Timeout,
+		Idle,
 	}
 
 	/// <summary>
@@ -22,5 +24,8 @@ namespace CalroVia
 	{
 		CommandResponse,
 		DeviceServiceMonitoring,
+		RefreshDataCenterServiceStatus,
+		// A completed query of the data center service is a command response.
+		QueryComplete = CommandResponse,
 	}
 }

@@ -23,5 +23,6 @@ namespace CalroVia
         SnapshotException,
         ResponseCallbackFailed,
         ReadCallBackFailed,
+        IPBASEDCAMERA_EXCEPTION_OPERATIONCANCELED,
     }
 }

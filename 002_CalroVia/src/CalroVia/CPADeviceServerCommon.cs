@@ -429,6 +429,7 @@ public class CSyncEvents {
   private volatile EventWaitHandle _servicePausedEvent;
   private volatile EventWaitHandle _serviceResumedEvent;
   private volatile EventWaitHandle _exitThreadEvent;
+  private volatile EventWaitHandle _currentStateChangedEvent;
   private volatile WaitHandle[] _eventArray;
   
   public CSyncEvents() {
@@ -437,6 +438,7 @@ public class CSyncEvents {
     _servicePausedEvent = new AutoResetEvent(false);
     _serviceResumedEvent = new AutoResetEvent(false);
     _exitThreadEvent = new AutoResetEvent(false);
+    _currentStateChangedEvent = new AutoResetEvent(false);
     // The order matters for WaitHandle.WaitAny. When several events are signaled it returns the
     // lowest index, so exit (0) wins over pause (1), which wins over resume (2).
     _eventArray = new WaitHandle[3];
@@ -449,6 +451,12 @@ public class CSyncEvents {
     get 
     {
       return _exitThreadEvent;
+    }
+  }
+  public EventWaitHandle CurrentStateChangedEvent {
+    get
+    {
+      return _currentStateChangedEvent;
     }
   }
   public EventWaitHandle ServicePausedEvent {

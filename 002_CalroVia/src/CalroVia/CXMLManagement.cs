@@ -26,6 +26,10 @@ namespace CalroVia
 
         #region " Constructors "
 
+        private CXMLManagement()
+        {
+        }
+
         public CXMLManagement(string sPath, CARRAYLIST DeviceConnectionProperties)
             : this("DeviceConnectionProperties", sPath, DeviceConnectionProperties)
         {
@@ -83,12 +87,12 @@ namespace CalroVia
 
         #region " File kinds "
 
-        public bool WriteDeviceConnectionPropertiesFile(ref Object oMessage) { return WriteList(aItems, ref oMessage); }
-        public bool ReadDeviceConnectionPropertiesFile(ref Object oMessage) { return ReadList(aItems, ref oMessage); }
+        public bool WriteDeviceConnectionPropertiesFile(ref Object oMessage) { return WriteList(ref oMessage); }
+        public bool ReadDeviceConnectionPropertiesFile(ref Object oMessage) { return ReadList(ref oMessage); }
         public bool CheckDeviceConnectionPropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
 
-        public bool WriteStaticIDPropertiesFile(ref Object oMessage) { return WriteList(aItems, ref oMessage); }
-        public bool ReadStaticIDPropertiesFile(ref Object oMessage) { return ReadList(aItems, ref oMessage); }
+        public bool WriteStaticIDPropertiesFile(ref Object oMessage) { return WriteList(ref oMessage); }
+        public bool ReadStaticIDPropertiesFile(ref Object oMessage) { return ReadList(ref oMessage); }
         public bool CheckStaticIDPropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
 
         public bool WriteServiceOptionsFile(ref Object oMessage) { return WriteSettings(ref oMessage); }
@@ -103,12 +107,12 @@ namespace CalroVia
         public bool ReadAgentServicePropertiesFile(ref Object oMessage) { return ReadSettings(ref oMessage); }
         public bool CheckAgentServicePropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
 
-        public bool WriteCamerasPropertiesFile(ref Object oMessage) { return WriteList(aItems, ref oMessage); }
-        public bool ReadCamerasPropertiesFile(ref Object oMessage) { return ReadList(aItems, ref oMessage); }
+        public bool WriteCamerasPropertiesFile(ref Object oMessage) { return WriteList(ref oMessage); }
+        public bool ReadCamerasPropertiesFile(ref Object oMessage) { return ReadList(ref oMessage); }
         public bool CheckCamerasPropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
 
-        public bool WriteFaceRecognitionConnectionPropertiesFile(ref Object oMessage) { return WriteList(aItems, ref oMessage); }
-        public bool ReadFaceRecognitionConnectionPropertiesFile(ref Object oMessage) { return ReadList(aItems, ref oMessage); }
+        public bool WriteFaceRecognitionConnectionPropertiesFile(ref Object oMessage) { return WriteList(ref oMessage); }
+        public bool ReadFaceRecognitionConnectionPropertiesFile(ref Object oMessage) { return ReadList(ref oMessage); }
         public bool CheckFaceRecognitionConnectionPropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
 
         #endregion
@@ -121,14 +125,14 @@ namespace CalroVia
         /// </summary>
         internal static CXMLManagement ForList(string sPath, string sKind, CARRAYLIST aList, Type tElementType)
         {
-            CXMLManagement cXMLManagement = new CXMLManagement(sPath, (CServiceOptions)null);
+            CXMLManagement cXMLManagement = new CXMLManagement();
             cXMLManagement.SetList(sPath, sKind, aList, tElementType);
             return cXMLManagement;
         }
 
         internal static CXMLManagement ForSettings(string sPath, string sKind, object oObject)
         {
-            CXMLManagement cXMLManagement = new CXMLManagement(sPath, (CServiceOptions)null);
+            CXMLManagement cXMLManagement = new CXMLManagement();
             cXMLManagement.SetSettings(sPath, sKind, oObject);
             return cXMLManagement;
         }
@@ -160,15 +164,15 @@ namespace CalroVia
             return Load(xmlRoot => ReadFields(xmlRoot, oSettings), ref oMessage);
         }
 
-        internal bool WriteList(CARRAYLIST aList, ref Object oMessage)
+        internal bool WriteList(ref Object oMessage)
         {
             return Save((xmlDocument, xmlRoot) =>
             {
-                for (int i = 0; i < aList.Count; i++)
+                for (int i = 0; i < aItems.Count; i++)
                 {
                     XmlElement xmlItem = xmlDocument.CreateElement(tItemType.Name);
                     xmlRoot.AppendChild(xmlItem);
-                    WriteFields(xmlDocument, xmlItem, aList[i]);
+                    WriteFields(xmlDocument, xmlItem, aItems[i]);
                 }
             }, ref oMessage);
         }
@@ -176,16 +180,16 @@ namespace CalroVia
         /// <summary>
         /// The caller's list is emptied and then holds one new object per item of the file.
         /// </summary>
-        internal bool ReadList(CARRAYLIST aList, ref Object oMessage)
+        internal bool ReadList(ref Object oMessage)
         {
             return Load(xmlRoot =>
             {
-                aList.Clear();
+                aItems.Clear();
                 foreach (XmlNode xmlItem in xmlRoot.SelectNodes(tItemType.Name))
                 {
                     object oItem = Activator.CreateInstance(tItemType);
                     ReadFields(xmlItem, oItem);
-                    aList.Add(oItem);
+                    aItems.Add(oItem);
                 }
             }, ref oMessage);
         }

@@ -12,9 +12,17 @@ namespace CalroVia
 
 	}
 
+	/// <summary>
+	/// The data of a device reply that the data center service hands to its clients.
+	/// </summary>
 	[Serializable]
 	public class CDeviceServiceData
 	{
+		public string sDeviceName;
+		public SoltaBex.DeviceType enDeviceType;
+		public CCalviTroPacket.CalviTroCommand enCommand;
+		public string sResponse;
+
 		public CDeviceServiceData()
 		{
 		}
@@ -29,6 +37,17 @@ namespace CalroVia
 	{
 		private CommunicationsInfoDelegate _ClientToHost = null;
 		private List<ClientWrap> _list = new List<ClientWrap>();
+
+		public delegate void GetSynchronizationStatusEventDelegate(string sSynchronizationName);
+		public delegate void RunSynchronizationItemEventDelegate(string sSynchronizationName, byte[] byData);
+		public delegate void GetServiceStatusEventDelegate();
+
+		/// <summary>
+		/// Raised on the host for the requests of remote clients.
+		/// </summary>
+		public event GetSynchronizationStatusEventDelegate GetSynchronizationStatusEvent;
+		public event RunSynchronizationItemEventDelegate RunSynchronizationItemEvent;
+		public event GetServiceStatusEventDelegate GetServiceStatusEvent;
 
 		public CClientServerRemoteService()
 		{
@@ -81,6 +100,10 @@ namespace CalroVia
 									case EHostToClientDelegateType.DeviceServiceMonitoring:
 										// Monitoring messages use only the first element, as text.
 										cb((new CommunicationsInfo(Message[0].ToString(), DelegateType)));
+										break;
+									case EHostToClientDelegateType.RefreshDataCenterServiceStatus:
+										// The service state travels as its number.
+										cb((new CommunicationsInfo((int)Message[0], DelegateType)));
 										break;
 									default:
 										throw new NotSupportedException();

@@ -9,6 +9,15 @@ namespace CalroVia
 		StopMonitoring,
 		About,
 		RestartManualDetectionDevice,
+		RereadSynchronizationItems,
+		RereadSynchronizationOptions,
+		CalculateConnectionString,
+		RereadScheduleItems,
+
+		// The names the data center service uses for the members above.
+		StartServiceStatusMonitoring = StartMonitoring,
+		StopServiceStatusMonitoring = StopMonitoring,
+		AboutCalviTroCompany = About,
 	}
 
 	/// <summary>

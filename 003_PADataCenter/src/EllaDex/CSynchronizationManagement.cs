@@ -1,8 +1,9 @@
 using System;
 using System.Threading;
 using System.Windows.Forms;
-using PADeviceClient;
-using EllaDexCommon;
+using SoltaBex;
+using PADataCenterCommon;
+using CalroVia;
 using System.IO;
 
 namespace EllaDex
@@ -354,7 +355,7 @@ namespace EllaDex
                                             // so the item never fires.
                                             switch ((EDayType)oSynchronizationTimeTableProperties.byDay)
                                             {
-                                                case EDayType.All:
+                                                case EDayType.AllDays:
                                                     d = true;
                                                     break;
                                                 case EDayType.Monday:

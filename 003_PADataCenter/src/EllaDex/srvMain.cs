@@ -4,9 +4,11 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using GetStarted;
 using LicenseManager;
-using EllaDexCommon;
+using CalroVia;
+using PADataCenterCommon;
 using System.Diagnostics;
-using PADeviceClient;
+using SoltaBex;
+using PADataCenter;
 
 namespace EllaDex
 {
@@ -93,7 +95,7 @@ namespace EllaDex
             {
                 if (this.cClientServerRemotingServer.RemoteService != null)
                 {
-                    CDataCenterData oNewDataCenterData = new CDataCenterData();
+                    CDeviceServiceData oNewDataCenterData = new CDeviceServiceData();
                     oNewDataCenterData.sDeviceName = sDeviceName;
                     oNewDataCenterData.enDeviceType = enDeviceType;
                     oNewDataCenterData.enCommand = enCommand;

@@ -16,12 +16,12 @@ namespace PADataCenter
 		#region Control_Delegates_Control
 		private void DevicesResponse(
 			ushort usTransmitterID,
-			PADeviceClient.CCalviTroPacket.CalviTroResponse enResponseID,
-			PADeviceClient.CCalviTroPacket.CalviTroCommand enCommandID,
+			CalroVia.CCalviTroPacket.CalviTroResponse enResponseID,
+			CalroVia.CCalviTroPacket.CalviTroCommand enCommandID,
 			object response )
 		{
 			string sTransmitterName = "Unknown";
-			PADeviceClient.DeviceType enDeviceType = default( PADeviceClient.DeviceType );
+			SoltaBex.DeviceType enDeviceType = default( SoltaBex.DeviceType );
 
 			// This is a linear scan by device id. A transmitter that is not registered keeps the
 			// name "Unknown" and the default device type.
@@ -45,16 +45,16 @@ namespace PADataCenter
 			// other command produces no message.
 			switch( enResponseID )
 			{
-				case PADeviceClient.CCalviTroPacket.CalviTroResponse.P_RES_ACK:
+				case CalroVia.CCalviTroPacket.CalviTroResponse.P_RES_ACK:
 				{
 					switch( enCommandID )
 					{
-						case PADeviceClient.CCalviTroPacket.CalviTroCommand.P_CMD_SYNCHRONIZE:
+						case CalroVia.CCalviTroPacket.CalviTroCommand.P_CMD_SYNCHRONIZE:
 							sMessage = "{message_synchronize_expected} (" + ( (int) response ).ToString() + ")";
 							g( sTransmitterName, enDeviceType, enCommandID, sMessage );
 							break;
 
-						case PADeviceClient.CCalviTroPacket.CalviTroCommand.P_CMD_RECORD_RESTORE_DATA_4M:
+						case CalroVia.CCalviTroPacket.CalviTroCommand.P_CMD_RECORD_RESTORE_DATA_4M:
 							sMessage = "{message_synchronize_total} (" + ( (int) response ).ToString() + ")";
 							g( sTransmitterName, enDeviceType, enCommandID, sMessage );
 							break;
@@ -62,16 +62,16 @@ namespace PADataCenter
 					break;
 				}
 
-				case PADeviceClient.CCalviTroPacket.CalviTroResponse.P_RES_ABORT:
+				case CalroVia.CCalviTroPacket.CalviTroResponse.P_RES_ABORT:
 					sMessage = "{message_task_aborted_by_device}";
 					g( sTransmitterName, enDeviceType, enCommandID, sMessage );
 					break;
 
-				case PADeviceClient.CCalviTroPacket.CalviTroResponse.P_RES_REC_OK:
+				case CalroVia.CCalviTroPacket.CalviTroResponse.P_RES_REC_OK:
 				{
 					switch( enCommandID )
 					{
-						case PADeviceClient.CCalviTroPacket.CalviTroCommand.P_CMD_SYNCHRONIZE:
+						case CalroVia.CCalviTroPacket.CalviTroCommand.P_CMD_SYNCHRONIZE:
 							// A null payload signals the end of the record transfer. Otherwise it
 							// carries a record count, which must be an int for the cast to
 							// succeed.
@@ -256,7 +256,7 @@ namespace PADataCenter
 
 							SImageRecord sNewImageRecord = new SImageRecord();
 							sNewImageRecord.lCardID = lCardID;
-							sNewImageRecord.aImage = new PADeviceClient.CARRAYLIST();
+							sNewImageRecord.aImage = new CalroVia.CARRAYLIST();
 							aImageData_InOutControl.Add( sNewImageRecord );
 						}
 						catch( System.Exception eException )
@@ -288,7 +288,7 @@ namespace PADataCenter
 			byte bySecond, 
 			byte byCapturedImageTotal, 
 			byte byCapturedImageCounter, 
-			PADeviceClient.CARRAYLIST aCapturedImage )
+			CalroVia.CARRAYLIST aCapturedImage )
 		{
 			bool bResult = false;
 
@@ -296,7 +296,7 @@ namespace PADataCenter
 				( sConnectionString.Length > 0 ) )
 			{
 				string sConnection = sConnectionString.Replace( "master", "dbDataCenter" );
-				PADeviceClient.CARRAYLIST aImage = null;
+				CalroVia.CARRAYLIST aImage = null;
 
 				#region Generate_Image_Buffer
 				try
@@ -332,7 +332,7 @@ namespace PADataCenter
 						// 0, 2, 1 are written in that order.
 						if( sImageRecord.aImage.Count >= byCapturedImageTotal )
 						{
-							aImage = new PADeviceClient.CARRAYLIST();
+							aImage = new CalroVia.CARRAYLIST();
 							for( int i = 0; i < sImageRecord.aImage.Count; i ++ )
 							{
 								sData = (SImageData) sImageRecord.aImage[i];
@@ -812,7 +812,7 @@ namespace PADataCenter
 
 							SImageRecord sNewImageRecord = new SImageRecord();
 							sNewImageRecord.lCardID = lCardID;
-							sNewImageRecord.aImage = new PADeviceClient.CARRAYLIST();
+							sNewImageRecord.aImage = new CalroVia.CARRAYLIST();
 							aImageData_ElectronicPurse.Add( sNewImageRecord );
 						}
 						catch( System.Exception eException )

@@ -19,7 +19,7 @@ using System.Net.Sockets;
 using System.Net.NetworkInformation;
 using DatabaseManager;
 using PADataCenterCommon;
-using PADeviceClient;
+using SoltaBex;
 using CalroVia;
 
 namespace PADataCenter

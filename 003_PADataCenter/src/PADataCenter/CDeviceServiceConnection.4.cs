@@ -8,8 +8,8 @@ namespace PADataCenter
 {
 	public partial class CDeviceServiceConnection
 	{
-		public delegate void DServiceStatus(PADeviceClient.CommunicationCurrentState enNewState);
-		public delegate void DDevicesResponse(string sDeviceName, PADeviceClient.DeviceType enDeviceType, PADeviceClient.CCalviTroPacket.CalviTroCommand enCommand, string sResponse);
+		public delegate void DServiceStatus(SoltaBex.CommunicationCurrentState enNewState);
+		public delegate void DDevicesResponse(string sDeviceName, SoltaBex.DeviceType enDeviceType, CalroVia.CCalviTroPacket.CalviTroCommand enCommand, string sResponse);
 		
 		/// <summary>
 		/// Connection and proxy settings for one network camera.
@@ -32,8 +32,8 @@ namespace PADataCenter
 		{			
 			internal ushort								usDeviceID;
 			internal string								sDeviceName;
-			internal PADeviceClient.DeviceType			enDeviceType;
-			internal PADeviceClient.CommunicationProtocol	enCommunicationProtocol;
+			internal SoltaBex.DeviceType			enDeviceType;
+			internal SoltaBex.CommunicationProtocol	enCommunicationProtocol;
 		}
 
 		private struct SImageData
@@ -46,13 +46,13 @@ namespace PADataCenter
 		private struct SImageRecord
 		{
 			public long             lCardID;
-			public PADeviceClient.CARRAYLIST aImage;
+			public CalroVia.CARRAYLIST aImage;
 		}
 		
 
 		private partial class CCaptureIPCamera
 		{
-			public delegate void DCaptureIPCameraDataReceived(long lCardID, byte byYear, byte byMonth, byte byDay, byte byHour, byte byMinute, byte bySecond, PADeviceClient.DeviceType enDeviceType, bool bReplaceCapturedImage, string sCameraName, MemoryStream streamData, object[] parameters);
+			public delegate void DCaptureIPCameraDataReceived(long lCardID, byte byYear, byte byMonth, byte byDay, byte byHour, byte byMinute, byte bySecond, SoltaBex.DeviceType enDeviceType, bool bReplaceCapturedImage, string sCameraName, MemoryStream streamData, object[] parameters);
 			public event DCaptureIPCameraDataReceived CaptureIPCameraDataReceivedEvent
 			{
 				add
@@ -67,7 +67,7 @@ namespace PADataCenter
 
 
 			public CCaptureIPCamera(long cardID, byte year, byte month, byte day, byte hour, byte minute, byte second, 
-			    PADeviceClient.DeviceType deviceType, bool replaceCapturedImage)
+			    SoltaBex.DeviceType deviceType, bool replaceCapturedImage)
 			{
 				lCardID				=	cardID;
 				byYear				=	year;
@@ -114,7 +114,7 @@ namespace PADataCenter
 
 				switch(enDeviceType)
 				{
-				case PADeviceClient.DeviceType.DEVICETYPE_TIMEREXTENDERV1:
+				case SoltaBex.DeviceType.DEVICETYPE_TIMEREXTENDERV1:
 					{							
 						// Timer extender listeners receive the transaction type as the single
 						// extra parameter.
@@ -125,7 +125,7 @@ namespace PADataCenter
 					break;
 
 					// --> 0004706: DASHBOARD - TIMEREXTENDERV2 SUPPORT
-				case PADeviceClient.DeviceType.DEVICETYPE_TIMEREXTENDERV2:					
+				case SoltaBex.DeviceType.DEVICETYPE_TIMEREXTENDERV2:					
 					{							
 						object[]	objParams	=	{byTransactionType};
 						objParameters	=	objParams;

@@ -10,10 +10,8 @@ using System.Drawing;
 using System.Drawing.Imaging;
 
 using PADataCenterCommon;
-using PADeviceClient;
+using SoltaBex;
 using CalroVia;
-
-using PADataCenter.Properties;
 
 namespace PADataCenter
 {
@@ -296,7 +294,7 @@ namespace PADataCenter
                                         ushort uiLine = 0;
                                         bool bFormCreditLine = false;
 
-                                        PADeviceClient.DeviceType enDeviceType = (PADeviceClient.DeviceType)0;
+                                        SoltaBex.DeviceType enDeviceType = (SoltaBex.DeviceType)0;
                                         long lData = 0;
                                         byte bYear = 0, bMonth = 0, bDay = 0, bHour = 0, bMin = 0, bSec = 0;
                                         PADeviceClient.EntryType enEntry = PADeviceClient.EntryType.IN;
@@ -328,11 +326,11 @@ namespace PADataCenter
                                                             uiLine += (ushort)(number * 256);
                                                             try
                                                             {
-                                                                enDeviceType = (PADeviceClient.DeviceType)uiLine;
+                                                                enDeviceType = (SoltaBex.DeviceType)uiLine;
                                                             }
                                                             catch
                                                             {
-                                                                enDeviceType = (PADeviceClient.DeviceType)0;
+                                                                enDeviceType = (SoltaBex.DeviceType)0;
                                                             }
 
                                                             break;
@@ -815,7 +813,7 @@ namespace PADataCenter
                                                     {
                                                         if (oDevicesCamerasLinkProperties.enDeviceType == enType)
                                                         {
-                                                            if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.IN_OUT_CONTROL)
+                                                            if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.StoreData)
                                                             {
                                                                 for (int j = 0; j < aCameraProperty.Count; j++)
                                                                 {
@@ -1106,7 +1104,7 @@ namespace PADataCenter
                                                                                     {
                                                                                         if (oDevicesCamerasLinkProperties.enDeviceType == enType)
                                                                                         {
-                                                                                            if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.ELECTRONIC_PURSE_PAYMENT)
+                                                                                            if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.CheckAccount)
                                                                                             {
                                                                                                 for (int j = 0; j < aCameraProperty.Count; j++)
                                                                                                 {
@@ -1371,7 +1369,7 @@ namespace PADataCenter
                                                                                 {
                                                                                     if (oDevicesCamerasLinkProperties.enDeviceType == enType)
                                                                                     {
-                                                                                        if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.PARKING_MANAGEMENT)
+                                                                                        if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.Login)
                                                                                         {
                                                                                             for (int j = 0; j < aCameraProperty.Count; j++)
                                                                                             {
@@ -1566,7 +1564,7 @@ namespace PADataCenter
                                                                                 {
                                                                                     if (oDevicesCamerasLinkProperties.enDeviceType == enType)
                                                                                     {
-                                                                                        if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.PARKING_PLACE)
+                                                                                        if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.VehicleInput)
                                                                                         {
                                                                                             for (int j = 0; j < aCameraProperty.Count; j++)
                                                                                             {
@@ -1822,7 +1820,7 @@ namespace PADataCenter
                                                                                     {
                                                                                         if (oDevicesCamerasLinkProperties.enDeviceType == enType)
                                                                                         {
-                                                                                            if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.PARKING_PAYMENT)
+                                                                                            if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.VehicleOutput)
                                                                                             {
                                                                                                 for (int j = 0; j < aCameraProperty.Count; j++)
                                                                                                 {

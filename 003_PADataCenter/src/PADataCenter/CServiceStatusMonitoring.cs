@@ -12,9 +12,9 @@ namespace PADataCenter
         public delegate void ServiceStatusMonitoringAcceptNewConnectionEventDelegate();
         public event ServiceStatusMonitoringAcceptNewConnectionEventDelegate AcceptNewConnectionEvent;
 
-        private PADataCenterCommon.CSyncEvents _syncEvents;
+        private CalroVia.CSyncEvents _syncEvents;
 
-        public CServiceStatusMonitoring(PADataCenterCommon.CSyncEvents e)
+        public CServiceStatusMonitoring(CalroVia.CSyncEvents e)
         {
             _syncEvents = e;
             // Subscribing an empty handler keeps AcceptNewConnectionEvent non-null, so
@@ -62,7 +62,7 @@ namespace PADataCenter
         {
             bExiting = false;
             bCloseConnection = false;
-            PADeviceClient.StateObject state = new PADeviceClient.StateObject();
+            CalroVia.StateObject state = new CalroVia.StateObject();
             Socket listener = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
             IPHostEntry ipHostInfo = Dns.GetHostEntry(Dns.GetHostName());
