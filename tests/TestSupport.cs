@@ -32,6 +32,15 @@ namespace Tests
             return sFolder;
         }
 
+        public static ushort FreePort()
+        {
+            System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            ushort usPort = (ushort)((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return usPort;
+        }
+
         /// <summary>Waits until the condition holds or the time is up; returns the last result.</summary>
         public static bool WaitFor(Func<bool> fCondition, int nMilliseconds = 10000)
         {

@@ -43,19 +43,10 @@ namespace Tests.SoltaBexLinks
             }
         }
 
-        private static ushort FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            ushort usPort = (ushort)((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return usPort;
-        }
-
         [Fact]
         public void A_server_and_a_client_connect_carry_data_both_ways_and_close()
         {
-            ushort usPort = FreePort();
+            ushort usPort = TestSupport.FreePort();
             Link server = new Link(usPort, false);
             Link client = new Link(usPort, true);
 
@@ -91,7 +82,7 @@ namespace Tests.SoltaBexLinks
         [Fact]
         public void A_client_with_no_server_fails_and_one_with_a_bad_address_times_out()
         {
-            ushort usPort = FreePort();
+            ushort usPort = TestSupport.FreePort();
             Link client = new Link(usPort, true);
             client.cConnection.OpenConnection(client.cEndPoint);
             Assert.Equal(CommunicationCurrentState.Failed, client.cConnection.GetPortState(ConnectionType.LAN, usPort, "127.0.0.1"));
