@@ -168,7 +168,7 @@ namespace SqlServer
         }
 
         /// <summary>Each statement gets its result set, if any, then its DONE with its row count.</summary>
-        private void RunStatements(string sText, CTdsWriter cWriter)
+        private void RunStatements(string sText, CTdsWriter cWriter, List<CParameter> aParameters = null)
         {
             using (NpgsqlConnection cConnection = cHost.Open(sUser, sPassword, sDatabase))
             {
@@ -176,6 +176,11 @@ namespace SqlServer
                 List<byte[]> aResults = new List<byte[]>();
                 List<long> aRows = new List<long>();
                 using (NpgsqlCommand cCommand = new NpgsqlCommand(sTranslated, cConnection))
+                {
+                    foreach (CParameter cParameter in aParameters ?? new List<CParameter>())
+                    {
+                        cCommand.Parameters.AddWithValue(cParameter.sName.TrimStart('@'), cParameter.oValue is byte ? (short)(byte)cParameter.oValue : (cParameter.oValue ?? DBNull.Value));
+                    }
                 using (NpgsqlDataReader cReader = cCommand.ExecuteReader())
                 {
                     do
@@ -196,6 +201,7 @@ namespace SqlServer
                         long lRows = aRows[i] >= 0 ? aRows[i] : (long)cReader.Statements[i].Rows;
                         cWriter.Done(0xFD, CTdsWriter.DONE_COUNT | (i < aResults.Count - 1 ? CTdsWriter.DONE_MORE : 0), lRows);
                     }
+                }
                 }
             }
         }
@@ -246,9 +252,17 @@ namespace SqlServer
                 int nNameLength = cReader.UShort();
                 if (nNameLength == 0xFFFF)
                 {
-                    throw new CStandInException(2812, "The stand-in runs procedures by name only.");
+                    // A statement with parameters comes as the system procedure sp_executesql (10).
+                    if (cReader.UShort() != 10)
+                    {
+                        throw new CStandInException(2812, "The stand-in runs sp_executesql and procedures by name only.");
+                    }
+                    sName = "sp_executesql";
                 }
-                sName = Regex.Replace(cReader.Unicode(nNameLength), @"^(\[?dbo\]?\.)|[\[\]]", "");
+                else
+                {
+                    sName = Regex.Replace(cReader.Unicode(nNameLength), @"^(\[?dbo\]?\.)|[\[\]]", "");
+                }
                 cReader.UShort();
                 List<CParameter> aParameters = new List<CParameter>();
                 while (!cReader.AtEnd)
@@ -260,6 +274,15 @@ namespace SqlServer
                     cParameter.cType = cReader.TypeInfo();
                     cParameter.oValue = cReader.Value(cParameter.cType);
                     aParameters.Add(cParameter);
+                }
+                if (sName == "sp_executesql")
+                {
+                    Console.WriteLine("statement on " + sDatabase + ": " + aParameters[0].oValue);
+                    RunStatements((string)aParameters[0].oValue, cWriter, aParameters.GetRange(2, aParameters.Count - 2));
+                    cWriter.ReturnStatus(0);
+                    cWriter.Done(0xFE, 0, 0);
+                    cPackets.Write(TABULAR_RESULT, cWriter.ToArray());
+                    return;
                 }
                 Console.WriteLine("procedure on " + sDatabase + ": " + sName + "(" + string.Join(", ", aParameters.Select(p => p.sName + "=" + (p.oValue is byte[] ? ((byte[])p.oValue).Length + " bytes" : Convert.ToString(p.oValue)))) + ")");
 

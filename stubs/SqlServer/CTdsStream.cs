@@ -16,7 +16,7 @@ namespace SqlServer
         public byte[] byCollation;
 
         public const byte INTN = 0x26, BITN = 0x68, FLTN = 0x6D, NVARCHAR = 0xE7, NCHAR = 0xEF, BIGVARCHAR = 0xA7, BIGCHAR = 0xAF,
-            BIGVARBINARY = 0xA5, BIGBINARY = 0xAD, IMAGE = 0x22, TEXT = 0x23, NTEXT = 0x63, INT4 = 0x38, INT8 = 0x7F, INT2 = 0x34, INT1 = 0x30, BIT = 0x32, FLT8 = 0x3E;
+            BIGVARBINARY = 0xA5, BIGBINARY = 0xAD, IMAGE = 0x22, TEXT = 0x23, NTEXT = 0x63, INT4 = 0x38, INT8 = 0x7F, INT2 = 0x34, INT1 = 0x30, BIT = 0x32, FLT8 = 0x3E, DATETIMN = 0x6F;
 
         public static readonly byte[] DefaultCollation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
 
@@ -36,6 +36,7 @@ namespace SqlServer
             else if (tValue == typeof(bool)) { cType.byType = BITN; cType.nMaxLength = 1; }
             else if (tValue == typeof(double) || tValue == typeof(float) || tValue == typeof(decimal)) { cType.byType = FLTN; cType.nMaxLength = 8; }
             else if (tValue == typeof(byte[])) { cType.byType = BIGVARBINARY; cType.nMaxLength = 0xFFFF; }
+            else if (tValue == typeof(DateTime)) { cType.byType = DATETIMN; cType.nMaxLength = 8; }
             else { cType.byType = NVARCHAR; cType.nMaxLength = 0xFFFF; cType.byCollation = DefaultCollation; }
             return cType;
         }
@@ -63,7 +64,7 @@ namespace SqlServer
             cType.byType = Byte();
             switch (cType.byType)
             {
-                case CTdsType.INTN: case CTdsType.BITN: case CTdsType.FLTN:
+                case CTdsType.INTN: case CTdsType.BITN: case CTdsType.FLTN: case CTdsType.DATETIMN:
                     cType.nMaxLength = Byte();
                     break;
                 case CTdsType.NVARCHAR: case CTdsType.NCHAR: case CTdsType.BIGVARCHAR: case CTdsType.BIGCHAR:
@@ -111,7 +112,7 @@ namespace SqlServer
                 if (nLength == -1) return null;
                 byValue = Bytes(nLength);
             }
-            else if (cType.byType == CTdsType.INTN || cType.byType == CTdsType.BITN || cType.byType == CTdsType.FLTN)
+            else if (cType.byType == CTdsType.INTN || cType.byType == CTdsType.BITN || cType.byType == CTdsType.FLTN || cType.byType == CTdsType.DATETIMN)
             {
                 int nLength = Byte();
                 if (nLength == 0) return null;
@@ -133,6 +134,11 @@ namespace SqlServer
                 return cType.IsUnicode ? Encoding.Unicode.GetString(byValue) : Encoding.GetEncoding(1252).GetString(byValue);
             }
             if (cType.byType == CTdsType.BITN || cType.byType == CTdsType.BIT) return byValue[0] != 0;
+            if (cType.byType == CTdsType.DATETIMN)
+            {
+                // Days since 1900, then three-hundredths of a second since midnight.
+                return new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(byValue, 0)).AddMilliseconds(BitConverter.ToUInt32(byValue, 4) / 0.3);
+            }
             if (cType.byType == CTdsType.FLTN || cType.byType == CTdsType.FLT8) return byValue.Length == 8 ? BitConverter.ToDouble(byValue, 0) : BitConverter.ToSingle(byValue, 0);
             if (cType.byType == CTdsType.INTN || cType.byType == CTdsType.INT1 || cType.byType == CTdsType.INT2 || cType.byType == CTdsType.INT4 || cType.byType == CTdsType.INT8)
             {
@@ -212,7 +218,7 @@ namespace SqlServer
         public void TypeInfo(CTdsType cType)
         {
             Byte(cType.byType);
-            if (cType.byType == CTdsType.INTN || cType.byType == CTdsType.BITN || cType.byType == CTdsType.FLTN) Byte((byte)cType.nMaxLength);
+            if (cType.byType == CTdsType.INTN || cType.byType == CTdsType.BITN || cType.byType == CTdsType.FLTN || cType.byType == CTdsType.DATETIMN) Byte((byte)cType.nMaxLength);
             else if (cType.IsLongLength) Int(cType.nMaxLength);
             else if (cType.byType == CTdsType.INT1 || cType.byType == CTdsType.BIT || cType.byType == CTdsType.INT2 || cType.byType == CTdsType.INT4 || cType.byType == CTdsType.INT8 || cType.byType == CTdsType.FLT8) { }
             else UShort(cType.nMaxLength);
@@ -278,6 +284,13 @@ namespace SqlServer
                     if (bNull) { Byte(0); return; }
                     Byte(8);
                     Bytes(BitConverter.GetBytes(Convert.ToDouble(oValue)));
+                    return;
+                case CTdsType.DATETIMN:
+                    if (bNull) { Byte(0); return; }
+                    DateTime dtValue = (DateTime)oValue;
+                    Byte(8);
+                    Int((dtValue.Date - new DateTime(1900, 1, 1)).Days);
+                    Int((int)Math.Round(dtValue.TimeOfDay.TotalMilliseconds * 0.3));
                     return;
                 default:
                     if (bNull) { UShort(0xFFFF); return; }
