@@ -305,6 +305,11 @@ namespace SoltaBex
 			catch ( NullReferenceException )
 			{
 			}
+			catch ( SocketException )
+			{
+				// Mono's RemoteEndPoint throws once this side has shut the socket down, where
+				// .NET still gives the endpoint; the link is being closed already.
+			}
 		}
 
 		#region Sub classes
