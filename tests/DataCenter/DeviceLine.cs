@@ -19,7 +19,7 @@ namespace Tests.DataCenter
         public const ushort usGate = 1100, usShop = 1200, usLot = 1300;
         public readonly DeviceServer.CDeviceServer cServer = new DeviceServer.CDeviceServer();
         public readonly ServiceHost cService;
-        private readonly List<CCalviTroPacket> aToDevices = new List<CCalviTroPacket>();
+        public readonly List<CCalviTroPacket> aToDevices = new List<CCalviTroPacket>();
 
         public DeviceLine(string sCameraUri = "http://127.0.0.1:1/snapshot.jpg")
         {
@@ -42,7 +42,8 @@ namespace Tests.DataCenter
         {
             cService.Halt();
             cServer.Stop();
-            TestSupport.DeleteStartupFiles("ServiceOptions.xml", "NetworkConnectionProperties.xml", "DevicesCamerasLinkProperties.xml");
+            TestSupport.DeleteStartupFiles("ServiceOptions.xml", "NetworkConnectionProperties.xml", "DevicesCamerasLinkProperties.xml",
+                "SynchronizationTimeTableProperties.xml", "SynchronizationProperties.xml", "ScheduleTasksItems.xml");
         }
 
         /// <summary>A card number or a time as the devices send it: two decimal digits a byte.</summary>
