@@ -120,7 +120,7 @@ namespace RaldeRio
                                 properties["portName"] = "CDataCenterClientServerRemotingClient_PortName";
 
                                 channel = new IpcChannel(properties, clientFormatter, serverFormatter);
-                                ChannelServices.RegisterChannel(channel, true);
+                                ChannelServices.RegisterChannel(channel, false);
                                 IChannel[] classBuffer = ChannelServices.RegisteredChannels;
                             }
 

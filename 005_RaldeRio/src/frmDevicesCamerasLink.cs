@@ -281,9 +281,9 @@ namespace RaldeRio
             ResourceManager rmText = new ResourceManager("RaldeRio.Properties.RaldeRio", System.Reflection.Assembly.GetExecutingAssembly());
             rmText.IgnoreCase = false;
 
-            // AllowUserToAddRows keeps an empty new row at the end. The validators and Apply skip
-            // it because all its cells are null.
-            this.grdDevicesCamerasLink.AllowUserToAddRows = true;
+            // Mono's DataGridView cannot size columns while the new row exists: it comes once
+            // the columns do.
+            this.grdDevicesCamerasLink.AllowUserToAddRows = false;
             this.grdDevicesCamerasLink.AllowUserToDeleteRows = true;
             this.grdDevicesCamerasLink.AllowUserToOrderColumns = false;
             this.grdDevicesCamerasLink.AllowUserToResizeColumns = true;
@@ -364,6 +364,10 @@ namespace RaldeRio
             this.grdDevicesCamerasLink.Columns.Add(colCameraName);
             this.grdDevicesCamerasLink.Columns.Add(colCameraNameSelect);
             this.grdDevicesCamerasLink.Columns.Add(colReplaceCapturedImage);
+
+            // AllowUserToAddRows keeps an empty new row at the end. The validators and Apply skip
+            // it because all its cells are null.
+            this.grdDevicesCamerasLink.AllowUserToAddRows = true;
 
             Application.DoEvents();
         }

@@ -8,8 +8,6 @@ using System.IO;
 using System.Resources;
 using System.Threading;
 using System.Data.SqlClient;
-using PADeviceClient;
-using PADataCenterCommon;
 using CalroVia;
 using General;
 using DatabaseManager;

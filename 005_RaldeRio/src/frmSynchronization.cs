@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using PADataCenterCommon;
 using CalroVia;
-using SoltaBex;
 
 namespace RaldeRio
 {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Resources;
 using System.Reflection;
-using PADeviceClient;
 using CalroVia;
 using SoltaBex;
 

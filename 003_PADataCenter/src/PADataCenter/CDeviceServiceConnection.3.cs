@@ -19,7 +19,6 @@ using System.Net.Sockets;
 using System.Net.NetworkInformation;
 using DatabaseManager;
 using PADataCenterCommon;
-using SoltaBex;
 using CalroVia;
 
 namespace PADataCenter

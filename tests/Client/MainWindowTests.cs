@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using CalroVia;
+using Tests.DataCenter;
+using Xunit;
+
+namespace Tests.Client
+{
+    /// <summary>The client's main window and the forms it opens.</summary>
+    public class MainWindowTests
+    {
+        /// <summary>Clicks a menu item; the form it opens is recorded and closed by a timer.</summary>
+        private static Form OpenThrough(Form frmMain, string sMenu)
+        {
+            ToolStripMenuItem mnuItem = frmMain.MainMenuStrip.Items.Cast<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).Single(m => m.Name == sMenu);
+            HashSet<Form> aBefore = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            Form frmOpened = null;
+            Timer tmrClose = new Timer { Interval = 300 };
+            tmrClose.Tick += (s, e) =>
+            {
+                frmOpened = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !aBefore.Contains(f));
+                if (frmOpened != null)
+                {
+                    tmrClose.Stop();
+                    frmOpened.Close();
+                }
+            };
+            tmrClose.Start();
+            mnuItem.PerformClick();
+            TestSupport.WaitFor(() => { Application.DoEvents(); return frmOpened != null; }, 15000);
+            tmrClose.Stop();
+            return frmOpened;
+        }
+
+        [Fact]
+        public void The_main_window_opens_and_each_menu_item_opens_its_form()
+        {
+            ServiceHost.WriteSettings(TestSupport.FreePort(), TestSupport.FreePort());
+            RaldeRio.frmMain frmMain = new RaldeRio.frmMain();
+            try
+            {
+                frmMain.Show();
+                Application.DoEvents();
+                Assert.Equal("Northwind Data Center", frmMain.Text);
+                Assert.IsType<DatabaseManager.frmDatabaseConnection>(OpenThrough(frmMain, "mnuDatabaseConnection"));
+                Assert.IsType<RaldeRio.frmQuickDataView>(OpenThrough(frmMain, "mnuViewQuickDataView"));
+                Assert.IsType<RaldeRio.frmDevicesCamerasLink>(OpenThrough(frmMain, "mnuDevicesCamerasLink"));
+                Assert.IsType<RaldeRio.frmSynchronization>(OpenThrough(frmMain, "mnuDevicesSynchronization"));
+                Assert.IsType<RaldeRio.frmScheduleTasks>(OpenThrough(frmMain, "mnuDevicesScheduleTasks"));
+            }
+            finally
+            {
+                frmMain.Close();
+                TestSupport.DeleteStartupFiles("ServiceOptions.xml", "NetworkConnectionProperties.xml");
+            }
+        }
+
+        [Fact]
+        public void A_second_client_is_refused_while_one_runs()
+        {
+            ushort usMonitoringPort = TestSupport.FreePort();
+            ServiceHost.WriteSettings(usMonitoringPort, TestSupport.FreePort());
+            TcpListener cMonitoring = new TcpListener(ServiceHost.MonitoringAddress(), usMonitoringPort);
+            cMonitoring.Start();
+            List<Process> aClients = new List<Process>();
+            // The clients run as the README starts them: the Mono runtime under the program's name.
+            string sRuntime = Path.Combine(Application.StartupPath, "RaldeRio");
+            Process.Start(new ProcessStartInfo("sh", "-c 'cp \"$(readlink -f /usr/bin/mono)\" \"" + sRuntime + "\"'") { UseShellExecute = false }).WaitForExit();
+            ProcessStartInfo cStart = new ProcessStartInfo(sRuntime, "\"" + Path.Combine(Application.StartupPath, "RaldeRio.exe") + "\"") { UseShellExecute = false };
+            try
+            {
+                // A client whose main window opens connects to status monitoring.
+                Stopwatch swStart = Stopwatch.StartNew();
+                aClients.Add(Process.Start(cStart));
+                Assert.True(cMonitoring.AcceptTcpClientAsync().Wait(60000));
+                // A second client that opened its window would connect as late as the first did.
+                aClients.Add(Process.Start(cStart));
+                Assert.False(cMonitoring.AcceptTcpClientAsync().Wait((int)swStart.ElapsedMilliseconds + 10000));
+                Assert.False(aClients[1].HasExited);
+            }
+            finally
+            {
+                foreach (Process cClient in aClients) cClient.Kill();
+                cMonitoring.Stop();
+                TestSupport.DeleteStartupFiles("ServiceOptions.xml", "NetworkConnectionProperties.xml");
+            }
+        }
+    }
+}
