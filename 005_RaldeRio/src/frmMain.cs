@@ -182,6 +182,8 @@ namespace RaldeRio
 
         public DataCenterStatus CheckDatabaseStatus()
         {
+            // A connection that failed blocks its pool for a while: the check starts afresh.
+            System.Data.SqlClient.SqlConnection.ClearAllPools();
             DataCenterStatus enStatus = cDataCenterManagement.CheckDataCenterStatus(DatabaseSettings());
             lblDatabaseStatus.Text = Resource("message_database_status") + Resource("message_database_status_" + enStatus.ToString());
             return enStatus;
