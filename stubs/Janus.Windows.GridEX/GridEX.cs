@@ -38,8 +38,17 @@ namespace Janus.Windows.GridEX
             dgvView.ReadOnly = true;
             dgvView.AllowUserToAddRows = false;
             dgvView.RowHeadersVisible = false;
-            // A captured picture that is no image shows empty instead of failing the grid.
+            // A captured picture is shown from its bytes; no picture, or bytes that are no image,
+            // show empty.
             dgvView.DataError += (s, e) => e.ThrowException = false;
+            dgvView.CellFormatting += (s, e) =>
+            {
+                if (dgvView.Columns[e.ColumnIndex] is DataGridViewImageColumn)
+                {
+                    e.Value = ImageOf(e.Value as byte[]);
+                    e.FormattingApplied = true;
+                }
+            };
             txtFilter.Dock = DockStyle.Top;
             txtFilter.Visible = false;
             txtFilter.TextChanged += (s, e) => Rebuild();
@@ -108,6 +117,18 @@ namespace Janus.Windows.GridEX
                 if (dtTable == null) return new DataRow[0];
                 string sFilter = txtFilter.Text.Trim();
                 return dtTable.Rows.Cast<DataRow>().Where(r => sFilter.Length == 0 || VisibleColumns.Any(c => dtTable.Columns.Contains(c.DataMember) && !(r[c.DataMember] is byte[]) && Convert.ToString(r[c.DataMember]).IndexOf(sFilter, StringComparison.OrdinalIgnoreCase) >= 0)).ToArray();
+            }
+        }
+
+        private static Image ImageOf(byte[] byImage)
+        {
+            try
+            {
+                return byImage == null ? null : Image.FromStream(new MemoryStream(byImage));
+            }
+            catch (ArgumentException)
+            {
+                return null;
             }
         }
 
