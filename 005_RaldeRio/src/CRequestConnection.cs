@@ -263,6 +263,11 @@ namespace RaldeRio
                 //
                 lanProperty.Remove(cLanPropertyValue);
             }
+            // A failed connect hands over a socket that was never stored: it is closed here too.
+            if (cSocket != null)
+            {
+                cSocket.Close();
+            }
         }
         //
         private void ConnectingCompletedEvent(ushort usServerPortNumber, ushort usClientPortNumber, string sClientIP, CommunicationCurrentState enNewState, Socket cSocket)

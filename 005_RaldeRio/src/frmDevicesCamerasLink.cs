@@ -369,6 +369,10 @@ namespace RaldeRio
             // it because all its cells are null.
             this.grdDevicesCamerasLink.AllowUserToAddRows = true;
 
+            // Mono's DataGridView never raises RowValidated; RowLeave, which .NET raises with it
+            // whenever a row is left, enables Apply there too.
+            this.grdDevicesCamerasLink.RowLeave += new DataGridViewCellEventHandler(grdDevicesCamerasLink_RowValidated);
+
             Application.DoEvents();
         }
 
@@ -725,6 +729,12 @@ namespace RaldeRio
             ResourceManager rmText = new ResourceManager("RaldeRio.Properties.RaldeRio", System.Reflection.Assembly.GetExecutingAssembly());
             rmText.IgnoreCase = false;
 
+            // Selection, written by Select all and Deselect all
+            DataGridViewCheckBoxColumn colSelection = new DataGridViewCheckBoxColumn();
+            colSelection.Name = "Selection";
+            colSelection.HeaderText = "";
+            colSelection.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
+
             // DeviceName
             DataGridViewTextBoxColumn colDeviceName = new DataGridViewTextBoxColumn();
             colDeviceName.Name = "DeviceName";
@@ -741,6 +751,7 @@ namespace RaldeRio
             colDeviceType.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             colDeviceType.ReadOnly = true;
             
+            this.grdDeviceList.Columns.Add(colSelection);
             this.grdDeviceList.Columns.Add(colDeviceName);
             this.grdDeviceList.Columns.Add(colDeviceType);
         }
@@ -1847,7 +1858,7 @@ namespace RaldeRio
 
             String sDeviceType = rmText.GetObject("cmbDeviceType_" + enDeviceType.ToString().Trim()).ToString();
 
-            object[] row = { sDeviceName.Trim(), sDeviceType };
+            object[] row = { false, sDeviceName.Trim(), sDeviceType };
             grdDeviceList.Rows.Add(row);
         }
 

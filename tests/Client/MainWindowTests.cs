@@ -90,5 +90,18 @@ namespace Tests.Client
                 TestSupport.DeleteStartupFiles("ServiceOptions.xml", "NetworkConnectionProperties.xml");
             }
         }
+
+        [Fact]
+        public void Monitoring_a_service_that_is_down_leaves_no_sockets_open()
+        {
+            int nOpenBefore = Directory.GetFileSystemEntries("/proc/self/fd").Length;
+            RaldeRio.CServiceMonitoring cMonitoring = new RaldeRio.CServiceMonitoring(TestSupport.FreePort());
+            cMonitoring.StartMonitoring();
+            System.Threading.Thread.Sleep(3000);
+            int nOpenWhileRetrying = Directory.GetFileSystemEntries("/proc/self/fd").Length;
+            cMonitoring.StopMonitoring();
+            // Each refused attempt is retried at once; its socket must be closed each time.
+            Assert.InRange(nOpenWhileRetrying - nOpenBefore, -50, 50);
+        }
     }
 }
