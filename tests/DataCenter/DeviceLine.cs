@@ -63,14 +63,15 @@ namespace Tests.DataCenter
         }
 
         /// <summary>Sends a device's packet and returns the reply that device gets, or null.</summary>
-        public CCalviTroPacket Send(ushort usDevice, CCalviTroPacket.CalviTroCommand enCommand, byte[] byData, bool bReplyExpected = true)
+        public CCalviTroPacket Send(ushort usDevice, CCalviTroPacket.CalviTroCommand enCommand, byte[] byData, bool bReplyExpected = true,
+            CCalviTroPacket.CalviTroResponse enResponse = CCalviTroPacket.CalviTroResponse.ACK)
         {
             lock (aToDevices) aToDevices.Clear();
             CCalviTroPacket cPacket = new CCalviTroPacket();
             cPacket.usTransmitterID = usDevice;
             cPacket.usReceiverID = 0xFFFF;
             cPacket.enCommandID = enCommand;
-            cPacket.enResponseID = CCalviTroPacket.CalviTroResponse.ACK;
+            cPacket.enResponseID = enResponse;
             cPacket.byData = byData;
             cPacket.CompositePacket();
             cServer.Inject(cPacket.byPacket.ReadAllToByte());

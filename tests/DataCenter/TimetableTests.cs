@@ -15,7 +15,7 @@ namespace Tests.DataCenter
     /// <summary>The synchronization timetable and the scheduled tasks, started behind the licence.</summary>
     public class TimetableTests
     {
-        private static CSynchronizationTimeTableProperties Item(string sName, ETargetType enTarget, string sTargets, DeviceType enDeviceType)
+        internal static CSynchronizationTimeTableProperties Item(string sName, ETargetType enTarget, string sTargets, DeviceType enDeviceType)
         {
             CSynchronizationTimeTableProperties cItem = new CSynchronizationTimeTableProperties();
             cItem.sSynchronizationName = sName;
@@ -26,7 +26,7 @@ namespace Tests.DataCenter
             return cItem;
         }
 
-        private static string WriteSynchronization(params CSynchronizationTimeTableProperties[] aItems)
+        internal static string WriteSynchronization(params CSynchronizationTimeTableProperties[] aItems)
         {
             object oMessage = null;
             CARRAYLIST aList = new CARRAYLIST();

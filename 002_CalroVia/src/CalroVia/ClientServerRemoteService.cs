@@ -64,6 +64,28 @@ namespace CalroVia
 		}
 
 		/// <summary>
+		/// Called by remote clients; the host's handlers of these events do the work, and a
+		/// request that no handler takes is dropped.
+		/// </summary>
+		public void RunSynchronizationItem(string sSynchronizationName, byte[] byData)
+		{
+			if (RunSynchronizationItemEvent != null)
+				RunSynchronizationItemEvent(sSynchronizationName, byData);
+		}
+
+		public void GetSynchronizationStatus(string sSynchronizationName)
+		{
+			if (GetSynchronizationStatusEvent != null)
+				GetSynchronizationStatusEvent(sSynchronizationName);
+		}
+
+		public void GetServiceStatus()
+		{
+			if (GetServiceStatusEvent != null)
+				GetServiceStatusEvent();
+		}
+
+		/// <summary>
 		/// The loop walks backwards so RemoveAt on a failing client does not skip the next entry.
 		/// </summary>
 		public void RaiseHostToClient(Object[] Message, EHostToClientDelegateType DelegateType)
