@@ -52,6 +52,18 @@ namespace Tests
             return fCondition();
         }
 
+        /// <summary>A control of a form by its name, wherever it sits in the form.</summary>
+        public static T Control<T>(Control cParent, string sName) where T : Control
+        {
+            return (T)cParent.Controls.Find(sName, true)[0];
+        }
+
+        /// <summary>Waits as WaitFor does, letting the forms of this thread handle their messages.</summary>
+        public static bool Pump(Func<bool> fCondition, int nMilliseconds = 10000)
+        {
+            return WaitFor(() => { Application.DoEvents(); return fCondition(); }, nMilliseconds);
+        }
+
         public static string ReadShared(string sFileName)
         {
             using (FileStream stream = new FileStream(sFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))

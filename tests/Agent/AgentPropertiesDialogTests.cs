@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using AgentService;
 using CalroVia;
 using Xunit;
+using static Tests.TestSupport;
 
 namespace Tests.Agent
 {
@@ -15,11 +16,6 @@ namespace Tests.Agent
         public void Dispose()
         {
             TestSupport.DeleteStartupFiles("AgentServiceProperties.xml", "AgentServiceLogMessage.log");
-        }
-
-        private static T Control<T>(Form form, string sName) where T : Control
-        {
-            return (T)form.Controls.Find(sName, true)[0];
         }
 
         private static CAgentServiceProperties ReadSettings()

@@ -7,6 +7,7 @@ using DeviceServer;
 using PADataCenterCommon;
 using RaldeRio;
 using Xunit;
+using static Tests.TestSupport;
 
 namespace Tests.Client
 {
@@ -35,19 +36,9 @@ namespace Tests.Client
             TestSupport.DeleteStartupFiles(sFiles);
         }
 
-        private static T Control<T>(Control cParent, string sName) where T : Control
-        {
-            return (T)cParent.Controls.Find(sName, true)[0];
-        }
-
         private static ToolStripItem MenuItem(Control cGrid, string sName)
         {
             return cGrid.ContextMenuStrip.Items[sName];
-        }
-
-        private static bool Pump(Func<bool> fCondition)
-        {
-            return TestSupport.WaitFor(() => { Application.DoEvents(); return fCondition(); });
         }
 
         /// <summary>Clicks the grid's Refresh until the list comes from the device server.</summary>

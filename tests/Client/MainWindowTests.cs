@@ -32,7 +32,7 @@ namespace Tests.Client
             };
             tmrClose.Start();
             mnuItem.PerformClick();
-            TestSupport.WaitFor(() => { Application.DoEvents(); return frmOpened != null; }, 15000);
+            TestSupport.Pump(() => frmOpened != null, 15000);
             tmrClose.Stop();
             return frmOpened;
         }

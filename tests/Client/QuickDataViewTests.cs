@@ -6,17 +6,13 @@ using Janus.Windows.GridEX;
 using RaldeRio;
 using Tests.Database;
 using Xunit;
+using static Tests.TestSupport;
 
 namespace Tests.Client
 {
     /// <summary>The quick data view over the product's database, its filters and its grid.</summary>
     public class QuickDataViewTests
     {
-        private static T Control<T>(Form frmForm, string sName) where T : Control
-        {
-            return (T)frmForm.Controls.Find(sName, true)[0];
-        }
-
         private static frmQuickDataView OpenView()
         {
             SqlStandIn.AttachFresh();
