@@ -381,24 +381,20 @@ namespace AgentService
                         oServiceController = oServiceControlleritem;
                         break;
                     }
-                    Application.DoEvents();
                 }
 
                 if (oServiceController != null)
                 {
                     this.ServiceMonitorComplete(oServiceController.Status);
-                    Application.DoEvents();
                 }
                 else
                 {
                     this.ServiceMonitorComplete(ServiceControllerStatus.StopPending);
-                    Application.DoEvents();
                 }
             }
             catch
             {
                 this.ServiceMonitorComplete(ServiceControllerStatus.StopPending);
-                Application.DoEvents();
             }
         }
 
@@ -413,7 +409,6 @@ namespace AgentService
             {
                 ServiceMonitorCompleteCallback oServiceMonitorCompleteCallback = new ServiceMonitorCompleteCallback(this.ServiceMonitorComplete);
                 this.BeginInvoke(oServiceMonitorCompleteCallback, new Object[] { ServiceControllerStatusValue });
-                Application.DoEvents();
             }
             else
             {
@@ -452,7 +447,6 @@ namespace AgentService
                         this.btnAgentServiceStop.Enabled = false;
                         break;
                 }
-                Application.DoEvents();
             }
         }
 
