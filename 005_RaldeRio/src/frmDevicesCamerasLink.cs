@@ -289,7 +289,6 @@ namespace RaldeRio
             this.grdDevicesCamerasLink.AllowUserToResizeColumns = true;
             this.grdDevicesCamerasLink.AllowUserToResizeRows = true;
             this.grdDevicesCamerasLink.AutoGenerateColumns = false;
-            this.grdDevicesCamerasLink.AutoSize = true;            
             this.grdDevicesCamerasLink.MultiSelect = false;
             this.grdDevicesCamerasLink.RowHeadersVisible = true;
             this.grdDevicesCamerasLink.RowHeadersWidth = 30;
@@ -715,7 +714,6 @@ namespace RaldeRio
             this.grdDeviceList.AllowUserToResizeColumns = true;
             this.grdDeviceList.AllowUserToResizeRows = true;
             this.grdDeviceList.AutoGenerateColumns = false;
-            this.grdDeviceList.AutoSize = true;
             this.grdDeviceList.MultiSelect = false;
             this.grdDeviceList.RowHeadersVisible = true;
             this.grdDeviceList.RowHeadersWidth = 30;
@@ -764,7 +762,6 @@ namespace RaldeRio
             this.grdCameraList.AllowUserToResizeColumns = true;
             this.grdCameraList.AllowUserToResizeRows = true;
             this.grdCameraList.AutoGenerateColumns = false;
-            this.grdCameraList.AutoSize = true;
             this.grdCameraList.MultiSelect = false;
             this.grdCameraList.RowHeadersVisible = true;
             this.grdCameraList.RowHeadersWidth = 30;

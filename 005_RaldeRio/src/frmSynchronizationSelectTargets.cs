@@ -169,7 +169,6 @@ namespace RaldeRio
             grdDeviceList.AllowUserToResizeColumns = true;
             grdDeviceList.AllowUserToResizeRows = true;
             grdDeviceList.AutoGenerateColumns = false;
-            grdDeviceList.AutoSize = true;
             grdDeviceList.MultiSelect = false;
             grdDeviceList.RowHeadersVisible = true;
             grdDeviceList.RowHeadersWidth = 30;

@@ -110,7 +110,7 @@ namespace Tests.DeviceClient
             cClient.Running = true;
             cClient.GetDeviceIDList();
             Assert.NotNull(WaitForPacket(1));
-            Assert.Null(aReceived.FirstOrDefault(c => c.usTransmitterID == 1021));
+            lock (aReceived) Assert.Null(aReceived.FirstOrDefault(c => c.usTransmitterID == 1021));
         }
 
         [Fact]
