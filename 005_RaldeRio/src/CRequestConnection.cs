@@ -49,11 +49,9 @@ namespace RaldeRio
         //
         public void NetworkConnectionRequest(ushort usPortNumber, string sIP)
         {
-            // Connect only queues a worker thread and returns; DoEvents lets the form pump
-            // messages while that thread starts, and completion arrives later through
-            // ChannelStateChanged.
+            // Connect only queues a worker thread and returns; completion arrives later through
+            // ChannelStateChanged. This runs on the monitoring thread, so it pumps no messages.
             Connect(usPortNumber, sIP);
-            Application.DoEvents();
         }
         private void CNetworkConnection_DataReceivedEvent(ushort usPortNumber, string sIP, byte[] byData)
         {
@@ -487,7 +485,6 @@ namespace RaldeRio
                                 skLan.BeginConnect(ipLocalEndPoint, new AsyncCallback(ConnectCallback), skLan);
                                 LocalNetworkResponse eResponse = LocalNetworkResponse.Ack;
                                 //
-                                Application.DoEvents();
 
                                 // Exiting the synchronization context before waiting lets other
                                 // threads run; a WaitAny result of WaitTimeout falls to the
@@ -562,7 +559,6 @@ namespace RaldeRio
                                 skLan.BeginDisconnect(true, new AsyncCallback(DisconnectCallback), skLan);
                                 LocalNetworkResponse eResponse = LocalNetworkResponse.Ack;
                                 //
-                                Application.DoEvents();
 
                                 switch (WaitHandle.WaitAny(_eventArray, nWaitForLANDisconnecting, true))
                                 {

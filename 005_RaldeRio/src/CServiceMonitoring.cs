@@ -93,17 +93,14 @@ namespace RaldeRio
         void cRequestConnection_DataReceivedEvent(ushort usPortNumber, string sIP, byte[] byData)
         {
             DataReceived(byData);
-            Application.DoEvents();
         }
 
 
         void cRequestConnection_ChannelStateChanged(ushort usPortNumber, string sIP, CommunicationCurrentState enNewState)
         {
-            Application.DoEvents();
             enCurrentState = enNewState;
 
             _syncEvents.CurrentStateChangedEvent.Set();
-            Application.DoEvents();
         }
 
 
@@ -125,10 +122,8 @@ namespace RaldeRio
                     default:
                         IPHostEntry ipHostInfo = Dns.GetHostEntry(Dns.GetHostName());
                         cRequestConnection.NetworkConnectionRequest(usServerPort, ipHostInfo.AddressList[0].ToString());
-                        Application.DoEvents();
                         break;
                 }
-                Application.DoEvents();
 
 
                 switch (WaitHandle.WaitAny(_eventArray, nWaitForConnecting, true))
@@ -137,7 +132,6 @@ namespace RaldeRio
                         blnExit = true;
                         IPHostEntry ipHostInfo2 = Dns.GetHostEntry(Dns.GetHostName());
                         cRequestConnection.Disconnect(usServerPort, ipHostInfo2.AddressList[0].ToString());
-                        Application.DoEvents();
                         break;
                     case 0:
                         break;
@@ -147,7 +141,6 @@ namespace RaldeRio
                         break;
                 }
 
-                Application.DoEvents();
             } while (!blnExit);
         }
 

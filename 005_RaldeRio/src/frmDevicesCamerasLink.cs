@@ -1696,7 +1696,6 @@ namespace RaldeRio
                 // synchronization context, so RunWorkerCompleted is not raised on the UI thread.
                 // DisplayStatusBarMessage covers this with InvokeRequired and BeginInvoke.
                 bgwUpdateDeviceListTreeView.RunWorkerAsync(_CDisplayStatusbarMessage);
-                Application.DoEvents();
             }
         }
         
@@ -1750,7 +1749,6 @@ namespace RaldeRio
                 {
                     DisplayStatusBarMessageCallback _DisplayStatusBarMessageCallback = new DisplayStatusBarMessageCallback(DisplayStatusBarMessage);
                     this.BeginInvoke(_DisplayStatusBarMessageCallback, new object[] { _CDisplayStatusbarMessage });
-                    Application.DoEvents();
                 }
                 else
                 {

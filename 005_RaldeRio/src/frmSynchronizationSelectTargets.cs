@@ -581,7 +581,6 @@ namespace RaldeRio
                 bgwUpdateDeviceListTreeView.RunWorkerAsync(
                     (object)_CDisplayStatusbarMessage
                 );
-                Application.DoEvents();
             }
         }
 
@@ -649,7 +648,6 @@ namespace RaldeRio
                         dscb,
                         new object[] { _CDisplayStatusbarMessage }
                     );
-                    Application.DoEvents();
                 }
                 else
                 {
