@@ -57,6 +57,7 @@ namespace RaldeRio
 
         private CQUEUE qDisplayStatusBarMessage;
         private AutoResetEvent eventDumpDisplayStatusBarMessage;
+        private RegisteredWaitHandle waitDumpDisplayStatusBarMessage;
 
         /// <summary>
         /// CDisplayStatusbarMessage is one unit of work for the status bar and the two list grids.
@@ -203,6 +204,7 @@ namespace RaldeRio
 
         private void frmDevicesCamerasLink_FormClosed(object sender, FormClosedEventArgs e)
         {
+            waitDumpDisplayStatusBarMessage.Unregister(null);
         }
         #endregion Events Procedures
 
@@ -1675,11 +1677,13 @@ namespace RaldeRio
             // With a 1 ms timeout and executeOnlyOnce set to false, the callback runs on every
             // timeout, so DumpDisplayStatusBarMessage polls the queue about once per millisecond.
             // The queue must exist before any packet or menu handler writes to it.
-            ThreadPool.RegisterWaitForSingleObject(eventDumpDisplayStatusBarMessage, DumpDisplayStatusBarMessage, null, 1, false);
+            waitDumpDisplayStatusBarMessage = ThreadPool.RegisterWaitForSingleObject(eventDumpDisplayStatusBarMessage, DumpDisplayStatusBarMessage, null, 1, false);
         }
         #endregion InitializeTreeView
 
         #region Thread - Process Display StatusBar Message
+        // The 1 ms callbacks can overlap: one at a time checks the worker and starts it.
+        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private void DumpDisplayStatusBarMessage(Object state, bool timedOut)
         {
             // RunWorkerAsync throws InvalidOperationException while the worker is busy. A waiting

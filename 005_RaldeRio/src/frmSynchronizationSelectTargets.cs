@@ -72,6 +72,7 @@ namespace RaldeRio
         private CARRAYLIST aDeviceProperty;
         private CQUEUE qDisplayStatusBarMessage;
         private AutoResetEvent eventDumpDisplayStatusBarMessage;
+        private RegisteredWaitHandle waitDumpDisplayStatusBarMessage;
         private BackgroundWorker bgwUpdateDeviceListTreeView;
         #endregion
         #endregion
@@ -130,6 +131,7 @@ namespace RaldeRio
 
         private void frmSynchronizationSelectTargets_FormClosed(object sender, FormClosedEventArgs e)
         {
+            waitDumpDisplayStatusBarMessage.Unregister(null);
         }
 
         private void UpdateLayoutResource()
@@ -560,8 +562,8 @@ namespace RaldeRio
             eventDumpDisplayStatusBarMessage = new AutoResetEvent(false);
 
             // Nothing here sets the event, so the callback runs on every 1 ms timeout. Because
-            // executeOnlyOnce is false, it keeps polling the queue for the life of the process.
-            ThreadPool.RegisterWaitForSingleObject(
+            // executeOnlyOnce is false, it keeps polling the queue until the form closes.
+            waitDumpDisplayStatusBarMessage = ThreadPool.RegisterWaitForSingleObject(
                 eventDumpDisplayStatusBarMessage,
                 DumpDisplayStatusBarMessage,
                 null,
@@ -570,6 +572,8 @@ namespace RaldeRio
             );
         }
 
+        // The 1 ms callbacks can overlap: one at a time checks the worker and starts it.
+        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private void DumpDisplayStatusBarMessage(object state, bool timedOut)
         {
             // At most one message is taken per tick, and only while the worker is idle, so

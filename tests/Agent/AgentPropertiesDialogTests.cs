@@ -74,7 +74,8 @@ namespace Tests.Agent
             Assert.Equal(15, written.nTimeInterval);
             Assert.True(File.Exists(written.sLogFileName));
             Assert.Equal(1, Control<ComboBox>(form, "cmbMessageLevel").SelectedIndex);
-            form.Dispose();
+            form.Show();
+            form.Close();
         }
     }
 }

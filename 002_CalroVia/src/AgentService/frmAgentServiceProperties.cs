@@ -22,6 +22,7 @@ namespace AgentService
         private CAgentServiceProperties _CAgentServiceProperties = null;
         private bool bFieldsChanged = false;
         private AutoResetEvent CheckServiceStatus = null;
+        private RegisteredWaitHandle waitCheckServiceStatus = null;
         #endregion
 
         #region Public property
@@ -56,9 +57,9 @@ namespace AgentService
 
             this.CheckServiceStatus = new AutoResetEvent(false);
             // The timeout is 100 ms and executeOnlyOnce is false, so CheckServiceStatusEvent runs
-            // on a thread-pool thread about every 100 ms. This file never sets the event, so every
-            // call arrives as a timeout.
-            ThreadPool.RegisterWaitForSingleObject(this.CheckServiceStatus, CheckServiceStatusEvent, null, 100, false);
+            // on a thread-pool thread about every 100 ms until the form closes. This file never sets
+            // the event, so every call arrives as a timeout.
+            this.waitCheckServiceStatus = ThreadPool.RegisterWaitForSingleObject(this.CheckServiceStatus, CheckServiceStatusEvent, null, 100, false);
 
             // The form is not showing until Load runs.
             bIsShowing = false;
@@ -76,6 +77,7 @@ namespace AgentService
 
         private void frmAgentServiceProperties_FormClosed(object sender, FormClosedEventArgs e)
         {
+            this.waitCheckServiceStatus.Unregister(null);
             bIsShowing = false;
         }
         #endregion
