@@ -43,12 +43,12 @@ namespace RaldeRio
 
             ToolStripMenuItem mnuDatabase = Menu("mnuDatabase", null);
             mnuDatabase.DropDownItems.Add(Menu("mnuDatabaseConnection", mnuDatabaseConnection_Click));
-            mnuDatabase.DropDownItems.Add(Menu("mnuDatabaseAttach", (s, e) => { cDataCenterManagement.AttachDatabase(DatabaseSettings()); CheckDatabaseStatus(); }));
-            mnuDatabase.DropDownItems.Add(Menu("mnuDatabaseDetach", (s, e) => { cDataCenterManagement.DetachDatabase(DatabaseSettings()); CheckDatabaseStatus(); }));
+            mnuDatabase.DropDownItems.Add(Menu("mnuDatabaseAttach", mnuDatabaseAttach_Click));
+            mnuDatabase.DropDownItems.Add(Menu("mnuDatabaseDetach", mnuDatabaseDetach_Click));
             mnuDatabase.DropDownItems.Add(Menu("mnuDatabaseBackup", mnuDatabaseBackup_Click));
-            mnuDatabase.DropDownItems.Add(Menu("mnuDatabaseStatus", (s, e) => CheckDatabaseStatus()));
+            mnuDatabase.DropDownItems.Add(Menu("mnuDatabaseStatus", mnuDatabaseStatus_Click));
             mnuDatabase.DropDownItems.Add(new ToolStripSeparator());
-            mnuDatabase.DropDownItems.Add(Menu("mnuExit", (s, e) => Close()));
+            mnuDatabase.DropDownItems.Add(Menu("mnuExit", mnuExit_Click));
             ToolStripMenuItem mnuView = Menu("mnuView", null);
             mnuView.DropDownItems.Add(Menu("mnuViewQuickDataView", mnuViewQuickDataView_Click));
             ToolStripMenuItem mnuDevices = Menu("mnuDevices", null);
@@ -193,6 +193,28 @@ namespace RaldeRio
         {
             new DatabaseManager.frmDatabaseConnection().ShowDialog(this);
             CheckDatabaseStatus();
+        }
+
+        private void mnuDatabaseAttach_Click(object sender, EventArgs e)
+        {
+            cDataCenterManagement.AttachDatabase(DatabaseSettings());
+            CheckDatabaseStatus();
+        }
+
+        private void mnuDatabaseDetach_Click(object sender, EventArgs e)
+        {
+            cDataCenterManagement.DetachDatabase(DatabaseSettings());
+            CheckDatabaseStatus();
+        }
+
+        private void mnuDatabaseStatus_Click(object sender, EventArgs e)
+        {
+            CheckDatabaseStatus();
+        }
+
+        private void mnuExit_Click(object sender, EventArgs e)
+        {
+            Close();
         }
 
         private void mnuDatabaseBackup_Click(object sender, EventArgs e)

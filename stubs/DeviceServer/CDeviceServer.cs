@@ -197,16 +197,8 @@ namespace DeviceServer
                     Reply(cClient, 1023, new byte[] { (byte)(cClient.usClientID % 0x100), (byte)(cClient.usClientID / 0x100) });
                     break;
                 default:
-                    if (cPacket.usTransmitterID < 1024)
-                    {
-                        // Any other server message comes back as it is: the client's loop test.
-                        Send(cClient, byPacket);
-                    }
-                    else
-                    {
-                        Report("packet to device " + cPacket.usReceiverID + " from client " + cClient.usClientID + ": " + BitConverter.ToString(byPacket));
-                        PacketToDevice(cPacket);
-                    }
+                    Report("packet to device " + cPacket.usReceiverID + " from client " + cClient.usClientID + ": " + BitConverter.ToString(byPacket));
+                    PacketToDevice(cPacket);
                     break;
             }
         }

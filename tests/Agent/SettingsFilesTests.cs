@@ -93,12 +93,23 @@ namespace Tests.Agent
         }
 
         [Fact]
-        public void A_damaged_file_reads_as_false_with_a_message()
+        public void A_damaged_file_reads_as_false_with_a_message_and_leaves_the_object_and_the_list()
         {
             File.WriteAllText(Path.Combine(sFolder, "AgentServiceProperties.xml"), "<AgentServiceProperties><nTimeInterval>");
             object oMessage = null;
             Assert.False(cServiceCommon.ReadAgentServicePropertiesFile(sFolder, new CAgentServiceProperties(), ref oMessage));
             Assert.NotEqual("", oMessage.ToString().Trim());
+
+            File.WriteAllText(Path.Combine(sFolder, "AgentServiceProperties.xml"), "<AgentServiceProperties><sLogFileName>new.log</sLogFileName><nTimeInterval>abc</nTimeInterval></AgentServiceProperties>");
+            CAgentServiceProperties cProperties = new CAgentServiceProperties();
+            cProperties.sLogFileName = "old.log";
+            Assert.False(cServiceCommon.ReadAgentServicePropertiesFile(sFolder, cProperties, ref oMessage));
+            Assert.Equal("old.log", cProperties.sLogFileName);
+            File.WriteAllText(Path.Combine(sFolder, "StaticIDProperties.xml"), "<StaticIDProperties><CStaticIDProperties /><CStaticIDProperties><usID>abc</usID></CStaticIDProperties></StaticIDProperties>");
+            CARRAYLIST aList = new CARRAYLIST();
+            aList.Add("kept");
+            Assert.False(cServiceCommon.ReadStaticIDPropertiesFile(sFolder, aList, ref oMessage));
+            Assert.Equal(1, aList.Count);
 
             oMessage = null;
             Assert.False(cServiceCommon.WriteAgentServicePropertiesFile(Path.Combine(sFolder, "missing"), new CAgentServiceProperties(), ref oMessage));

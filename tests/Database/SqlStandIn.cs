@@ -23,16 +23,11 @@ namespace Tests.Database
             {
                 nPort = TestSupport.FreePort();
                 new SqlServer.CTdsServer("127.0.0.1", 5432).Start(nPort);
-                WriteSettings(sPassword);
+                DataRow drSettings = DatabaseManager.frmDatabaseConnection.ReadDatabaseSettings(TestSupport.TempFolder());
+                drSettings["Server"] = "127.0.0.1," + nPort;
+                drSettings["Password"] = sPassword;
+                drSettings.Table.DataSet.WriteXml(Path.Combine(Application.StartupPath, "DatabaseConnection.xml"));
             }
-        }
-
-        public static void WriteSettings(string sLoginPassword)
-        {
-            DataRow drSettings = DatabaseManager.frmDatabaseConnection.ReadDatabaseSettings(TestSupport.TempFolder());
-            drSettings["Server"] = "127.0.0.1," + nPort;
-            drSettings["Password"] = sLoginPassword;
-            drSettings.Table.DataSet.WriteXml(Path.Combine(Application.StartupPath, "DatabaseConnection.xml"));
         }
 
         public static string MasterConnectionString()

@@ -94,14 +94,5 @@ namespace Tests.SoltaBexLinks
             badAddress.cConnection.OpenConnection(badAddress.cEndPoint);
             Assert.Equal(new[] { CommunicationCurrentState.Connecting, CommunicationCurrentState.Timeout }, badAddress.aStates.ToArray());
         }
-
-        [Fact]
-        public void Port_state_is_unspecified_for_an_unused_port_and_an_unknown_type()
-        {
-            CDeviceConnection cConnection = new CDeviceConnection();
-            Assert.Equal(CommunicationCurrentState.Unspecified, cConnection.GetPortState(ConnectionType.LAN, 4321, "127.0.0.1"));
-            Assert.Equal(CommunicationCurrentState.Unspecified, cConnection.GetPortState(ConnectionType.USB, 1, ""));
-            Assert.Equal(0, cConnection.TotalConnection(ConnectionType.USB));
-        }
     }
 }

@@ -127,8 +127,9 @@ namespace CalroVia
 			gStoreParkingCapturedImageToDatabase = 4305,
 
 			/// <summary>
-			/// The names the data center service uses: each is the member above of the same
-			/// meaning, so one value travels under both names.
+			/// The names the data center service uses: each but the last is the member above of the
+			/// same meaning, so one value travels under both names. READ_PARKING_TABLE_SETTINGS has
+			/// no such member and takes 4000, free below the parking requests at 4100.
 			/// </summary>
 			UPLOAD_INOUT_CONTROL_DATA = gStoreInOutControlDataToDatabase,
 			UPLOAD_INOUT_CONTROL_CAPTURED_IMAGE = gStoreInOutControlCapturedImageToDatabase,

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -87,32 +88,32 @@ namespace CalroVia
 
         #region " File kinds "
 
-        public bool WriteDeviceConnectionPropertiesFile(ref Object oMessage) { return WriteList(ref oMessage); }
-        public bool ReadDeviceConnectionPropertiesFile(ref Object oMessage) { return ReadList(ref oMessage); }
+        public bool WriteDeviceConnectionPropertiesFile(ref Object oMessage) { return Write(ref oMessage); }
+        public bool ReadDeviceConnectionPropertiesFile(ref Object oMessage) { return Read(ref oMessage); }
         public bool CheckDeviceConnectionPropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
 
-        public bool WriteStaticIDPropertiesFile(ref Object oMessage) { return WriteList(ref oMessage); }
-        public bool ReadStaticIDPropertiesFile(ref Object oMessage) { return ReadList(ref oMessage); }
+        public bool WriteStaticIDPropertiesFile(ref Object oMessage) { return Write(ref oMessage); }
+        public bool ReadStaticIDPropertiesFile(ref Object oMessage) { return Read(ref oMessage); }
         public bool CheckStaticIDPropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
 
-        public bool WriteServiceOptionsFile(ref Object oMessage) { return WriteSettings(ref oMessage); }
-        public bool ReadServiceOptionsFile(ref Object oMessage) { return ReadSettings(ref oMessage); }
+        public bool WriteServiceOptionsFile(ref Object oMessage) { return Write(ref oMessage); }
+        public bool ReadServiceOptionsFile(ref Object oMessage) { return Read(ref oMessage); }
         public bool CheckServiceOptionsFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
 
-        public bool WriteNetworkConnectionPropertyFile(ref Object oMessage) { return WriteSettings(ref oMessage); }
-        public bool ReadNetworkConnectionPropertyFile(ref Object oMessage) { return ReadSettings(ref oMessage); }
+        public bool WriteNetworkConnectionPropertyFile(ref Object oMessage) { return Write(ref oMessage); }
+        public bool ReadNetworkConnectionPropertyFile(ref Object oMessage) { return Read(ref oMessage); }
         public bool CheckNetworkConnectionPropertyFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
 
-        public bool WriteAgentServicePropertiesFile(ref Object oMessage) { return WriteSettings(ref oMessage); }
-        public bool ReadAgentServicePropertiesFile(ref Object oMessage) { return ReadSettings(ref oMessage); }
+        public bool WriteAgentServicePropertiesFile(ref Object oMessage) { return Write(ref oMessage); }
+        public bool ReadAgentServicePropertiesFile(ref Object oMessage) { return Read(ref oMessage); }
         public bool CheckAgentServicePropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
 
-        public bool WriteCamerasPropertiesFile(ref Object oMessage) { return WriteList(ref oMessage); }
-        public bool ReadCamerasPropertiesFile(ref Object oMessage) { return ReadList(ref oMessage); }
+        public bool WriteCamerasPropertiesFile(ref Object oMessage) { return Write(ref oMessage); }
+        public bool ReadCamerasPropertiesFile(ref Object oMessage) { return Read(ref oMessage); }
         public bool CheckCamerasPropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
 
-        public bool WriteFaceRecognitionConnectionPropertiesFile(ref Object oMessage) { return WriteList(ref oMessage); }
-        public bool ReadFaceRecognitionConnectionPropertiesFile(ref Object oMessage) { return ReadList(ref oMessage); }
+        public bool WriteFaceRecognitionConnectionPropertiesFile(ref Object oMessage) { return Write(ref oMessage); }
+        public bool ReadFaceRecognitionConnectionPropertiesFile(ref Object oMessage) { return Read(ref oMessage); }
         public bool CheckFaceRecognitionConnectionPropertiesFileExist(ref Object oMessage) { return FileExist(ref oMessage); }
 
         #endregion
@@ -154,54 +155,29 @@ namespace CalroVia
             return false;
         }
 
-        internal bool WriteSettings(ref Object oMessage)
-        {
-            return Save((xmlDocument, xmlRoot) => WriteFields(xmlDocument, xmlRoot, oSettings), ref oMessage);
-        }
-
-        internal bool ReadSettings(ref Object oMessage)
-        {
-            return Load(xmlRoot => ReadFields(xmlRoot, oSettings), ref oMessage);
-        }
-
-        internal bool WriteList(ref Object oMessage)
-        {
-            return Save((xmlDocument, xmlRoot) =>
-            {
-                for (int i = 0; i < aItems.Count; i++)
-                {
-                    XmlElement xmlItem = xmlDocument.CreateElement(tItemType.Name);
-                    xmlRoot.AppendChild(xmlItem);
-                    WriteFields(xmlDocument, xmlItem, aItems[i]);
-                }
-            }, ref oMessage);
-        }
-
         /// <summary>
-        /// The caller's list is emptied and then holds one new object per item of the file.
+        /// A list kind writes one element per item, a settings kind the fields of its object.
         /// </summary>
-        internal bool ReadList(ref Object oMessage)
-        {
-            return Load(xmlRoot =>
-            {
-                aItems.Clear();
-                foreach (XmlNode xmlItem in xmlRoot.SelectNodes(tItemType.Name))
-                {
-                    object oItem = Activator.CreateInstance(tItemType);
-                    ReadFields(xmlItem, oItem);
-                    aItems.Add(oItem);
-                }
-            }, ref oMessage);
-        }
-
-        private bool Save(Action<XmlDocument, XmlElement> fFill, ref Object oMessage)
+        internal bool Write(ref Object oMessage)
         {
             try
             {
                 XmlDocument xmlDocument = new XmlDocument();
                 XmlElement xmlRoot = xmlDocument.CreateElement(Path.GetFileNameWithoutExtension(sFileName));
                 xmlDocument.AppendChild(xmlRoot);
-                fFill(xmlDocument, xmlRoot);
+                if (tItemType == null)
+                {
+                    WriteFields(xmlDocument, xmlRoot, oSettings);
+                }
+                else
+                {
+                    for (int i = 0; i < aItems.Count; i++)
+                    {
+                        XmlElement xmlItem = xmlDocument.CreateElement(tItemType.Name);
+                        xmlRoot.AppendChild(xmlItem);
+                        WriteFields(xmlDocument, xmlItem, aItems[i]);
+                    }
+                }
                 xmlDocument.Save(sFileName);
                 return true;
             }
@@ -213,9 +189,11 @@ namespace CalroVia
         }
 
         /// <summary>
-        /// The file is parsed whole before the caller's object is touched.
+        /// Every value of the file is converted before the caller's object or list is touched, so
+        /// a file that fails to read leaves them as they were. A list is emptied and then holds one
+        /// new object per item of the file.
         /// </summary>
-        private bool Load(Action<XmlElement> fRead, ref Object oMessage)
+        internal bool Read(ref Object oMessage)
         {
             try
             {
@@ -225,7 +203,23 @@ namespace CalroVia
                 }
                 XmlDocument xmlDocument = new XmlDocument();
                 xmlDocument.Load(sFileName);
-                fRead(xmlDocument.DocumentElement);
+                if (tItemType == null)
+                {
+                    SetFields(oSettings, ReadFields(xmlDocument.DocumentElement, oSettings.GetType()));
+                    return true;
+                }
+                ArrayList aRead = new ArrayList();
+                foreach (XmlNode xmlItem in xmlDocument.DocumentElement.SelectNodes(tItemType.Name))
+                {
+                    object oItem = Activator.CreateInstance(tItemType);
+                    SetFields(oItem, ReadFields(xmlItem, tItemType));
+                    aRead.Add(oItem);
+                }
+                aItems.Clear();
+                for (int i = 0; i < aRead.Count; i++)
+                {
+                    aItems.Add(aRead[i]);
+                }
                 return true;
             }
             catch (Exception ex)
@@ -261,9 +255,13 @@ namespace CalroVia
             }
         }
 
-        private static void ReadFields(XmlNode xmlParent, object oObject)
+        /// <summary>
+        /// The values of the fields that the node holds, converted; fields it lacks keep theirs.
+        /// </summary>
+        private static Hashtable ReadFields(XmlNode xmlParent, Type tType)
         {
-            foreach (FieldInfo fieldInfo in oObject.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            Hashtable aValues = new Hashtable();
+            foreach (FieldInfo fieldInfo in tType.GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
                 XmlNode xmlField = xmlParent.SelectSingleNode(fieldInfo.Name);
                 if (xmlField == null)
@@ -273,12 +271,21 @@ namespace CalroVia
                 if (fieldInfo.FieldType.IsEnum)
                 {
                     object oNumber = Convert.ChangeType(xmlField.InnerText, Enum.GetUnderlyingType(fieldInfo.FieldType), CultureInfo.InvariantCulture);
-                    fieldInfo.SetValue(oObject, Enum.ToObject(fieldInfo.FieldType, oNumber));
+                    aValues[fieldInfo] = Enum.ToObject(fieldInfo.FieldType, oNumber);
                 }
                 else
                 {
-                    fieldInfo.SetValue(oObject, Convert.ChangeType(xmlField.InnerText, fieldInfo.FieldType, CultureInfo.InvariantCulture));
+                    aValues[fieldInfo] = Convert.ChangeType(xmlField.InnerText, fieldInfo.FieldType, CultureInfo.InvariantCulture);
                 }
+            }
+            return aValues;
+        }
+
+        private static void SetFields(object oObject, Hashtable aValues)
+        {
+            foreach (DictionaryEntry deValue in aValues)
+            {
+                ((FieldInfo)deValue.Key).SetValue(oObject, deValue.Value);
             }
         }
 

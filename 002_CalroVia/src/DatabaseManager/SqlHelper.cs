@@ -13,45 +13,45 @@ namespace DatabaseManager
         {
         }
 
-        public static int ExecuteNonQuery(string connectionString, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
+        public static int ExecuteNonQuery(string sConnectionString, CommandType enCommandType, string sCommandText, params SqlParameter[] parCommandParameters)
         {
-            using (SqlConnection connection = new SqlConnection(connectionString))
+            using (SqlConnection cConnection = new SqlConnection(sConnectionString))
             {
-                connection.Open();
-                return ExecuteNonQuery(connection, commandType, commandText, commandParameters);
+                cConnection.Open();
+                return ExecuteNonQuery(cConnection, enCommandType, sCommandText, parCommandParameters);
             }
         }
 
-        public static int ExecuteNonQuery(SqlConnection connection, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
+        public static int ExecuteNonQuery(SqlConnection cConnection, CommandType enCommandType, string sCommandText, params SqlParameter[] parCommandParameters)
         {
-            using (SqlCommand command = CreateCommand(connection, commandType, commandText, commandParameters))
+            using (SqlCommand cCommand = CreateCommand(cConnection, enCommandType, sCommandText, parCommandParameters))
             {
-                int nResult = command.ExecuteNonQuery();
-                command.Parameters.Clear();
+                int nResult = cCommand.ExecuteNonQuery();
+                cCommand.Parameters.Clear();
                 return nResult;
             }
         }
 
-        public static DataSet ExecuteDataset(SqlConnection connection, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
+        public static DataSet ExecuteDataset(SqlConnection cConnection, CommandType enCommandType, string sCommandText, params SqlParameter[] parCommandParameters)
         {
-            using (SqlCommand command = CreateCommand(connection, commandType, commandText, commandParameters))
+            using (SqlCommand cCommand = CreateCommand(cConnection, enCommandType, sCommandText, parCommandParameters))
             {
-                DataSet dataSet = new DataSet();
-                new SqlDataAdapter(command).Fill(dataSet);
-                command.Parameters.Clear();
-                return dataSet;
+                DataSet dsResult = new DataSet();
+                new SqlDataAdapter(cCommand).Fill(dsResult);
+                cCommand.Parameters.Clear();
+                return dsResult;
             }
         }
 
-        private static SqlCommand CreateCommand(SqlConnection connection, CommandType commandType, string commandText, SqlParameter[] commandParameters)
+        private static SqlCommand CreateCommand(SqlConnection cConnection, CommandType enCommandType, string sCommandText, SqlParameter[] parCommandParameters)
         {
-            SqlCommand command = new SqlCommand(commandText, connection);
-            command.CommandType = commandType;
-            if (commandParameters != null)
+            SqlCommand cCommand = new SqlCommand(sCommandText, cConnection);
+            cCommand.CommandType = enCommandType;
+            if (parCommandParameters != null)
             {
-                command.Parameters.AddRange(commandParameters);
+                cCommand.Parameters.AddRange(parCommandParameters);
             }
-            return command;
+            return cCommand;
         }
     }
 }

@@ -35,8 +35,14 @@ namespace DatabaseManager
             AddField("Password", txtPassword, 70, drSettings["Password"].ToString());
             txtPassword.UseSystemPasswordChar = true;
 
-            Button btnOK = new Button { Text = "OK", DialogResult = DialogResult.OK, Left = 150, Top = 100 };
-            Button btnCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Left = 235, Top = 100 };
+            Button btnOK = new Button();
+            btnOK.Text = "OK";
+            btnOK.DialogResult = DialogResult.OK;
+            btnOK.Location = new System.Drawing.Point(150, 100);
+            Button btnCancel = new Button();
+            btnCancel.Text = "Cancel";
+            btnCancel.DialogResult = DialogResult.Cancel;
+            btnCancel.Location = new System.Drawing.Point(235, 100);
             btnOK.Click += new EventHandler(btnOK_Click);
             this.Controls.Add(btnOK);
             this.Controls.Add(btnCancel);
@@ -46,7 +52,10 @@ namespace DatabaseManager
 
         private void AddField(string sLabel, TextBox txtField, int nTop, string sValue)
         {
-            this.Controls.Add(new Label { Text = sLabel, Left = 10, Top = nTop + 3, Width = 80 });
+            Label lblField = new Label();
+            lblField.Text = sLabel;
+            lblField.SetBounds(10, nTop + 3, 80, lblField.Height);
+            this.Controls.Add(lblField);
             txtField.SetBounds(95, nTop, 215, 20);
             txtField.Text = sValue;
             this.Controls.Add(txtField);

@@ -55,12 +55,12 @@ namespace PADataCenterCommon
 
         public bool ReadDevicesCamerasLinkPropertiesFile(string sPath, CARRAYLIST DevicesCamerasLinkProperties, ref Object oMessage)
         {
-            return CXMLManagement.ForList(sPath, sFile, DevicesCamerasLinkProperties, typeof(CDevicesCamerasLinkProperties)).ReadList(ref oMessage);
+            return CXMLManagement.ForList(sPath, sFile, DevicesCamerasLinkProperties, typeof(CDevicesCamerasLinkProperties)).Read(ref oMessage);
         }
 
         public bool WriteDevicesCamerasLinkPropertiesFile(string sPath, CARRAYLIST DevicesCamerasLinkProperties, ref Object oMessage)
         {
-            return CXMLManagement.ForList(sPath, sFile, DevicesCamerasLinkProperties, typeof(CDevicesCamerasLinkProperties)).WriteList(ref oMessage);
+            return CXMLManagement.ForList(sPath, sFile, DevicesCamerasLinkProperties, typeof(CDevicesCamerasLinkProperties)).Write(ref oMessage);
         }
     }
 }

@@ -51,12 +51,12 @@ namespace PADataCenterCommon
 
         public bool ReadScheduleTasksItemsPropertyFile(string sPath, CARRAYLIST ScheduleTasksItems, ref Object oMessage)
         {
-            return CXMLManagement.ForList(sPath, sFile, ScheduleTasksItems, typeof(CScheduleTasksItems)).ReadList(ref oMessage);
+            return CXMLManagement.ForList(sPath, sFile, ScheduleTasksItems, typeof(CScheduleTasksItems)).Read(ref oMessage);
         }
 
         public bool WriteScheduleTasksItemsPropertyFile(string sPath, CARRAYLIST ScheduleTasksItems, ref Object oMessage)
         {
-            return CXMLManagement.ForList(sPath, sFile, ScheduleTasksItems, typeof(CScheduleTasksItems)).WriteList(ref oMessage);
+            return CXMLManagement.ForList(sPath, sFile, ScheduleTasksItems, typeof(CScheduleTasksItems)).Write(ref oMessage);
         }
     }
 }

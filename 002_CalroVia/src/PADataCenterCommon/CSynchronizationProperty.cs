@@ -70,12 +70,12 @@ namespace PADataCenterCommon
 
         public bool ReadSynchronizationTimeTablePropertiesFile(string sPath, CARRAYLIST SynchronizationTimeTableProperties, ref Object oMessage)
         {
-            return CXMLManagement.ForList(sPath, sTimeTableFile, SynchronizationTimeTableProperties, typeof(CSynchronizationTimeTableProperties)).ReadList(ref oMessage);
+            return CXMLManagement.ForList(sPath, sTimeTableFile, SynchronizationTimeTableProperties, typeof(CSynchronizationTimeTableProperties)).Read(ref oMessage);
         }
 
         public bool WriteSynchronizationTimeTablePropertiesFile(string sPath, CARRAYLIST SynchronizationTimeTableProperties, ref Object oMessage)
         {
-            return CXMLManagement.ForList(sPath, sTimeTableFile, SynchronizationTimeTableProperties, typeof(CSynchronizationTimeTableProperties)).WriteList(ref oMessage);
+            return CXMLManagement.ForList(sPath, sTimeTableFile, SynchronizationTimeTableProperties, typeof(CSynchronizationTimeTableProperties)).Write(ref oMessage);
         }
 
         public bool CheckSynchronizationPropertiesFileExist(string sPath, ref Object oMessage)
@@ -85,12 +85,12 @@ namespace PADataCenterCommon
 
         public bool ReadSynchronizationPropertiesFile(string sPath, CSynchronizationProperties SynchronizationProperties, ref Object oMessage)
         {
-            return CXMLManagement.ForSettings(sPath, sOptionsFile, SynchronizationProperties).ReadSettings(ref oMessage);
+            return CXMLManagement.ForSettings(sPath, sOptionsFile, SynchronizationProperties).Read(ref oMessage);
         }
 
         public bool WriteSynchronizationPropertiesFile(string sPath, CSynchronizationProperties SynchronizationProperties, ref Object oMessage)
         {
-            return CXMLManagement.ForSettings(sPath, sOptionsFile, SynchronizationProperties).WriteSettings(ref oMessage);
+            return CXMLManagement.ForSettings(sPath, sOptionsFile, SynchronizationProperties).Write(ref oMessage);
         }
     }
 }

@@ -224,10 +224,6 @@ namespace PADeviceClient
         private static IPAddress ParseAddress(string sIP)
         {
             string[] sArray = sIP.Split('.');
-            if (sArray.Length != 4)
-            {
-                return Dns.GetHostAddresses(sIP)[0];
-            }
             return IPAddress.Parse(byte.Parse(sArray[0]) + "." + byte.Parse(sArray[1]) + "." + byte.Parse(sArray[2]) + "." + byte.Parse(sArray[3]));
         }
 

@@ -18,7 +18,7 @@ namespace EllaDex
         public string ProductSerialNumber;
 
         /// <summary>Milliseconds between two checks.</summary>
-        public int CheckInterval = 5000;
+        private const int nCheckInterval = 5000;
 
         private readonly AutoResetEvent _exitThreadEvent = new AutoResetEvent(false);
 
@@ -57,7 +57,7 @@ namespace EllaDex
                     LockIsConnected(this, EventArgs.Empty);
                 }
             }
-            while (!_exitThreadEvent.WaitOne(CheckInterval));
+            while (!_exitThreadEvent.WaitOne(nCheckInterval));
         }
     }
 }

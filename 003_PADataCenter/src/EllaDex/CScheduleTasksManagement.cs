@@ -172,9 +172,8 @@ namespace EllaDex
         /// A template (Template\NAME.etp beside the programs) holds lines "Table=", "Key=" (its key
         /// columns), "Columns=" and "Output=" (a file name beside the programs, {0} the time of the
         /// export). The rows whose ExportFlag lacks the task's bit are written as CSV, then marked.
-        /// Returns the number of rows written.
         /// </summary>
-        public int ExportData(CScheduleTasksItems cItem)
+        private void ExportData(CScheduleTasksItems cItem)
         {
             Dictionary<string, string> aTemplate = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             foreach (string sLine in File.ReadAllLines(Path.Combine(Path.Combine(Application.StartupPath, "Template"), cItem.sTemplateName + ".etp")))
@@ -197,7 +196,7 @@ namespace EllaDex
                     "SELECT " + aTemplate["Columns"] + " FROM " + aTemplate["Table"] + " WHERE (ExportFlag & @Mask) = 0", sparMask).Tables[0];
                 if (dtRows.Rows.Count == 0)
                 {
-                    return 0;
+                    return;
                 }
 
                 StringBuilder sbExport = new StringBuilder();
@@ -237,7 +236,6 @@ namespace EllaDex
                     SqlHelper.ExecuteNonQuery(cConnection, CommandType.Text, sMark, aParameters.ToArray());
                 }
             }
-            return dtRows.Rows.Count;
         }
     }
 }

@@ -301,21 +301,23 @@ namespace PADataCenter
 
             CServiceStatusMonitoring cMonitoring = new CServiceStatusMonitoring(new CSyncEvents());
             cMonitoring.usPortNumber = cServiceOptions.usServiceStatusMonitoringPort;
-            cMonitoring.AcceptNewConnectionEvent += delegate { cMonitoring.SendData(new byte[] { (byte)enServiceState }); };
+            cMonitoring.AcceptNewConnectionEvent += new CServiceStatusMonitoring.ServiceStatusMonitoringAcceptNewConnectionEventDelegate(SendServiceState);
             cServiceStatusMonitoring = cMonitoring;
-            thServiceStatusMonitoring = new Thread(delegate ()
-            {
-                try
-                {
-                    cMonitoring.Connect();
-                }
-                catch (Exception ex)
-                {
-                    new CSQLConsole().Write("", "StartServiceStatusMonitoring", ex.Message);
-                }
-            });
+            thServiceStatusMonitoring = new Thread(new ParameterizedThreadStart(ConnectServiceStatusMonitoring));
             thServiceStatusMonitoring.IsBackground = true;
-            thServiceStatusMonitoring.Start();
+            thServiceStatusMonitoring.Start(cMonitoring);
+        }
+
+        private void ConnectServiceStatusMonitoring(object oMonitoring)
+        {
+            try
+            {
+                ((CServiceStatusMonitoring)oMonitoring).Connect();
+            }
+            catch (Exception ex)
+            {
+                new CSQLConsole().Write("", "StartServiceStatusMonitoring", ex.Message);
+            }
         }
 
         public void StopServiceStatusMonitoring()
@@ -343,10 +345,16 @@ namespace PADataCenter
             }
             enServiceState = enNewState;
             ServiceStatusEvent(enNewState);
+            SendServiceState();
+        }
+
+        /// <summary>Sent on each change, and to each client as it connects.</summary>
+        private void SendServiceState()
+        {
             CServiceStatusMonitoring cMonitoring = cServiceStatusMonitoring;
             if (cMonitoring != null)
             {
-                cMonitoring.SendData(new byte[] { (byte)enNewState });
+                cMonitoring.SendData(new byte[] { (byte)enServiceState });
             }
         }
 
@@ -396,9 +404,14 @@ namespace PADataCenter
                 for (int i = 0; i < aDevices.Count; i++)
                 {
                     SDeviceProperty sDeviceProperty = (SDeviceProperty)aDevices[i];
+                    bool bListed = false;
+                    for (int j = 0; j < sListed.Length; j++)
+                    {
+                        bListed |= sListed[j].Trim() == sDeviceProperty.sDeviceName.Trim();
+                    }
                     if (enTargetType == ETargetType.All
                         || (enTargetType == ETargetType.DeviceType && sDeviceProperty.enDeviceType == enDeviceType)
-                        || (enTargetType == ETargetType.DeviceName && Array.Exists(sListed, s => s.Trim() == sDeviceProperty.sDeviceName.Trim())))
+                        || (enTargetType == ETargetType.DeviceName && bListed))
                     {
                         aTargets.Add(sDeviceProperty.usDeviceID);
                     }
