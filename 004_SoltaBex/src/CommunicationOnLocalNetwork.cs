@@ -227,6 +227,7 @@ namespace SoltaBex
 			StateObject cState = new StateObject ();
 			cState.WorkSocket = cSocket;
 			cState.usPortNumber = usPortNumber;
+			cState.sIP = (((IPEndPoint) (Object) (cSocket.RemoteEndPoint)).Address.ToString ()).Trim ();
 			cSocket.BeginReceive (cState.byBuffer, 0, StateObject.BufferSize, SocketFlags.None, new AsyncCallback (ReadCallback), cState);
 			this.cSocket [usPortNumber] = cSocket;
 			System.Windows.Forms.Application.DoEvents ();
@@ -259,8 +260,9 @@ namespace SoltaBex
 			{
 				StateObject cState = (StateObject) _IAsyncResult.AsyncState;
 				// The reported port is the port number of the link, the index of the arrays that
-				// states and sends use, in server mode as well as in client mode.
-				String sRemoteIP = (((IPEndPoint) (Object) (cState.WorkSocket.RemoteEndPoint)).Address.ToString ()).Trim ();
+				// states and sends use, in server mode as well as in client mode. The peer's address
+				// is kept from the connect: Mono's RemoteEndPoint throws once the link is down.
+				String sRemoteIP = cState.sIP;
 				UInt16 usRemotePort = cState.usPortNumber;
 				Boolean bIsClient = false;
 				SocketError cError = SocketError.AccessDenied;
@@ -271,8 +273,9 @@ namespace SoltaBex
 				switch ( cError )
 				{
 					case SocketError.Success:
-						// Zero bytes with Success means the peer closed gracefully; no further
-						// receive is started, and the port is not disconnected here.
+						// Zero bytes with Success means the peer closed gracefully: no further
+						// receive is started, and the port is disconnected as on an error, unless
+						// this side's own Disconnect is under way.
 						if ( nBytesReceived > 0 )
 						{
 							Byte [] byData = new Byte [nBytesReceived];
@@ -285,6 +288,10 @@ namespace SoltaBex
 							{
 								cState.WorkSocket.BeginReceive (cState.byBuffer, 0, StateObject.BufferSize, SocketFlags.None, new AsyncCallback (ReadCallback), cState);
 							}
+						}
+						else if ( this.enCurrentState [usRemotePort] != CommunicationCurrentState.Disconnecting )
+						{
+							this.Disconnect (usRemotePort, sRemoteIP, bIsClient);
 						}
 						break;
 
@@ -304,11 +311,6 @@ namespace SoltaBex
 			}
 			catch ( NullReferenceException )
 			{
-			}
-			catch ( SocketException )
-			{
-				// Mono's RemoteEndPoint throws once this side has shut the socket down, where
-				// .NET still gives the endpoint; the link is being closed already.
 			}
 		}
 
@@ -415,6 +417,10 @@ namespace SoltaBex
 				}
 				catch ( NullReferenceException )
 				{
+				}
+				catch ( SocketException )
+				{
+					// A link whose peer has left: the receive reports it and disconnects.
 				}
 			}
 
@@ -741,6 +747,7 @@ namespace SoltaBex
 			public Byte [] byBuffer = new Byte [BufferSize];
 			public Socket WorkSocket;
 			public UInt16 usPortNumber;
+			public String sIP;
 		}
 
 		#endregion

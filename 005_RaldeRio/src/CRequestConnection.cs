@@ -691,6 +691,13 @@ namespace RaldeRio
                     //
                     _eventNack.Set();
                 }
+                catch (ObjectDisposedException)
+                {
+                    // The receive that ended on the shutdown has closed the socket already.
+                    DisconnectingCompleted(newSocket);
+                    //
+                    _eventAck.Set();
+                }
             }
         }
     }

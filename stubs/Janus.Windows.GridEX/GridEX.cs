@@ -271,6 +271,8 @@ namespace Janus.Windows.GridEX
             {
                 lstFields.Items.Add(cColumn.Caption, cColumn.Visible);
             }
+            // Mono draws the last item added without its check mark until the list is drawn again.
+            lstFields.Invalidate();
             bFilling = false;
         }
     }

@@ -92,6 +92,38 @@ namespace Tests.Client
         }
 
         [Fact]
+        public void Closing_the_main_window_while_monitoring_is_connected_closes_the_link_and_ends_cleanly()
+        {
+            // With the database attached, the main window's status check answers at once.
+            Tests.Database.SqlStandIn.AttachFresh();
+            ushort usMonitoringPort = TestSupport.FreePort();
+            ServiceHost.WriteSettings(usMonitoringPort, TestSupport.FreePort());
+            TcpListener cMonitoring = new TcpListener(ServiceHost.MonitoringAddress(), usMonitoringPort);
+            cMonitoring.Start();
+            try
+            {
+                // A disconnect that fails on the thread pool ends the whole process, in some rounds.
+                for (int i = 0; i < 10; i++)
+                {
+                    RaldeRio.frmMain frmMain = new RaldeRio.frmMain();
+                    frmMain.Show();
+                    System.Threading.Tasks.Task<TcpClient> tAccept = cMonitoring.AcceptTcpClientAsync();
+                    Assert.True(TestSupport.Pump(() => tAccept.IsCompleted, 30000));
+                    frmMain.Close();
+                    tAccept.Result.ReceiveTimeout = 5000;
+                    Assert.Equal(0, tAccept.Result.GetStream().Read(new byte[1], 0, 1));
+                    System.Threading.Thread.Sleep(500);
+                    tAccept.Result.Close();
+                }
+            }
+            finally
+            {
+                cMonitoring.Stop();
+                TestSupport.DeleteStartupFiles("ServiceOptions.xml", "NetworkConnectionProperties.xml");
+            }
+        }
+
+        [Fact]
         public void Monitoring_a_service_that_is_down_leaves_no_sockets_open()
         {
             int nOpenBefore = Directory.GetFileSystemEntries("/proc/self/fd").Length;

@@ -79,6 +79,36 @@ namespace Tests.SoltaBexLinks
             Assert.True(TestSupport.WaitFor(() => server.cConnection.TotalConnection() == 0));
         }
 
+        private static Link ServerLeftByItsPeer(int nBytesSentFirst)
+        {
+            ushort usPort = TestSupport.FreePort();
+            Link server = new Link(usPort, false);
+            Thread serverOpen = new Thread(() => server.cConnection.OpenConnection(server.cEndPoint));
+            serverOpen.Start();
+            Thread.Sleep(300);
+            TcpClient peer = new TcpClient("127.0.0.1", usPort);
+            serverOpen.Join();
+            if (nBytesSentFirst > 0)
+            {
+                server.Send(new string('x', nBytesSentFirst));
+            }
+            peer.Close();
+            return server;
+        }
+
+        [Fact]
+        public void A_link_whose_peer_left_is_reported_disconnected_and_a_send_under_way_does_no_harm()
+        {
+            Link server = ServerLeftByItsPeer(0);
+            Assert.True(TestSupport.WaitFor(() => server.cConnection.GetPortState(ConnectionType.LAN, server.cEndPoint.usPortNumber, "127.0.0.1") == CommunicationCurrentState.Disconnected));
+            Assert.Equal(0, server.cConnection.TotalConnection());
+
+            // The peer leaves with a send to it still under way, which then fails on the thread
+            // pool; an exception there would end the whole process.
+            server = ServerLeftByItsPeer(8 << 20);
+            Assert.True(TestSupport.WaitFor(() => server.cConnection.TotalConnection() == 0));
+        }
+
         [Fact]
         public void A_client_with_no_server_fails_and_one_with_a_bad_address_times_out()
         {
