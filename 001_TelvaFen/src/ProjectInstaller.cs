@@ -84,19 +84,20 @@ namespace TelvaFen
                 Application.DoEvents();
                 serviceController.Start();
                 Application.DoEvents();
-                // With no timeout, this waits until Running is reached, so a service that never
-                // starts keeps the installation from returning.
-                serviceController.WaitForStatus(ServiceControllerStatus.Running);
+                // A service that does not reach Running within 30 seconds, such as one that ends at
+                // once on a configuration error, ends the wait with a TimeoutException.
+                serviceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                 Application.DoEvents();
             }
-            catch (InvalidOperationException )
+            catch (Exception ex) when (ex is InvalidOperationException || ex is System.ServiceProcess.TimeoutException)
             {
                 Application.DoEvents();
-                // Only InvalidOperationException is caught, so a failed start is reported and the
-                // installation still completes; other exception types propagate.
+                // A failed start or the wait's timeout is reported and the installation still
+                // completes; other exception types propagate.
                 System.Windows.Forms.MessageBox.Show("Error, 'Northwind Data Center Service Agent' can not start automatically. Please start the Service manually.", "Starting Northwind Data Center Service Agent", System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Application.DoEvents();
             }
+            serviceController.Dispose();
             return;
         }
 
@@ -122,18 +123,18 @@ namespace TelvaFen
                     Application.DoEvents();    
                     serviceController.Stop();
                     Application.DoEvents();
-                    // This also waits without a timeout, so uninstall blocks until the service
-                    // reports Stopped.
-                    serviceController.WaitForStatus( ServiceControllerStatus.Stopped);
+                    // This also waits at most 30 seconds for the service to report Stopped.
+                    serviceController.WaitForStatus( ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
                     Application.DoEvents();
                 }
-                catch (InvalidOperationException)
+                catch (Exception ex) when (ex is InvalidOperationException || ex is System.ServiceProcess.TimeoutException)
                 {
                     Application.DoEvents();
                     System.Windows.Forms.MessageBox.Show("Error, 'Northwind Data Center Service Agent' can not stop automatically. Please stop the Service manually.", "Stopping Northwind Data Center Service Agent", System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Error);
                     Application.DoEvents();
                 }
             }
+            serviceController.Dispose();
             return;
         }
     }
