@@ -91,6 +91,23 @@ namespace Tests
             return oObject;
         }
 
+        /// <summary>An IP camera on 127.0.0.1 that answers one request with the picture; the URL it serves it at.</summary>
+        public static string Camera(byte[] byPicture, out System.Net.HttpListener cCamera)
+        {
+            string sURL = "http://127.0.0.1:" + FreePort() + "/";
+            System.Net.HttpListener cListener = new System.Net.HttpListener();
+            cListener.Prefixes.Add(sURL);
+            cListener.Start();
+            new Thread(() =>
+            {
+                System.Net.HttpListenerContext cContext = cListener.GetContext();
+                cContext.Response.OutputStream.Write(byPicture, 0, byPicture.Length);
+                cContext.Response.Close();
+            }) { IsBackground = true }.Start();
+            cCamera = cListener;
+            return sURL + "snapshot.jpg";
+        }
+
         public static void AssertSameFields(object oExpected, object oActual)
         {
             Assert.Equal(oExpected.GetType(), oActual.GetType());

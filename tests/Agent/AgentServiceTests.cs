@@ -75,11 +75,12 @@ namespace Tests.Agent
         [Fact]
         public void A_log_above_the_size_limit_keeps_its_second_half_from_an_entry_start()
         {
+            // Each entry's detail ends with a blank line, and the second half starts on one.
             StringBuilder sbLog = new StringBuilder();
             int nEntry = 0;
-            while (sbLog.Length <= 2100000)
+            while (sbLog.Length <= 2100000 || nEntry % 2 == 1)
             {
-                sbLog.Append("((INFORMATION)) entry " + nEntry++ + "\n  detail line\n");
+                sbLog.Append("((INFORMATION)) entry " + nEntry++ + "\n  detail line\n\n");
             }
             File.WriteAllText(sLogFile, sbLog.ToString());
 
@@ -88,7 +89,7 @@ namespace Tests.Agent
 
             string[] sLines = File.ReadAllLines(sLogFile);
             Assert.True(new FileInfo(sLogFile).Length < 1100000);
-            Assert.StartsWith("((INFORMATION)) entry " + ((nEntry + 1) / 2) + "\n", sLines[0] + "\n");
+            Assert.StartsWith("((INFORMATION)) entry " + (nEntry / 2) + "\n", sLines[0] + "\n");
             Assert.Equal("  detail line", sLines[sLines.Length - 2]);
             Assert.Contains("Time interval value has been changed to 15 second.", sLines[sLines.Length - 1]);
         }

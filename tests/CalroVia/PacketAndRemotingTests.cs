@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Net;
 using CalroVia;
 using SoltaBex;
 using Xunit;
@@ -87,6 +88,36 @@ namespace Tests.CalroViaParts
             cService.RaiseHostToClient(new object[] { 2 }, EHostToClientDelegateType.RefreshDataCenterServiceStatus);
             cService.RaiseHostToClient(new object[] { 2 }, EHostToClientDelegateType.RefreshDataCenterServiceStatus);
             Assert.Equal(1, nCalls);
+        }
+
+        [Fact]
+        public void A_camera_URL_keeps_the_case_of_the_values_put_in_its_placeholders()
+        {
+            CCamerasProperties cCamera = new CCamerasProperties();
+            cCamera.sURL = "http://<IP>:<Port>/snapshot.cgi?user=<UserName>&pwd=<Password>";
+            cCamera.sIP = "127.0.0.1";
+            cCamera.sUserName = "Admin";
+            cCamera.sPassword = "Se7Ret";
+            string sURL = "";
+            Assert.True(new CIPBasedCameraSupport(cCamera).GetURL(ref sURL));
+            Assert.Equal("http://127.0.0.1:80/snapshot.cgi?user=Admin&pwd=Se7Ret", sURL);
+        }
+
+        [Fact]
+        public void A_camera_picture_that_its_handler_fails_on_is_reported_as_an_exception()
+        {
+            HttpListener cCamera;
+            CCamerasProperties cProperties = new CCamerasProperties();
+            cProperties.sURL = TestSupport.Camera(new byte[1000], out cCamera);
+            CIPBasedCameraSupport cSupport = new CIPBasedCameraSupport(cProperties);
+            List<EIPBasedCameraExceptionType> aErrors = new List<EIPBasedCameraExceptionType>();
+            cSupport.IPBasedCameraDataReceivedEvent += (sName, streamData) => { throw new System.IO.IOException("The picture cannot be stored."); };
+            cSupport.IPBasedCameraExceptionEvent += (sName, enException, sMessage) => { lock (aErrors) aErrors.Add(enException); };
+            cSupport.Snapshot();
+            // Unhandled on the thread pool, the handler's exception would end the whole process.
+            Assert.True(TestSupport.WaitFor(() => { lock (aErrors) return aErrors.Count > 0; }));
+            Assert.Equal(EIPBasedCameraExceptionType.ReadCallBackFailed, aErrors[0]);
+            cCamera.Stop();
         }
     }
 }

@@ -143,7 +143,7 @@ namespace AgentService
                             {
                                 // Lines that are still a continuation of a cut entry are dropped
                                 // until a full entry header is reached.
-                                if (sMultipleLines[cntDelete].Substring(0, 2).Equals("(("))
+                                if (sMultipleLines[cntDelete].StartsWith("(("))
                                 {
                                     bLetLogging = true;
 
@@ -202,7 +202,9 @@ namespace AgentService
                             sProcessArgument = "Send \"" + sRecipient.Trim().Replace("\"", "") + "\" ";
                             sProcessArgument += "\"" + sSentMessage.Replace("\"", "'") + "\"";
 
-                            System.Diagnostics.Process.Start("net.exe", sProcessArgument);
+                            using (System.Diagnostics.Process.Start("net.exe", sProcessArgument))
+                            {
+                            }
                             Application.DoEvents();
                         }
                     }
@@ -212,6 +214,7 @@ namespace AgentService
             {
                 LogError(ex.ToString());
             }
+            sc.Dispose();
         }
 
         /// <summary>

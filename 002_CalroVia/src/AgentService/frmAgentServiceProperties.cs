@@ -463,15 +463,16 @@ namespace AgentService
             {
                 Application.DoEvents();
 
-                // WaitForStatus has no timeout, so the UI thread blocks until the service reports
-                // Running. Only InvalidOperationException is caught and shown as a message.
+                // WaitForStatus waits at most 30 seconds for the service to report Running, so a
+                // service that stops again during its start does not hang the UI thread. A failed
+                // start or the timeout is shown as a message.
                 oServiceController.Start();
                 Application.DoEvents();
 
-                oServiceController.WaitForStatus(ServiceControllerStatus.Running);
+                oServiceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                 Application.DoEvents();
             }
-            catch (InvalidOperationException)
+            catch (Exception ex) when (ex is InvalidOperationException || ex is System.ServiceProcess.TimeoutException)
             {
                 MessageBox.Show(oResourceManager.GetObject("message_could_not_start_service").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Application.DoEvents();
@@ -496,11 +497,11 @@ namespace AgentService
                     oServiceController.Stop();
                     Application.DoEvents();
 
-                    // This blocks without a timeout until the service reports Stopped.
-                    oServiceController.WaitForStatus(ServiceControllerStatus.Stopped);
+                    // This blocks at most 30 seconds until the service reports Stopped.
+                    oServiceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
                     Application.DoEvents();
                 }
-                catch (InvalidOperationException)
+                catch (Exception ex) when (ex is InvalidOperationException || ex is System.ServiceProcess.TimeoutException)
                 {
                     MessageBox.Show(oResourceManager.GetObject("message_could_not_stop_service").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     Application.DoEvents();

@@ -267,20 +267,19 @@ public class CIPBasedCameraSupport {
     bool bOK = true;
     try {
       url = cCamerasProperties.sURL;
-      // Every step lowercases the whole URL before replacing, so placeholders match in any case
-      // ("<IP>" and "<ip>" both work). It also means a value inserted by an earlier step is
-      // lowercased by every later step, so only the quality value keeps its original case.
+      // The template is lowercased once before the first step, so placeholders match in any case
+      // ("<IP>" and "<ip>" both work); the values inserted keep their case.
       url = url.ToLower().Replace("<servername>", cCamerasProperties.sServerName);
-      url = url.ToLower().Replace("<ip>", cCamerasProperties.sIP);
+      url = url.Replace("<ip>", cCamerasProperties.sIP);
       // The port is a number, so it is formatted as plain digits; Trim only guards against stray
       // spaces in the formatted text.
-      url = url.ToLower().Replace("<port>", cCamerasProperties.usPortNumber.ToString().Trim());
-      url = url.ToLower().Replace("<domain>", cCamerasProperties.sDomain);
-      url = url.ToLower().Replace("<username>", cCamerasProperties.sUserName);
-      url = url.ToLower().Replace("<password>", cCamerasProperties.sPassword);
-      url = url.ToLower().Replace("<channel>", cCamerasProperties.sChannel);
-      url = url.ToLower().Replace("<resolution>", cCamerasProperties.sResolution);
-      url = url.ToLower().Replace("<quality>", cCamerasProperties.sQuality);
+      url = url.Replace("<port>", cCamerasProperties.usPortNumber.ToString().Trim());
+      url = url.Replace("<domain>", cCamerasProperties.sDomain);
+      url = url.Replace("<username>", cCamerasProperties.sUserName);
+      url = url.Replace("<password>", cCamerasProperties.sPassword);
+      url = url.Replace("<channel>", cCamerasProperties.sChannel);
+      url = url.Replace("<resolution>", cCamerasProperties.sResolution);
+      url = url.Replace("<quality>", cCamerasProperties.sQuality);
     } catch {
       bOK = false;
     }
@@ -379,8 +378,9 @@ public class CIPBasedCameraSupport {
   
   private void ReadCallBack(IAsyncResult asyncResult) {
     // Same exit check as in ResponseCallback, so a read that completes after an abort is dropped
-    // silently.
+    // silently, with its response closed.
     if (bExiting) {
+      ((RequestState) asyncResult.AsyncState).response.Close();
       return;
     }
     
@@ -406,7 +406,10 @@ public class CIPBasedCameraSupport {
         // synchronously on the I/O thread.
         rs.response.Close();
       }
-    } catch (WebException e) {
+    } catch (Exception e) {
+      // A reset connection fails EndRead with an IOException; that, or a subscriber's exception,
+      // is reported here instead of ending the process on the thread-pool thread.
+      ((RequestState) asyncResult.AsyncState).response.Close();
       dlgIPBasedCameraException.Invoke(cCamerasProperties.sCameraName, EIPBasedCameraExceptionType.ReadCallBackFailed, e.Message);
     }
   }

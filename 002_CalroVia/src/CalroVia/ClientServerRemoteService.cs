@@ -87,7 +87,10 @@ namespace CalroVia
 
 		/// <summary>
 		/// The loop walks backwards so RemoveAt on a failing client does not skip the next entry.
+		/// Raising and registering take turns, so a client's registration never changes the list
+		/// under the walk.
 		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 		public void RaiseHostToClient(Object[] Message, EHostToClientDelegateType DelegateType)
 		{
 			for (int i = _list.Count - 1; i >= 0; i--) 
@@ -151,6 +154,7 @@ namespace CalroVia
 		/// <summary>
 		/// Only one delegate per type is kept. Registering again replaces the earlier one.
 		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 		public void RegisterHostToClient(CommunicationsInfoDelegate htc, EHostToClientDelegateType delegatetype)
 		{
 			// remove any previous delegate with same type from list
