@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Sockets;
 using System.Threading;
 using CalroVia;
 using EllaDex;
@@ -89,6 +90,31 @@ namespace Tests.DataCenter
             cService.Command((int)CustomServiceCommand.CalculateConnectionString);
             Assert.Contains("Initial Catalog=master", (string)ServiceHost.Field(cService.Part<PADataCenter.CDeviceServiceConnection>("cDeviceServiceConnection"), "sConnectionString"));
             Assert.Contains("Initial Catalog=dbDataCenter", (string)ServiceHost.Field(oSchedule, "sConnectionString"));
+        }
+
+        [Fact]
+        public void Status_monitoring_stopped_while_it_sends_the_state_ends_cleanly()
+        {
+            // A send that completes on the thread pool after the stop closed the channel ended the
+            // whole process, in some rounds.
+            for (int i = 0; i < 20; i++)
+            {
+                PADataCenter.CServiceStatusMonitoring cMonitoring = new PADataCenter.CServiceStatusMonitoring(new CSyncEvents());
+                cMonitoring.usPortNumber = usMonitoringPort;
+                Thread thMonitoring = new Thread(cMonitoring.Connect);
+                thMonitoring.Start();
+                using (TcpClient cClient = new TcpClient())
+                {
+                    Assert.True(TestSupport.WaitFor(() => { try { if (!cClient.Connected) cClient.Connect(ServiceHost.MonitoringAddress(), usMonitoringPort); return true; } catch (SocketException) { return false; } }));
+                    Assert.True(TestSupport.WaitFor(() => cMonitoring.SendData(new byte[] { 1 })));
+                    for (int j = 0; j < 5; j++)
+                    {
+                        cMonitoring.SendData(new byte[] { 2 });
+                    }
+                    cMonitoring.Dispose();
+                    Assert.True(thMonitoring.Join(10000));
+                }
+            }
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Net;
 using System.Text;
-using System.Threading;
 using CalroVia;
 using Tests.Database;
 using Xunit;
@@ -130,9 +129,18 @@ namespace Tests.DataCenter
         {
             using (DeviceLine cLine = new DeviceLine())
             {
-                CCalviTroPacket cReply = cLine.Send(DeviceLine.usGate, Command.DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE, DeviceLine.Bytes(1, 110, 0, DeviceLine.Bcd(31, 5), byTime, 1, 0));
+                // Two lines in one packet: each is stored and acknowledged to the device.
+                CCalviTroPacket cReply = cLine.Send(DeviceLine.usGate, Command.DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE, DeviceLine.Bytes(1, 110, 0, DeviceLine.Bcd(31, 5), byTime, 1, 0, DeviceLine.Bcd(32, 5), byTime, 1, 0));
                 Assert.Equal(Response.NAK, cReply.enResponseID);
-                Assert.Equal(31L, SqlStandIn.Query("SELECT * FROM vewInOutData").Rows[0]["CardID"]);
+                Assert.True(TestSupport.WaitFor(() => { lock (cLine.aToDevices) return cLine.aToDevices.Count(c => c.usReceiverID == DeviceLine.usGate) == 2; }));
+                Assert.Equal(new[] { 31L, 32L }, SqlStandIn.Query("SELECT * FROM vewInOutData ORDER BY CardID").Rows.Cast<DataRow>().Select(r => (long)r["CardID"]));
+
+                // A line already stored is done; one the database cannot store (a 13th month) is
+                // refused, for the device to send again, as is such a line of a counter's credit.
+                Assert.Equal(Response.NAK, cLine.Send(DeviceLine.usGate, Command.DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE, DeviceLine.Bytes(1, 110, 0, DeviceLine.Bcd(31, 5), byTime, 1, 0)).enResponseID);
+                byte[] byNoSuchDate = DeviceLine.Bcd(261313083005, 6);
+                Assert.Equal(Response.See_CommandID_NAK, cLine.Send(DeviceLine.usGate, Command.DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE, DeviceLine.Bytes(1, 110, 0, DeviceLine.Bcd(33, 5), byNoSuchDate, 1, 0)).enResponseID);
+                Assert.Equal(Response.See_CommandID_NAK, cLine.Send(DeviceLine.usGate, Command.DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE, DeviceLine.Bytes(1, 130, 0, DeviceLine.Bcd(33, 5), byNoSuchDate, 0, 0, 0, 100, 0, 1, 0)).enResponseID);
                 Assert.Equal(Response.NAK, cLine.Send(DeviceLine.usGate, Command.DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE, new byte[] { 0 }).enResponseID);
             }
         }
@@ -141,18 +149,8 @@ namespace Tests.DataCenter
         public void A_device_linked_to_a_camera_gets_its_snapshot_stored()
         {
             byte[] bySnapshot = Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray();
-            ushort usCameraPort = TestSupport.FreePort();
-            HttpListener cCamera = new HttpListener();
-            cCamera.Prefixes.Add("http://127.0.0.1:" + usCameraPort + "/");
-            cCamera.Start();
-            new Thread(() =>
-            {
-                HttpListenerContext cContext = cCamera.GetContext();
-                cContext.Response.OutputStream.Write(bySnapshot, 0, bySnapshot.Length);
-                cContext.Response.Close();
-            }) { IsBackground = true }.Start();
-
-            using (DeviceLine cLine = new DeviceLine("http://127.0.0.1:" + usCameraPort + "/snapshot.jpg"))
+            HttpListener cCamera;
+            using (DeviceLine cLine = new DeviceLine(TestSupport.Camera(bySnapshot, out cCamera)))
             {
                 CARRAYLIST aLinks = new CARRAYLIST();
                 PADataCenterCommon.CDevicesCamerasLinkProperties cLink = new PADataCenterCommon.CDevicesCamerasLinkProperties();

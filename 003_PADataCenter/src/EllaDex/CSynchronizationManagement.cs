@@ -5,6 +5,7 @@ using SoltaBex;
 using PADataCenterCommon;
 using CalroVia;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 namespace EllaDex
 {
@@ -148,8 +149,10 @@ namespace EllaDex
 
         /// <summary>
         /// Manual run requested by a remote client; only the first item whose name matches exactly
-        /// (case-sensitive) is run, and an unknown name does nothing.
+        /// (case-sensitive) is run, and an unknown name does nothing. It takes turns with the
+        /// worker's reread, so the list is not refilled under it.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void RunSynchronizationItemEvent(string sSynchronizationName, byte[] byData)
         {
             for (int i = 0; i < this.SynchronizationTimeTableProperties.Count; i++)
@@ -216,6 +219,7 @@ namespace EllaDex
         /// Same lookup as a manual run, but raises the total event with null data to ask the
         /// devices for status.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void GetSynchronizationStatusEvent(string sSynchronizationName)
         {
             for (int i = 0; i < this.SynchronizationTimeTableProperties.Count; i++)
@@ -317,12 +321,14 @@ namespace EllaDex
                     default:
                         // Two timeouts in the same minute reach here; this guard stops an item
                         // from firing twice in that minute.
-                        if (iCurentMinute != DateTime.Now.Minute)
+                        // One reading of the clock, so hour and minute belong to the same time.
+                        DateTime dtNow = DateTime.Now;
+                        if (iCurentMinute != dtNow.Minute)
                         {
-                            iMonth = DateTime.Now.Month;
-                            eDayOfWeek = DateTime.Now.DayOfWeek;
-                            iCurentHour = DateTime.Now.Hour;
-                            iCurentMinute = DateTime.Now.Minute;
+                            iMonth = dtNow.Month;
+                            eDayOfWeek = dtNow.DayOfWeek;
+                            iCurentHour = dtNow.Hour;
+                            iCurentMinute = dtNow.Minute;
 
                             for (int i = 0; i < this.SynchronizationTimeTableProperties.Count; i++)
                             {
@@ -387,12 +393,11 @@ namespace EllaDex
                                             // "8:30, 17:05" fires at 08:30 and 17:05.
                                             string[] sSplitResult = oSynchronizationTimeTableProperties.sTimeInterval.Trim().Split(',');
                                             string[] sValue = null;
-                                            // One malformed entry, such as text without a colon,
-                                            // throws and ends the scan; entries after it are
-                                            // ignored for this minute.
-                                            try
+                                            // A malformed entry, such as text without a colon,
+                                            // is skipped; the entries after it are still checked.
+                                            for (int j = 0; j < sSplitResult.Length; j++)
                                             {
-                                                for (int j = 0; j < sSplitResult.Length; j++)
+                                                try
                                                 {
                                                     sValue = sSplitResult[j].Trim().Split(':');
                                                     if (iCurentHour == int.Parse(sValue[0]) && iCurentMinute == int.Parse(sValue[1]))
@@ -401,9 +406,9 @@ namespace EllaDex
                                                         break;
                                                     }
                                                 }
-                                            }
-                                            catch
-                                            {
+                                                catch
+                                                {
+                                                }
                                             }
                                         }
 
@@ -519,6 +524,7 @@ namespace EllaDex
             this.RefreshSynchronizationItems();
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void RefreshSynchronizationItems()
         {
             object objException = null;

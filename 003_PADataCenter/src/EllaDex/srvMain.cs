@@ -37,6 +37,7 @@ namespace EllaDex
         private void InitializeComponent()
         {
             AutoLog = false;
+            CanShutdown = true;
             ServiceName = "srvMain";
         }
 
@@ -269,6 +270,7 @@ namespace EllaDex
                     EventLog oEventLog = new System.Diagnostics.EventLog("Application", ".", "EllaDex.About");
                     string sEntry = "CalviTro Company\r\n" + "\t" + "www.datacenter.example\r\n" + "\t" + "it@datacenter.example\r\n" + "\t" + "Phone Number: +00 000 000 0000\r\n\r\n" + "Version " + Application.ProductVersion + "\r\n";
                     oEventLog.WriteEntry(sEntry, EventLogEntryType.Information, 0);
+                    oEventLog.Dispose();
                     break;
                 case CustomServiceCommand.RereadSynchronizationItems:
                     this.cSynchronizationManagement.RereadSynchronizationItems();

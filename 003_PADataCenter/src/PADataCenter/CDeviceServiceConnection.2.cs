@@ -207,10 +207,10 @@ namespace PADataCenter
 				}
 				catch( System.Data.SqlClient.SqlException eException )
 				{
-					// Only this SqlException error code sets bRecordExist, so the caller can tell
+					// Only a duplicate key (error 2627) sets bRecordExist, so the caller can tell
 					// an already-stored record apart from a failure. Every other SQL error is
 					// logged and leaves both flags false.
-					if( eException.ErrorCode == -2146232060 )
+					if( eException.Number == 2627 )
 					{
 						bRecordExist = true;
 					}
@@ -602,9 +602,9 @@ namespace PADataCenter
 				}
 				catch( System.Data.SqlClient.SqlException eException )
 				{
-					// This error code is reported back as bRecordExist, the same way as when a
-					// card entry is stored. Other SQL errors are only logged.
-					if( eException.ErrorCode == -2146232060 )
+					// A duplicate key (error 2627) is reported back as bRecordExist, the same way
+					// as when a card entry is stored. Other SQL errors are only logged.
+					if( eException.Number == 2627 )
 					{
 						bRecordExist = true;
 					}
@@ -765,9 +765,9 @@ namespace PADataCenter
 				}
 				catch( System.Data.SqlClient.SqlException eException )
 				{
-					// This error code is reported back as bRecordExist instead of being logged.
-					// The purse outputs keep the values they had before the call.
-					if( eException.ErrorCode == -2146232060 )
+					// A duplicate key (error 2627) is reported back as bRecordExist instead of
+					// being logged. The purse outputs keep the values they had before the call.
+					if( eException.Number == 2627 )
 					{
 						bRecordExist = true;
 					}

@@ -319,10 +319,9 @@ namespace PADataCenter
                 }
                 catch (SqlException sExp)
                 {
-                    // A SqlException with this ErrorCode is treated as "the record already
-                    // exists". It sets bRecordExist and is not logged. Any other SqlException is
-                    // logged.
-                    if (sExp.ErrorCode == -2146232060)
+                    // A duplicate key (error 2627) is treated as "the record already exists". It
+                    // sets bRecordExist and is not logged. Any other SqlException is logged.
+                    if (sExp.Number == 2627)
                         bRecordExist = true;
                     else
                     {

@@ -170,6 +170,7 @@ namespace PADataCenter
 				EventLog	Log	=	new EventLog("Application", ".", "PADataCenter");
 
 				Log.WriteEntry(sMessage.Trim(), EventLogEntryType.Error);
+				Log.Dispose();
 			}
 		}
 	}

@@ -183,7 +183,7 @@ namespace PADataCenter
                                             }
                                             catch { }
                                         }
-                                        oBuffer[poPacket.usTransmitterID] = 1;
+                                        oBuffer[poPacket.usTransmitterID] = 0;
                                     }
                                     break;
                                 default:
@@ -685,6 +685,8 @@ namespace PADataCenter
                                                         paDeviceClient.SendCommand(poPacket);
                                                         Application.DoEvents();
                                                     }
+                                                    // The next line of the packet is again the device's.
+                                                    poPacket.SwapTransmission();
                                                     bFormCreditLine = false;
                                                 }
                                             }
@@ -2068,7 +2070,7 @@ namespace PADataCenter
                                                                                     poPacket.byData[index++] = (byte)(((Math.Abs(lCustomerBalance) % (long)16777216) % (long)65536) / (long)256);
                                                                                     poPacket.byData[index++] = (byte)(((Math.Abs(lCustomerBalance) % (long)16777216) % (long)65536) % (long)256);
                                                                                     poPacket.byData[index++] = (byte)Math.Abs(siCustomerRebateBalance);
-                                                                                    if ((lCustomerBalance < 0) && (siCustomerRebateBalance < 0))
+                                                                                    if ((lCustomerBalance < 0) || (siCustomerRebateBalance < 0))
                                                                                     {
                                                                                         poPacket.byData[index++] = (byte)0x00;
                                                                                     }
@@ -2082,7 +2084,7 @@ namespace PADataCenter
                                                                                     poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % (long)16777216) % (long)65536) / (long)256);
                                                                                     poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % (long)16777216) % (long)65536) % (long)256);
                                                                                     poPacket.byData[index++] = (byte)Math.Abs(siRebateBalance);
-                                                                                    if ((lBalance < 0) && (siRebateBalance < 0))
+                                                                                    if ((lBalance < 0) || (siRebateBalance < 0))
                                                                                     {
                                                                                         poPacket.byData[index++] = (byte)0x00;
                                                                                     }

@@ -169,6 +169,7 @@ namespace PADataCenter
         {
             EventLog eventLog = new EventLog("Application", ".", "PADataCenter.ServiceStatusMonitoring");
             eventLog.WriteEntry(sMessage.Trim(), EventLogEntryType.Error, 1);
+            eventLog.Dispose();
         }
 
         /// <summary>
@@ -253,6 +254,10 @@ namespace PADataCenter
                 LogError(exception.ToString());
                 Application.DoEvents();
             }
+            catch (ObjectDisposedException)
+            {
+                // DisconnectCallback closed the channel while this send was under way.
+            }
         }
 
         private void DisconnectCallback(IAsyncResult _IAsyncResult)
@@ -270,6 +275,9 @@ namespace PADataCenter
             catch (SocketException exception)
             {
                 SocketError val = exception.SocketErrorCode;
+                // A disconnect that fails still closes the channel and clears it.
+                ((Socket)_IAsyncResult.AsyncState).Close();
+                tcpMonitoringChannel = null;
                 LogError(exception.ToString());
                 Application.DoEvents();
             }
