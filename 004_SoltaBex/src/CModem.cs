@@ -569,7 +569,7 @@ namespace SoltaBex
             nWaitForModemDialing = 90000;
 
             // These are auto-reset events, so each signal releases one WaitAny and is then used
-            // up. A Nack left over from extra bytes can end the next command's wait early.
+            // up.
             _eventAck = new AutoResetEvent(false);
             _eventNack = new AutoResetEvent(false);
             _eventArray = new WaitHandle[2];
@@ -597,8 +597,10 @@ namespace SoltaBex
             }
             catch
             {
-               // This runs on its own copy of the port, so Disconnect closes and removes the port
-               // through CloseExistConnectionEvent.
+               // The port is free again before the disconnect pumps messages. This runs on its own
+               // copy of the port, so Disconnect closes and removes the port through
+               // CloseExistConnectionEvent.
+               BusyStateChangedEvent(byPortNumber, false);
                Disconnect();
             }
             finally
@@ -979,13 +981,14 @@ namespace SoltaBex
                         }
                      }
                   }
-                  else
+                  else if (enCurrentState != CommunicationCurrentState.Connected)
                   {
-                     // When this branch runs, cSerialPort is always null, so this close never
-                     // happens. Failed is reported even if a connect is already in progress.
+                     // A port left open by an error is closed and taken out of the table. A
+                     // connected port is left as it is. Failed is reported even if a connect is
+                     // already in progress.
                      if (cSerialPort != null)
                      {
-                        cSerialPort.Close();
+                        CloseExistConnectionEvent(byPortNumber, cSerialPort);
                         Application.DoEvents();
                      }
                      enCurrentState = CommunicationCurrentState.Failed;
@@ -995,11 +998,11 @@ namespace SoltaBex
             }
             catch
             {
-               // A port that fails after AcceptNewConnectionEvent is closed here but stays in the
-               // owner's table.
+               // A port that fails during the connect is closed here and taken out of the owner's
+               // table.
                if (cSerialPort != null)
                {
-                  cSerialPort.Close();
+                  CloseExistConnectionEvent(byPortNumber, cSerialPort);
                   Application.DoEvents();
                }
                enCurrentState = CommunicationCurrentState.Failed;
@@ -1110,16 +1113,18 @@ namespace SoltaBex
                }
             }
 
-            // A chunk that does not finish the reply signals Nack, so a dial reply split across
-            // several events ends the wait as a failure.
+            // A finished reply signals Ack once: the rest of its bytes count for no command. A
+            // chunk that does not finish the reply waits for the next one, unless its CR ends the
+            // reply unfinished, which signals Nack.
             if (bComplete[0] && bComplete[1] && bComplete[2])
             {
                bComplete[0] = false;
                bComplete[1] = false;
                bComplete[2] = false;
                _eventAck.Set();
+               _ConnectingState = ConnectingState.Unspecified;
             }
-            else
+            else if (_ConnectingState != ConnectingState.Unspecified && Array.IndexOf(byData, (byte)13) >= 0)
             {
                _eventNack.Set();
             }

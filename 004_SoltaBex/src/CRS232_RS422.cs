@@ -465,7 +465,7 @@ namespace SoltaBex
                         }
                     }
                 }
-                catch { this.Disconnect(); }
+                catch { BusyStateChangedEvent(byPortNumber, false); this.Disconnect(); } // The port is free before the disconnect pumps messages.
                 finally { BusyStateChangedEvent(byPortNumber, false); } // 종료후 Busy 상태를 풀어준다. //
             }
 

@@ -363,13 +363,11 @@ namespace SoltaBex
 						}
 						else
 						{
-							// The one-byte buffer is reused for each BeginSend, so a send still
-							// pending when the next byte is written could carry the newer byte.
-							Byte [] byLocalBuffer = new Byte [1];
-
+							// Each byte goes out in a one-byte buffer of its own, so a send still
+							// pending when the next byte is written keeps its byte.
 							for ( Int32 i = this.byData.GetLowerBound (0); i <= this.byData.GetUpperBound (0); i ++ )
 							{
-								byLocalBuffer [0] = this.byData [i];
+								Byte [] byLocalBuffer = new Byte [] { this.byData [i] };
 								this.cSocket.BeginSend (byLocalBuffer, 0, byLocalBuffer.Length, SocketFlags.None, new AsyncCallback (SendCallback), this.cSocket);
 								// For example, 10 bytes with a delay of 50 take at least 500
 								// milliseconds, blocking the caller the whole time.
@@ -380,6 +378,9 @@ namespace SoltaBex
 				}
 				catch ( SocketException )
 				{
+					// The port is free again before the disconnect pumps messages, so a send that
+					// they start does not wait for this one forever.
+					this.BusyStateChangedEvent (this.usPortNumber, this.sIP, false);
 					try
 					{
 						this.Disconnect ();
@@ -433,11 +434,11 @@ namespace SoltaBex
 					{
 						if ( this.cSocket.Connected )
 						{
-							// Any existing socket on this port is shut down and closed first, so
-							// only one connection per port number exists.
+							// Any existing socket on this port is shut down and closed first, and
+							// its slot freed, so only one connection per port number exists.
 							this.cSocket.Shutdown (SocketShutdown.Both);
 						}
-						this.cSocket.Close ();
+						this.CloseExistConnectionEvent (this.usPortNumber, this.cSocket);
 					}
 
 					this.enCurrentState = CommunicationCurrentState.Connecting;
@@ -532,14 +533,19 @@ namespace SoltaBex
 						cSocket.Close ();
 					}
 				}
-				catch ( SocketException )
+				catch ( Exception )
 				{
-					// cSocket is still null here if the socket constructor itself threw.
-					if ( cSocket.Connected )
+					// cSocket is still null here if closing the existing socket or the socket
+					// constructor itself threw. A malformed address or a host without an IPv4
+					// address fails the connect as a socket error does.
+					if ( cSocket != null )
 					{
-						cSocket.Shutdown (SocketShutdown.Both);
+						if ( cSocket.Connected )
+						{
+							cSocket.Shutdown (SocketShutdown.Both);
+						}
+						cSocket.Close ();
 					}
-					cSocket.Close ();
 					this.enCurrentState = CommunicationCurrentState.Failed;
 					this.CurrentStateChanged ();
 				}

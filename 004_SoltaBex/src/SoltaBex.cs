@@ -60,9 +60,12 @@ namespace SoltaBex
         /// <param name="cReceivedDataObject">The communication and exception details that has occurred</param>
         private void cdc_ExceptionOccurred(CSendReceivedData cReceivedDataObject)
         {
-            // Passes the object on unchanged. The connection type, port, address and exception
-            // fields were filled in by cdc.
-            this.ExceptionOccurred(cReceivedDataObject);
+            // Passes the object on unchanged, to a host that subscribed. The connection type, port,
+            // address and exception fields were filled in by cdc.
+            if (this.ExceptionOccurred != null)
+            {
+                this.ExceptionOccurred(cReceivedDataObject);
+            }
         }
 
 
@@ -72,7 +75,10 @@ namespace SoltaBex
         /// <param name="cReceivedDataObject">The communication details and its new state </param>
         private void cdc_ChannelStateChanged(CSendReceivedData cReceivedDataObject)
         {
-            this.ChannelStateChanged(cReceivedDataObject);
+            if (this.ChannelStateChanged != null)
+            {
+                this.ChannelStateChanged(cReceivedDataObject);
+            }
         }
 
         /// <summary>
@@ -81,7 +87,10 @@ namespace SoltaBex
         /// <param name="cReceivedDataObject">The communication details and the data that has been received</param>
         private void  cdc_DataReceivedEvent(CSendReceivedData cReceivedDataObject)
         {
-            this.DataReceivedEvent(cReceivedDataObject);
+            if (this.DataReceivedEvent != null)
+            {
+                this.DataReceivedEvent(cReceivedDataObject);
+            }
         }
 
         #endregion

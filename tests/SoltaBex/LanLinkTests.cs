@@ -110,6 +110,49 @@ namespace Tests.SoltaBexLinks
         }
 
         [Fact]
+        public void A_host_of_the_control_that_handles_only_some_of_its_events_is_served()
+        {
+            ushort usPort = TestSupport.FreePort();
+            TcpListener cPeer = new TcpListener(IPAddress.Loopback, usPort);
+            cPeer.Start();
+            // A host of data alone: the link's state changes find no handler.
+            global::SoltaBex.SoltaBex cDataOnly = new global::SoltaBex.SoltaBex();
+            List<byte> aData = new List<byte>();
+            cDataOnly.DataReceivedEvent += cData => { lock (aData) aData.AddRange(cData.byData); };
+            cDataOnly.OpenConnection(ConnectionType.LAN, usPort, "127.0.0.1", true);
+            using (TcpClient cLink = cPeer.AcceptTcpClient())
+            {
+                cLink.GetStream().Write(new byte[] { 1, 2, 3 }, 0, 3);
+                Assert.True(TestSupport.WaitFor(() => { lock (aData) return aData.Count == 3; }));
+                // Bytes sent with a delay between them arrive whole and in order.
+                byte[] bySent = Enumerable.Range(0, 200).Select(i => (byte)i).ToArray();
+                cDataOnly.SetPortDelay(ConnectionType.LAN, usPort, "127.0.0.1", 1);
+                cDataOnly.SendData(ConnectionType.LAN, usPort, "127.0.0.1", bySent);
+                byte[] byRead = new byte[bySent.Length];
+                cLink.ReceiveTimeout = 5000;
+                for (int nRead = 0; nRead < byRead.Length; )
+                {
+                    nRead += cLink.GetStream().Read(byRead, nRead, byRead.Length - nRead);
+                }
+                Assert.Equal(bySent, byRead);
+            }
+            cDataOnly.CloseConnection(ConnectionType.LAN, usPort, "127.0.0.1", true);
+
+            // A host of states alone: data finds no handler, and the link still sees its peer leave.
+            global::SoltaBex.SoltaBex cStatesOnly = new global::SoltaBex.SoltaBex();
+            List<CommunicationCurrentState> aStates = new List<CommunicationCurrentState>();
+            cStatesOnly.ChannelStateChanged += cData => { lock (aStates) aStates.Add(cData.enCurrentState); };
+            cStatesOnly.OpenConnection(ConnectionType.LAN, usPort, "127.0.0.1", true);
+            using (TcpClient cLink = cPeer.AcceptTcpClient())
+            {
+                cLink.GetStream().Write(new byte[] { 1 }, 0, 1);
+                Thread.Sleep(300);
+            }
+            Assert.True(TestSupport.WaitFor(() => { lock (aStates) return aStates.Last() == CommunicationCurrentState.Disconnected; }));
+            cPeer.Stop();
+        }
+
+        [Fact]
         public void A_client_with_no_server_fails_and_one_with_a_bad_address_times_out()
         {
             ushort usPort = TestSupport.FreePort();
