@@ -124,9 +124,17 @@ namespace RaldeRio
                                 IChannel[] classBuffer = ChannelServices.RegisteredChannels;
                             }
 
-                            cClientServerRemoteService = (CClientServerRemoteService)Activator.GetObject(typeof(CClientServerRemoteService), "ipc://CDataCenterClientServerRemotingServer_PortName/CClientServerRemoteService");
+                            // The proxy is fetched, and the connection reported, once: when the
+                            // service first answers through it. Reading its ClientToHost fails
+                            // while the service is not there.
+                            if (cClientServerRemoteService == null)
+                            {
+                                CClientServerRemoteService cService = (CClientServerRemoteService)Activator.GetObject(typeof(CClientServerRemoteService), "ipc://CDataCenterClientServerRemotingServer_PortName/CClientServerRemoteService");
+                                CommunicationsInfoDelegate dlgAnswer = cService.ClientToHost;
+                                cClientServerRemoteService = cService;
 
-                            connectionEstablished(null, EventArgs.Empty);
+                                connectionEstablished(null, EventArgs.Empty);
+                            }
                         }
                         catch
                         {

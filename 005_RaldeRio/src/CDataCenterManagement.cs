@@ -124,11 +124,10 @@ namespace RaldeRio
             }
             catch (SqlException exp)
             {
-                int errorcode = exp.ErrorCode;
-                // This value is the HRESULT carried by every SqlException, so this branch is taken
-                // for any server-side error, not only for missing files. The message shown assumes
-                // the cause is the .MDF/.LDF files.
-                if (errorcode == -2146232060)
+                int errorcode = exp.Number;
+                // Error 5120 is a data or log file the server cannot open: the .MDF/.LDF files.
+                // Any other server error is reported as a failed attachment.
+                if (errorcode == 5120)
                 {
                     MessageBox.Show(rm.GetObject("message_database_files_not_found").ToString(), rm.GetObject("message_attach_database").ToString(), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
@@ -208,10 +207,10 @@ namespace RaldeRio
             }
             catch (SqlException exp)
             {
-                int errorcode = exp.ErrorCode;
-                // As in AttachDatabase, ErrorCode holds the general SqlException HRESULT, so any
-                // server error during detach is reported as the database being in use.
-                if (errorcode == -2146232060)
+                int errorcode = exp.Number;
+                // Error 3703 is a database in use; any other server error is reported as a failed
+                // detachment.
+                if (errorcode == 3703)
                 {
                     MessageBox.Show(rm.GetObject("message_database_currently_in_use").ToString(), rm.GetObject("message_detach_database").ToString(), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;

@@ -354,7 +354,7 @@ namespace RaldeRio
                         byte[] byResult = new byte[BytesRead];
                         Array.Copy(cStateObject.byBuffer, byResult, BytesRead);
                         //
-                        DataReceivedEvent(eServerPortNumberValue, sClientIPValue, byResult);
+                        DataReceivedEvent(eClientPortNumberValue, sClientIPValue, byResult);
                         //
                         cWorkSocketValue.BeginReceive(cStateObject.byBuffer, 0, 1024, SocketFlags.None, new AsyncCallback(ReadCallback), cStateObject);
                     }
@@ -476,12 +476,10 @@ namespace RaldeRio
                             skLan = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                             if (skLan.Connected == false)
                             {
-                                IPHostEntry ipHostInformation = Dns.GetHostEntry(Dns.GetHostName());
-                                // The target is the first address resolved for this machine's own
-                                // host name at the given port, so only local services are reached;
-                                // that first address may be IPv6, which this IPv4 socket cannot
-                                // connect to and is then reported as an error.
-                                IPEndPoint ipLocalEndPoint = new IPEndPoint(ipHostInformation.AddressList[0], usClientPortNumber);
+                                // The target is the address given to Connect at the given port;
+                                // an IPv6 address, which this IPv4 socket cannot connect to, is
+                                // reported as an error.
+                                IPEndPoint ipLocalEndPoint = new IPEndPoint(IPAddress.Parse(sClientIP), usClientPortNumber);
                                 skLan.BeginConnect(ipLocalEndPoint, new AsyncCallback(ConnectCallback), skLan);
                                 LocalNetworkResponse eResponse = LocalNetworkResponse.Ack;
                                 //
@@ -511,6 +509,8 @@ namespace RaldeRio
                                 }
                                 else if (eResponse == LocalNetworkResponse.Timeout)
                                 {
+                                    // The socket of a connect that never completed is closed.
+                                    skLan.Close();
                                     enCurrentState = CommunicationCurrentState.Timeout;
                                     CurrentStateChanged();
                                 }
@@ -528,8 +528,10 @@ namespace RaldeRio
                         {
                         }
                     }
-                    else
+                    else if (enCurrentState != CommunicationCurrentState.Connected)
                     {
+                        // A stored socket that is not connected is torn down; a connected link
+                        // is left as it is.
                         ErrorOccured();
                     }
                 }
@@ -652,6 +654,10 @@ namespace RaldeRio
                     DisconnectingCompleted(newSocket);
                     //
                     _eventNack.Set();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The connect timed out and its socket was closed.
                 }
             }
             //

@@ -120,8 +120,15 @@ namespace RaldeRio
                     case CommunicationCurrentState.Dialing:
                         break;
                     default:
-                        IPHostEntry ipHostInfo = Dns.GetHostEntry(Dns.GetHostName());
-                        cRequestConnection.NetworkConnectionRequest(usServerPort, ipHostInfo.AddressList[0].ToString());
+                        // A failed name lookup is tried again after the wait below.
+                        try
+                        {
+                            IPHostEntry ipHostInfo = Dns.GetHostEntry(Dns.GetHostName());
+                            cRequestConnection.NetworkConnectionRequest(usServerPort, ipHostInfo.AddressList[0].ToString());
+                        }
+                        catch
+                        {
+                        }
                         break;
                 }
 
@@ -130,8 +137,14 @@ namespace RaldeRio
                 {
                     case 2:
                         blnExit = true;
-                        IPHostEntry ipHostInfo2 = Dns.GetHostEntry(Dns.GetHostName());
-                        cRequestConnection.Disconnect(usServerPort, ipHostInfo2.AddressList[0].ToString());
+                        try
+                        {
+                            IPHostEntry ipHostInfo2 = Dns.GetHostEntry(Dns.GetHostName());
+                            cRequestConnection.Disconnect(usServerPort, ipHostInfo2.AddressList[0].ToString());
+                        }
+                        catch
+                        {
+                        }
                         break;
                     case 0:
                         break;

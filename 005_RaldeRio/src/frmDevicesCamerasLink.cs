@@ -894,11 +894,11 @@ namespace RaldeRio
 
                 Application.DoEvents();
             }
-            SaveDevicesCamerasLinkProperties();
+            bool bSaved = SaveDevicesCamerasLinkProperties();
             Application.DoEvents();
 
-            // Apply stays disabled until another row is validated.
-            btnApply.Enabled = false;
+            // Once saved, Apply stays disabled until another row is validated.
+            btnApply.Enabled = !bSaved;
         }
 
         /// <summary>
@@ -1988,13 +1988,19 @@ namespace RaldeRio
         }
 
         /// <summary>
-        /// The whole list is written to the file in Application.StartupPath.
+        /// The whole list is written to the file in Application.StartupPath; a failed write is
+        /// shown.
         /// </summary>
-        private void SaveDevicesCamerasLinkProperties()
+        private bool SaveDevicesCamerasLinkProperties()
         {
             Object _ErrObj = null;
             CDevicesCamerasLink _CDevicesCamerasLink = new CDevicesCamerasLink();
-            _CDevicesCamerasLink.WriteDevicesCamerasLinkPropertiesFile(Application.StartupPath, _DevicesCamerasLinkProperties, ref _ErrObj);
+            if (!_CDevicesCamerasLink.WriteDevicesCamerasLinkPropertiesFile(Application.StartupPath, _DevicesCamerasLinkProperties, ref _ErrObj))
+            {
+                MessageBox.Show(_ErrObj.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            return true;
         }
 
         #endregion

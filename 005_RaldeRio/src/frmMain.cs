@@ -30,7 +30,6 @@ namespace RaldeRio
         private CServiceMonitoring cServiceMonitoring;
         private CClientServerRemotingClient cClientServerRemotingClient;
         private CallbackSink cCallbackSink;
-        private volatile bool bCallbackRegistered;
 
         #endregion
 
@@ -122,24 +121,19 @@ namespace RaldeRio
         }
 
         /// <summary>
-        /// The remote object reports that it is there on every tick; the callback is registered on
-        /// the first one that the service answers.
+        /// The remote object reports once that the service answers; the callback is registered
+        /// then.
         /// </summary>
         private void cClientServerRemotingClient_ConnectionEstablishedEvent(object sender, EventArgs e)
         {
-            if (bCallbackRegistered)
-            {
-                return;
-            }
             try
             {
                 cClientServerRemotingClient.RemoteService.RegisterHostToClient(new CommunicationsInfoDelegate(cCallbackSink.DeviceServiceMonitoring), EHostToClientDelegateType.RefreshDataCenterServiceStatus);
                 cClientServerRemotingClient.RemoteService.RegisterHostToClient(new CommunicationsInfoDelegate(cCallbackSink.CommandResponse), EHostToClientDelegateType.QueryComplete);
-                bCallbackRegistered = true;
             }
             catch
             {
-                // The service is not there yet: the next tick tries again.
+                // The service went away again: the status bar keeps to status monitoring.
             }
         }
 

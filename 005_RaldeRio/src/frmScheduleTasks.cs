@@ -239,12 +239,14 @@ namespace RaldeRio
                     CScheduleTasksItemsProperty property = new CScheduleTasksItemsProperty();
                     object obj2 = null;
                     // When no file exists the list stays empty, so the write below saves just the
-                    // new task.
+                    // new task. A file that cannot be read stops the save, so it is not rewritten
+                    // without the tasks it could not read.
                     if (property.CheckScheduleTasksItemsPropertyFileExist(Application.StartupPath, ref obj2))
                     {
                         if (!property.ReadScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref obj2) && (obj2.ToString().Trim().Length != 0))
                         {
                             MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                            bCheck = false;
                         }
                         for (int num = 0; num < scheduletasksitemsArray.Count; num++)
                         {
@@ -421,9 +423,11 @@ namespace RaldeRio
                 object obj2 = null;
                 if (property.CheckScheduleTasksItemsPropertyFileExist(Application.StartupPath, ref obj2))
                 {
+                    // A file that cannot be read is left as it is: nothing is deleted.
                     if (!property.ReadScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref obj2) && (obj2.ToString().Trim().Length != 0))
                     {
                         MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        return;
                     }
                 }
                 else if (obj2.ToString().Trim().Length != 0)

@@ -1705,10 +1705,11 @@ namespace RaldeRio
                     // the list stays empty and the new schedule is written as the only entry.
                     if (synchronizationproperty.CheckSynchronizationTimeTablePropertiesFileExist(Application.StartupPath, ref objSynchronizationTimeTablePropertiesFileExceptionMessage))
                     {
-                        // A failed read is reported but does not stop the save. The file is then
-                        // rewritten from whatever entries the list holds.
+                        // A failed read is reported and stops the save, so the file is not
+                        // rewritten without the entries it could not read.
                         if (!synchronizationproperty.ReadSynchronizationTimeTablePropertiesFile(Application.StartupPath, arrSynchronizationTimeTableProperties, ref objSynchronizationTimeTablePropertiesFileExceptionMessage))
                         {
+                            bError = false;
                             if (objSynchronizationTimeTablePropertiesFileExceptionMessage.ToString().Trim().Length != 0)
                             {
                                 MessageBox.Show(objSynchronizationTimeTablePropertiesFileExceptionMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -2335,12 +2336,14 @@ namespace RaldeRio
                 object objSynchronizationTimeTablePropertiesFileExceptionMessage = null;
                 if (synchronizationproperty.CheckSynchronizationTimeTablePropertiesFileExist(Application.StartupPath, ref objSynchronizationTimeTablePropertiesFileExceptionMessage))
                 {
+                    // A file that cannot be read is left as it is: nothing is deleted.
                     if (!synchronizationproperty.ReadSynchronizationTimeTablePropertiesFile(Application.StartupPath, arrSynchronizationTimeTableProperties, ref objSynchronizationTimeTablePropertiesFileExceptionMessage))
                     {
                         if (objSynchronizationTimeTablePropertiesFileExceptionMessage.ToString().Trim().Length != 0)
                         {
                             MessageBox.Show(objSynchronizationTimeTablePropertiesFileExceptionMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
+                        return;
                     }
                 }
                 else if (objSynchronizationTimeTablePropertiesFileExceptionMessage.ToString().Trim().Length != 0)
@@ -2538,6 +2541,7 @@ namespace RaldeRio
             {
                 txtTargets.Text = dlgSynchronizationSelectTargets.Targets;
             }
+            dlgSynchronizationSelectTargets.Dispose();
         }
 
         /// <summary>

@@ -344,5 +344,51 @@ namespace Tests.Client
             Assert.Equal("Night", ((CSynchronizationTimeTableProperties)aItems.ReadAll().Single()).sSynchronizationName);
             Assert.Equal("Night", ((CScheduleTasksItems)aTasks.ReadAll().Single()).sScheduleTaskName);
         }
+
+        [Fact]
+        public void The_synchronization_and_schedule_editors_leave_a_file_they_cannot_read_as_it_is()
+        {
+            foreach (Form frmEditor in new Form[] { new frmSynchronization(), new frmScheduleTasks() })
+            {
+                bool bSynchronization = frmEditor is frmSynchronization;
+                string sFile = TestSupport.StartupFile(bSynchronization ? sFiles[1] : sFiles[2]);
+                frmEditor.Show();
+                try
+                {
+                    Button btnAdd = Control<Button>(frmEditor, "btnAdd");
+                    foreach (string sName in new[] { "Night", "Day" })
+                    {
+                        btnAdd.PerformClick();
+                        Control<TextBox>(frmEditor, bSynchronization ? "txtSynchronizationName" : "txtScheduleTaskName").Text = sName;
+                        Control<RadioButton>(frmEditor, "optTimeSpecified").Checked = true;
+                        Control<TextBox>(frmEditor, "txtTimeInterval").Text = "6";
+                        if (!bSynchronization) Control<ComboBox>(frmEditor, "cmbExportDataTemplateName").SelectedIndex = 0;
+                        btnAdd.PerformClick();
+                    }
+                    // The file is damaged after the editor has shown it, such as by a write cut short.
+                    string sDamaged = File.ReadAllText(sFile).Substring(0, 200);
+                    File.WriteAllText(sFile, sDamaged);
+                    using (DialogWatcher cMessages = new DialogWatcher(DialogResult.Yes))
+                    {
+                        Control<DataGridView>(frmEditor, bSynchronization ? "grdSynchronizationTimeTable" : "grdScheduleTasks").Rows[0].Selected = true;
+                        Control<Button>(frmEditor, "btnDelete").PerformClick();
+                        Assert.Equal(sDamaged, File.ReadAllText(sFile));
+
+                        btnAdd.PerformClick();
+                        Control<TextBox>(frmEditor, bSynchronization ? "txtSynchronizationName" : "txtScheduleTaskName").Text = "Noon";
+                        Control<RadioButton>(frmEditor, "optTimeSpecified").Checked = true;
+                        Control<TextBox>(frmEditor, "txtTimeInterval").Text = "12";
+                        if (!bSynchronization) Control<ComboBox>(frmEditor, "cmbExportDataTemplateName").SelectedIndex = 0;
+                        btnAdd.PerformClick();
+                        Assert.Equal(sDamaged, File.ReadAllText(sFile));
+                        Control<Button>(frmEditor, "btnClose").PerformClick();
+                    }
+                }
+                finally
+                {
+                    frmEditor.Close();
+                }
+            }
+        }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Windows.Forms;
 using CalroVia;
@@ -121,6 +122,28 @@ namespace Tests.Client
                 cMonitoring.Stop();
                 TestSupport.DeleteStartupFiles("ServiceOptions.xml", "NetworkConnectionProperties.xml");
             }
+        }
+
+        [Fact]
+        public void A_network_link_reaches_the_address_it_is_given_and_reports_data_under_its_port()
+        {
+            ushort usPort = TestSupport.FreePort();
+            TcpListener cPeer = new TcpListener(IPAddress.Parse("127.0.0.2"), usPort);
+            cPeer.Start();
+            RaldeRio.CRequestConnection cLink = new RaldeRio.CRequestConnection();
+            List<ushort> aPorts = new List<ushort>();
+            cLink.DataReceivedEvent += (usPortNumber, sIP, byData) => { lock (aPorts) aPorts.Add(usPortNumber); };
+            cLink.Connect(usPort, "127.0.0.2");
+            System.Threading.Tasks.Task<TcpClient> tAccept = cPeer.AcceptTcpClientAsync();
+            Assert.True(tAccept.Wait(10000));
+            using (TcpClient cAccepted = tAccept.Result)
+            {
+                cAccepted.GetStream().Write(new byte[] { 3 }, 0, 1);
+                Assert.True(TestSupport.WaitFor(() => { lock (aPorts) return aPorts.Count > 0; }));
+                Assert.Equal(usPort, aPorts[0]);
+                cLink.Disconnect(usPort, "127.0.0.2");
+            }
+            cPeer.Stop();
         }
 
         [Fact]

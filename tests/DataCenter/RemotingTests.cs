@@ -21,13 +21,16 @@ namespace Tests.DataCenter
                 CallbackSink cSink = new CallbackSink();
                 cSink.CommandResponseEvent += i => { lock (aTold) aTold.Add(i); };
                 cSink.DeviceServiceMonitoringEvent += i => { lock (aTold) aTold.Add(i); };
-                bool bConnected = false;
+                int nConnected = 0;
                 RaldeRio.CClientServerRemotingClient cClient = new RaldeRio.CClientServerRemotingClient();
-                cClient.ConnectionEstablishedEvent += (s, e) => bConnected = true;
+                cClient.ConnectionEstablishedEvent += (s, e) => nConnected++;
                 cClient.EstablishConnection();
                 try
                 {
-                    Assert.True(TestSupport.WaitFor(() => bConnected));
+                    Assert.True(TestSupport.WaitFor(() => nConnected > 0));
+                    // The connection is reported once, not on every tick of the client's worker.
+                    System.Threading.Thread.Sleep(500);
+                    Assert.Equal(1, nConnected);
                     CClientServerRemoteService cRemote = cClient.RemoteService;
                     cRemote.RegisterHostToClient(cSink.DeviceServiceMonitoring, EHostToClientDelegateType.RefreshDataCenterServiceStatus);
                     cRemote.RegisterHostToClient(cSink.CommandResponse, EHostToClientDelegateType.QueryComplete);
