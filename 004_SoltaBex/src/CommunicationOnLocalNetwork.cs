@@ -301,8 +301,13 @@ namespace SoltaBex
 						break;
 
 					default:
-						// The disconnect targets the array slot of the link's port number.
-						this.Disconnect (usRemotePort, sRemoteIP, bIsClient);
+						// The disconnect targets the array slot of the link's port number. A receive
+						// ended by this side's own Disconnect, which may close the socket first, is
+						// left to that Disconnect, as above.
+						if ( this.enCurrentState [usRemotePort] != CommunicationCurrentState.Disconnecting )
+						{
+							this.Disconnect (usRemotePort, sRemoteIP, bIsClient);
+						}
 						break;
 				}
 			}
