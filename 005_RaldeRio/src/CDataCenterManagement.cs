@@ -39,6 +39,7 @@ namespace RaldeRio
             // with exact case.
             ResourceManager rm = new ResourceManager("RaldeRio.Properties.RaldeRio", Assembly.GetExecutingAssembly());
             rm.IgnoreCase = false;
+            SqlConnection sqlcon = null;
             try
             {
                 string DataCenterDatabasePath = Application.StartupPath + "\\Database";
@@ -62,7 +63,7 @@ namespace RaldeRio
                     return;
                 }
                 
-                SqlConnection sqlcon = new SqlConnection(sConnectionString);
+                sqlcon = new SqlConnection(sConnectionString);
                 sqlcon.Open();
                 Application.DoEvents();
 
@@ -124,6 +125,11 @@ namespace RaldeRio
             }
             catch (SqlException exp)
             {
+                // The connection is closed on the error path too, so its pooled link is freed.
+                if (sqlcon != null)
+                {
+                    sqlcon.Close();
+                }
                 int errorcode = exp.Number;
                 // Error 5120 is a data or log file the server cannot open: the .MDF/.LDF files.
                 // Any other server error is reported as a failed attachment.
@@ -142,6 +148,7 @@ namespace RaldeRio
             DataSet ds = new DataSet();
             ResourceManager rm = new ResourceManager("RaldeRio.Properties.RaldeRio", Assembly.GetExecutingAssembly());
             rm.IgnoreCase = false;
+            SqlConnection sqlcon = null;
             try
             {
                 Application.DoEvents();
@@ -157,7 +164,7 @@ namespace RaldeRio
                     return;
                 }
 
-                SqlConnection sqlcon = new SqlConnection(sConnectionString);
+                sqlcon = new SqlConnection(sConnectionString);
                 sqlcon.Open();
                 Application.DoEvents();
 
@@ -207,6 +214,10 @@ namespace RaldeRio
             }
             catch (SqlException exp)
             {
+                if (sqlcon != null)
+                {
+                    sqlcon.Close();
+                }
                 int errorcode = exp.Number;
                 // Error 3703 is a database in use; any other server error is reported as a failed
                 // detachment.
@@ -225,6 +236,7 @@ namespace RaldeRio
             DataSet ds = new DataSet();
             ResourceManager rm = new ResourceManager("RaldeRio.Properties.RaldeRio", Assembly.GetExecutingAssembly());
             rm.IgnoreCase = false;
+            SqlConnection sqlcon = null;
             try
             {
                 Application.DoEvents();
@@ -240,7 +252,7 @@ namespace RaldeRio
                     return;
                 }
 
-                SqlConnection sqlcon = new SqlConnection(sConnectionString);
+                sqlcon = new SqlConnection(sConnectionString);
                 sqlcon.Open();
                 Application.DoEvents();
 
@@ -289,6 +301,10 @@ namespace RaldeRio
             }
             catch (SqlException exp)
             {
+                if (sqlcon != null)
+                {
+                    sqlcon.Close();
+                }
                 int errorcode = exp.ErrorCode;
                 // Every server error produces the same failure message; the error code is read but
                 // does not change the outcome.

@@ -1032,13 +1032,14 @@ namespace RaldeRio
             string sCondition = "";
             if (BiuldCondition("CardID", "[Date]", "[Time]", ref sCondition))
             {
+                SqlConnection liSqlConnection = null;
                 try
                 {
                     // Every occurrence of the text "master" in the connection string is replaced
                     // with dbDataCenter, so the queries run against that database.
                     string lsConnectionString = sConnectionString.Replace("master", "dbDataCenter");
 
-                    SqlConnection liSqlConnection = new SqlConnection(lsConnectionString);
+                    liSqlConnection = new SqlConnection(lsConnectionString);
                     liSqlConnection.Open();
                     // DoEvents lets the window repaint between the blocking steps. It also
                     // dispatches pending clicks, so other handlers of this form can run before
@@ -1089,6 +1090,10 @@ namespace RaldeRio
                 }
                 catch (SqlException Ex)
                 {
+                    if (liSqlConnection != null)
+                    {
+                        liSqlConnection.Close();
+                    }
                     // Only SqlException is reported here, with its full text; other exceptions
                     // leave this method.
                     MessageBox.Show(Ex.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1223,11 +1228,12 @@ namespace RaldeRio
             string sCondition = "";
             if (BiuldCondition("CardID", "[Date]", "[Time]", ref sCondition))
             {
+                SqlConnection liSqlConnection = null;
                 try
                 {
                     string lsConnectionString = sConnectionString.Replace("master", "dbDataCenter");
 
-                    SqlConnection liSqlConnection = new SqlConnection(lsConnectionString);
+                    liSqlConnection = new SqlConnection(lsConnectionString);
                     liSqlConnection.Open();
                     Application.DoEvents();
 
@@ -1270,6 +1276,10 @@ namespace RaldeRio
                 }
                 catch (SqlException Ex)
                 {
+                    if (liSqlConnection != null)
+                    {
+                        liSqlConnection.Close();
+                    }
                     MessageBox.Show(Ex.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
@@ -1858,11 +1868,12 @@ namespace RaldeRio
                 // clause is never emitted.
                 if (BiuldCondition("", "[Date]", "[Time]", ref sCondition))
                 {
+                    SqlConnection liSqlConnection = null;
                     try
                     {
                         string lsConnectionString = sConnectionString.Replace("master", "dbDataCenter");
 
-                        SqlConnection liSqlConnection = new SqlConnection(lsConnectionString);
+                        liSqlConnection = new SqlConnection(lsConnectionString);
                         liSqlConnection.Open();
                         Application.DoEvents();
 
@@ -1905,6 +1916,10 @@ namespace RaldeRio
                     }
                     catch (SqlException Ex)
                     {
+                        if (liSqlConnection != null)
+                        {
+                            liSqlConnection.Close();
+                        }
                         MessageBox.Show(Ex.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
@@ -1924,11 +1939,12 @@ namespace RaldeRio
                 // This view is filtered on the entry columns InDate and InTime.
                 if (BiuldCondition("CardID", "[InDate]", "[InTime]", ref sCondition))
                 {
+                    SqlConnection liSqlConnection = null;
                     try
                     {
                         string lsConnectionString = sConnectionString.Replace("master", "dbDataCenter");
 
-                        SqlConnection liSqlConnection = new SqlConnection(lsConnectionString);
+                        liSqlConnection = new SqlConnection(lsConnectionString);
                         liSqlConnection.Open();
                         Application.DoEvents();
 
@@ -2007,6 +2023,10 @@ namespace RaldeRio
                     }
                     catch (SqlException Ex)
                     {
+                        if (liSqlConnection != null)
+                        {
+                            liSqlConnection.Close();
+                        }
                         MessageBox.Show(Ex.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
@@ -2025,11 +2045,12 @@ namespace RaldeRio
 
                 if (BiuldCondition("CardID", "[InDate]", "[InTime]", ref sCondition))
                 {
+                    SqlConnection liSqlConnection = null;
                     try
                     {
                         string lsConnectionString = sConnectionString.Replace("master", "dbDataCenter");
 
-                        SqlConnection liSqlConnection = new SqlConnection(lsConnectionString);
+                        liSqlConnection = new SqlConnection(lsConnectionString);
                         liSqlConnection.Open();
                         Application.DoEvents();
 
@@ -2101,6 +2122,10 @@ namespace RaldeRio
                     }
                     catch (SqlException Ex)
                     {
+                        if (liSqlConnection != null)
+                        {
+                            liSqlConnection.Close();
+                        }
                         MessageBox.Show(Ex.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
@@ -2122,11 +2147,12 @@ namespace RaldeRio
                 // UpdateDataViewStructureParking.
                 if (BiuldCondition("CardID", "[Date]", "[Time]", ref sCondition))
                 {
+                    SqlConnection liSqlConnection = null;
                     try
                     {
                         string lsConnectionString = sConnectionString.Replace("master", "dbDataCenter");
 
-                        SqlConnection liSqlConnection = new SqlConnection(lsConnectionString);
+                        liSqlConnection = new SqlConnection(lsConnectionString);
                         liSqlConnection.Open();
                         Application.DoEvents();
 
@@ -2196,6 +2222,10 @@ namespace RaldeRio
                     }
                     catch (SqlException Ex)
                     {
+                        if (liSqlConnection != null)
+                        {
+                            liSqlConnection.Close();
+                        }
                         MessageBox.Show(Ex.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
