@@ -158,7 +158,10 @@ namespace RaldeRio
         {
             try
             {
-                new ServiceController(sDataCenterServiceName).ExecuteCommand((int)enCommand);
+                using (ServiceController cController = new ServiceController(sDataCenterServiceName))
+                {
+                    cController.ExecuteCommand((int)enCommand);
+                }
             }
             catch
             {
