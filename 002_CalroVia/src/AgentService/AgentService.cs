@@ -87,6 +87,8 @@ namespace AgentService
         {
             String sCurrentDateTime;
             String LogMessage;
+            StreamWriter log = null;
+            StreamWriter log_2 = null;
 
             sCurrentDateTime = DateTime.Now.ToString().Trim();
             
@@ -125,7 +127,7 @@ namespace AgentService
                     // begins with "((".
                     if (loFileInfo.Length > 2100000)
                     {
-                        StreamWriter log = new StreamWriter(_CAgentServiceProperties.sLogFileName.Trim(), false);
+                        log = new StreamWriter(_CAgentServiceProperties.sLogFileName.Trim(), false);
                         log.AutoFlush = true;
 
                         String[] sMultipleLines;
@@ -158,7 +160,7 @@ namespace AgentService
 
                     // The new entry is appended after any trimming, so it is never lost to the
                     // cut.
-                    StreamWriter log_2 = new StreamWriter(_CAgentServiceProperties.sLogFileName.Trim(), true);
+                    log_2 = new StreamWriter(_CAgentServiceProperties.sLogFileName.Trim(), true);
                     log_2.AutoFlush = true;
 
                     log_2.WriteLine(LogMessage);
@@ -169,6 +171,13 @@ namespace AgentService
             catch (Exception ex)
             {
                 LogError(ex.ToString());
+            }
+            finally
+            {
+                // A write that failed leaves its writer open; it is closed here so that the file
+                // is not kept locked.
+                if (log != null) log.Close();
+                if (log_2 != null) log_2.Close();
             }
 
             // Network alerts go out only while the Windows Messenger service is running, and each
