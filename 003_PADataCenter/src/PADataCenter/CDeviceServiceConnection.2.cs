@@ -325,11 +325,14 @@ namespace PADataCenter
 						sData.bProcceed = false;
 						sData.byIndex = byCapturedImageCounter;
 						sData.byImage = aCapturedImage.ReadAllToByte();
-						sImageRecord.aImage.Add( sData );
+						// Pieces are held in byIndex order, and a piece that comes again replaces
+						// the one held, so pieces 0, 2, 1 are joined as 0, 1, 2.
+						int nAt = 0;
+						while( ( nAt < sImageRecord.aImage.Count ) && ( ( (SImageData) sImageRecord.aImage[nAt] ).byIndex < sData.byIndex ) ) nAt ++;
+						if( ( nAt < sImageRecord.aImage.Count ) && ( ( (SImageData) sImageRecord.aImage[nAt] ).byIndex == sData.byIndex ) ) sImageRecord.aImage[nAt] = sData;
+						else sImageRecord.aImage.Insert( nAt, sData );
 
-						// Completion is judged by the number of pieces held, not by their byIndex
-						// values. Pieces are joined in arrival order, so with a total of 3, pieces
-						// 0, 2, 1 are written in that order.
+						// Completion is judged by the number of pieces held.
 						if( sImageRecord.aImage.Count >= byCapturedImageTotal )
 						{
 							aImage = new CalroVia.CARRAYLIST();

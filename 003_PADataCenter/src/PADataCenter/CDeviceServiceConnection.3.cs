@@ -75,14 +75,16 @@ namespace PADataCenter
                     {
                         SImageData SIntermediateData;
                         SIntermediateData.bProcceed = false;
-                        // byIndex is recorded but not used when joining; only the order in which
-                        // chunks arrive decides the layout.
                         SIntermediateData.byIndex = byCapturedImageCounter;
                         SIntermediateData.byImage = aCapturedImage.ReadAllToByte();
-                        SData.aImage.Add(SIntermediateData);
+                        // Chunks are held in byIndex order, and a chunk that comes again replaces
+                        // the one held.
+                        Int32 nAt = 0;
+                        while ((nAt < SData.aImage.Count) && (((SImageData)SData.aImage[nAt]).byIndex < SIntermediateData.byIndex)) nAt++;
+                        if ((nAt < SData.aImage.Count) && (((SImageData)SData.aImage[nAt]).byIndex == SIntermediateData.byIndex)) SData.aImage[nAt] = SIntermediateData;
+                        else SData.aImage.Insert(nAt, SIntermediateData);
                         // The image counts as complete once the number of stored chunks reaches
-                        // the total the device announced. Chunks are joined in arrival order, not
-                        // by byIndex, so out-of-order chunks produce a mixed-up image.
+                        // the total the device announced.
                         if (SData.aImage.Count >= byCapturedImageTotal)
                         {
                             aElectronicPurseCapturedImage = new CARRAYLIST();
