@@ -370,17 +370,21 @@ namespace SoltaBex
             switch (e.EventType)
             {
                case System.IO.Ports.SerialData.Chars:
+                  // Derives the index from the port name, for example "COM12" gives 12. Names that
+                  // do not start with three letters and a number from 0 to 255 throw here.
+                  byPortNumber = byte.Parse(cSerialPort.PortName.Substring(3).Trim());
+
+                  // Modem replies during setup are left unread for the job's own handler, which
+                  // reads them, and are not passed on to subscribers.
+                  if ((enCurrentState[(int)byPortNumber] == CommunicationCurrentState.Connecting) ||
+                      (enCurrentState[(int)byPortNumber] == CommunicationCurrentState.Dialing))
+                     break;
+
                   // BytesToRead may be 0 when the event fires, and the array is then empty. The
                   // read and the handler calls still run.
                   byte[] byData = new byte[cSerialPort.BytesToRead];
                   cSerialPort.Read(byData, 0, byData.GetLength(0));
 
-                  // Derives the index from the port name, for example "COM12" gives 12. Names that
-                  // do not start with three letters and a number from 0 to 255 throw here.
-                  byPortNumber = byte.Parse(cSerialPort.PortName.Substring(3).Trim());
-
-                  // Modem replies during setup go only to the job's own handler and are not passed
-                  // on to subscribers.
                   switch (enCurrentState[(int)byPortNumber])
                   {
                      case CommunicationCurrentState.Connecting:
