@@ -703,10 +703,13 @@ namespace RaldeRio
                             aDeviceProperty = _CDisplayStatusbarMessage.aDeviceProperty;
                             Application.DoEvents();
 
+                            // The rows come from the received list, not the field: a reply
+                            // shown while this loop pumps messages replaces the field and clears
+                            // this list, which ends the loop.
                             SDeviceProperty _SDeviceProperty;
-                            for (int i = 0; i < aDeviceProperty.Count; i++)
+                            for (int i = 0; i < _CDisplayStatusbarMessage.aDeviceProperty.Count; i++)
                             {
-                                _SDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
+                                _SDeviceProperty = (SDeviceProperty)_CDisplayStatusbarMessage.aDeviceProperty[i];
                                 AddNewItemToDeviceListTable(
                                     _SDeviceProperty.sDeviceName,
                                     _SDeviceProperty.enDeviceType
