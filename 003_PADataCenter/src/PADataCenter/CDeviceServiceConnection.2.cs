@@ -325,14 +325,10 @@ namespace PADataCenter
 						sData.bProcceed = false;
 						sData.byIndex = byCapturedImageCounter;
 						sData.byImage = aCapturedImage.ReadAllToByte();
-						// Pieces are held in byIndex order, and a piece that comes again replaces
-						// the one held, so pieces 0, 2, 1 are joined as 0, 1, 2.
-						int nAt = 0;
-						while( ( nAt < sImageRecord.aImage.Count ) && ( ( (SImageData) sImageRecord.aImage[nAt] ).byIndex < sData.byIndex ) ) nAt ++;
-						if( ( nAt < sImageRecord.aImage.Count ) && ( ( (SImageData) sImageRecord.aImage[nAt] ).byIndex == sData.byIndex ) ) sImageRecord.aImage[nAt] = sData;
-						else sImageRecord.aImage.Insert( nAt, sData );
+						sImageRecord.AddPiece( sData );
 
-						// Completion is judged by the number of pieces held.
+						// Completion is judged by the number of pieces held, which are joined in
+						// the order of their byIndex values.
 						if( sImageRecord.aImage.Count >= byCapturedImageTotal )
 						{
 							aImage = new CalroVia.CARRAYLIST();

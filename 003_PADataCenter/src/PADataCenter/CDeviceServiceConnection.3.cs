@@ -77,14 +77,9 @@ namespace PADataCenter
                         SIntermediateData.bProcceed = false;
                         SIntermediateData.byIndex = byCapturedImageCounter;
                         SIntermediateData.byImage = aCapturedImage.ReadAllToByte();
-                        // Chunks are held in byIndex order, and a chunk that comes again replaces
-                        // the one held.
-                        Int32 nAt = 0;
-                        while ((nAt < SData.aImage.Count) && (((SImageData)SData.aImage[nAt]).byIndex < SIntermediateData.byIndex)) nAt++;
-                        if ((nAt < SData.aImage.Count) && (((SImageData)SData.aImage[nAt]).byIndex == SIntermediateData.byIndex)) SData.aImage[nAt] = SIntermediateData;
-                        else SData.aImage.Insert(nAt, SIntermediateData);
+                        SData.AddPiece(SIntermediateData);
                         // The image counts as complete once the number of stored chunks reaches
-                        // the total the device announced.
+                        // the total the device announced. Chunks are joined in byIndex order.
                         if (SData.aImage.Count >= byCapturedImageTotal)
                         {
                             aElectronicPurseCapturedImage = new CARRAYLIST();

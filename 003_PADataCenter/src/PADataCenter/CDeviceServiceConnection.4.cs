@@ -47,6 +47,18 @@ namespace PADataCenter
 		{
 			public long             lCardID;
 			public CalroVia.CARRAYLIST aImage;
+
+			/// <summary>
+			/// Holds the pieces in byIndex order, so that pieces 0, 2, 1 are joined as 0, 1, 2; a
+			/// piece that comes again replaces the one held.
+			/// </summary>
+			public void AddPiece( SImageData sData )
+			{
+				int nAt = 0;
+				while( ( nAt < aImage.Count ) && ( ( (SImageData) aImage[nAt] ).byIndex < sData.byIndex ) ) nAt ++;
+				if( ( nAt < aImage.Count ) && ( ( (SImageData) aImage[nAt] ).byIndex == sData.byIndex ) ) aImage[nAt] = sData;
+				else aImage.Insert( nAt, sData );
+			}
 		}
 		
 

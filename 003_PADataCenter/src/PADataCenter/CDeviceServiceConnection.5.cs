@@ -716,11 +716,7 @@ namespace PADataCenter
                     sData.bProcceed = false;
                     sData.byIndex = byCapturedImageCounter;
                     sData.byImage = aCapturedImage.ReadAllToByte();
-                    // Pieces are held in byIndex order, and a piece that comes again replaces the one held.
-                    int nAt = 0;
-                    while (nAt < sImageRecord.aImage.Count && ((SImageData)sImageRecord.aImage[nAt]).byIndex < sData.byIndex) nAt++;
-                    if (nAt < sImageRecord.aImage.Count && ((SImageData)sImageRecord.aImage[nAt]).byIndex == sData.byIndex) sImageRecord.aImage[nAt] = sData;
-                    else sImageRecord.aImage.Insert(nAt, sData);
+                    sImageRecord.AddPiece(sData);
                     if (sImageRecord.aImage.Count < byCapturedImageTotal)
                     {
                         return false;
