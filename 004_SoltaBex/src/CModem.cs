@@ -374,24 +374,21 @@ namespace SoltaBex
                   // do not start with three letters and a number from 0 to 255 throw here.
                   byPortNumber = byte.Parse(cSerialPort.PortName.Substring(3).Trim());
 
-                  // Modem replies during setup are left unread for the job's own handler, which
-                  // reads them, and are not passed on to subscribers.
-                  if ((enCurrentState[(int)byPortNumber] == CommunicationCurrentState.Connecting) ||
-                      (enCurrentState[(int)byPortNumber] == CommunicationCurrentState.Dialing))
-                     break;
-
-                  // BytesToRead may be 0 when the event fires, and the array is then empty. The
-                  // read and the handler calls still run.
-                  byte[] byData = new byte[cSerialPort.BytesToRead];
-                  cSerialPort.Read(byData, 0, byData.GetLength(0));
-
+                  // Modem replies during setup go only to the job's own handler and are not passed
+                  // on to subscribers.
                   switch (enCurrentState[(int)byPortNumber])
                   {
                      case CommunicationCurrentState.Connecting:
                      case CommunicationCurrentState.Dialing:
-                        // If it is waiting for Ack or Nack, just ignore the received data.
+                        // It is waiting for Ack or Nack: the reply is left unread for the job's
+                        // handler, which reads it.
                         break;
                      default:
+                        // BytesToRead may be 0 when the event fires, and the array is then empty.
+                        // The read and the handler call still run.
+                        byte[] byData = new byte[cSerialPort.BytesToRead];
+                        cSerialPort.Read(byData, 0, byData.GetLength(0));
+
                         // Runs on the serial port's event thread, not the UI thread.
                         DataReceivedEvent((byte)byPortNumber, byData);
                         break;
