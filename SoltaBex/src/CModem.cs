@@ -107,17 +107,17 @@ namespace SoltaBex
 
       public void SetPortBaudrate(byte byPortNumber, int nBaudRateValue)
       {
-         nBaudRate[(int)byPortNumber] = nBaudRateValue;
+         nBaudRate[byPortNumber] = nBaudRateValue;
       }
 
       public void SetPortDelay(byte byPortNumber, int nDelayValue)
       {
-         nDelay[(int)byPortNumber] = nDelayValue;
+         nDelay[byPortNumber] = nDelayValue;
       }
 
       public CommunicationCurrentState GetPortState(byte byPortNumber)
       {
-         return enCurrentState[(int)byPortNumber];
+         return enCurrentState[byPortNumber];
       }
 
       /// <summary>
@@ -130,8 +130,8 @@ namespace SoltaBex
 
       public void SetModemOperationsWaiting(byte byPortNumber, int nWaitForModemCommunicationValue, int nWaitForModemDialingValue)
       {
-         nWaitForModemCommunication[(int)byPortNumber] = nWaitForModemCommunicationValue;
-         nWaitForModemDialing[(int)byPortNumber] = nWaitForModemDialingValue;
+         nWaitForModemCommunication[byPortNumber] = nWaitForModemCommunicationValue;
+         nWaitForModemDialing[byPortNumber] = nWaitForModemDialingValue;
       }
 
       /// <summary>
@@ -139,11 +139,11 @@ namespace SoltaBex
       /// </summary>
       public void SetModemProperty(byte byPortNumber, string sPhoneNumber, ModemDialMode enDialMode, ModemVolume enSpeakerVolume)
       {
-         stModemProperty[(int)byPortNumber].sPhoneNumber = sPhoneNumber;
-         stModemProperty[(int)byPortNumber].enSpeakerVolume = enSpeakerVolume;
-         stModemProperty[(int)byPortNumber].enDialMode = enDialMode;
-         stModemProperty[(int)byPortNumber].bDtrEnable = true;
-         stModemProperty[(int)byPortNumber].bRtsEnable = true;
+         stModemProperty[byPortNumber].sPhoneNumber = sPhoneNumber;
+         stModemProperty[byPortNumber].enSpeakerVolume = enSpeakerVolume;
+         stModemProperty[byPortNumber].enDialMode = enDialMode;
+         stModemProperty[byPortNumber].bDtrEnable = true;
+         stModemProperty[byPortNumber].bRtsEnable = true;
 
       }
 
@@ -205,27 +205,27 @@ namespace SoltaBex
          {
             // I prepare the job for start. I am providing the received event handler to the SerialPortJobClass class
             // so the SerialPortJobClass class can trigger this event any time it deems appropriate.
-            SerialPortJobClass cSerialPortJob = new SerialPortJobClass(cSerialPort[(int)byPortNumber], enCurrentState[(int)byPortNumber]);
+            SerialPortJobClass cSerialPortJob = new SerialPortJobClass(cSerialPort[byPortNumber], enCurrentState[byPortNumber]);
             cSerialPortJob.byPortNumber = byPortNumber;
             cSerialPortJob.byData = byData;
-            cSerialPortJob.nDelayBetweenBytes = nDelay[(int)byPortNumber];
+            cSerialPortJob.nDelayBetweenBytes = nDelay[byPortNumber];
             cSerialPortJob.CurrentStateChangedEvent += new SerialPortChannelStateChangedEventDelegate(CurrentStateChangedEvent);
             cSerialPortJob.AcceptNewConnectionEvent += new SerialPortAcceptNewConnectionEventDelegate(AcceptNewConnectionEvent);
             cSerialPortJob.CloseExistConnectionEvent += new SerialPortAcceptNewConnectionEventDelegate(CloseExistConnectionEvent);
             cSerialPortJob.BusyStateChangedEvent += new SerialPortBusyStateChangedDelegate(BusyStateChangedEvent);
 
             // Waiting for job ends
-            do { Application.DoEvents(); } while (bBusyState[(int)byPortNumber]);
+            do { Application.DoEvents(); } while (bBusyState[byPortNumber]);
 
             // Set before Send. The finally block in Send always clears it, even when the write
             // fails.
-            bBusyState[(int)byPortNumber] = true;
+            bBusyState[byPortNumber] = true;
 
             cSerialPortJob.Send();
          }
          catch (Exception ex)
          {
-            ExceptionOccurred((byte)byPortNumber, ExceptionType.StartingSendThreadFailed, ex.ToString());
+            ExceptionOccurred(byPortNumber, ExceptionType.StartingSendThreadFailed, ex.ToString());
             Application.DoEvents();
          }
       }
@@ -245,17 +245,17 @@ namespace SoltaBex
          {
             // I prepare the job for start. I am providing the received event handler to the SerialPortJobClass class
             // so the SerialPortJobClass class can trigger this event any time it deems appropriate.
-            SerialPortJobClass cSerialPortJob = new SerialPortJobClass(cSerialPort[(int)byPortNumber], enCurrentState[(int)byPortNumber]);
+            SerialPortJobClass cSerialPortJob = new SerialPortJobClass(cSerialPort[byPortNumber], enCurrentState[byPortNumber]);
             cSerialPortJob.byPortNumber = byPortNumber;
-            cSerialPortJob.nBaudRate = nBaudRate[(int)byPortNumber];
-            cSerialPortJob.enParity = enParity[(int)byPortNumber];
-            cSerialPortJob.bDtrEnable = stModemProperty[(int)byPortNumber].bDtrEnable;
-            cSerialPortJob.bRtsEnable = stModemProperty[(int)byPortNumber].bRtsEnable;
-            cSerialPortJob.sPhoneNumber = stModemProperty[(int)byPortNumber].sPhoneNumber;
-            cSerialPortJob.enDialMode = stModemProperty[(int)byPortNumber].enDialMode;
-            cSerialPortJob.enSpeakerVolume = stModemProperty[(int)byPortNumber].enSpeakerVolume;
-            cSerialPortJob.nWaitForModemCommunication = nWaitForModemCommunication[(int)byPortNumber];
-            cSerialPortJob.nWaitForModemDialing = nWaitForModemDialing[(int)byPortNumber];
+            cSerialPortJob.nBaudRate = nBaudRate[byPortNumber];
+            cSerialPortJob.enParity = enParity[byPortNumber];
+            cSerialPortJob.bDtrEnable = stModemProperty[byPortNumber].bDtrEnable;
+            cSerialPortJob.bRtsEnable = stModemProperty[byPortNumber].bRtsEnable;
+            cSerialPortJob.sPhoneNumber = stModemProperty[byPortNumber].sPhoneNumber;
+            cSerialPortJob.enDialMode = stModemProperty[byPortNumber].enDialMode;
+            cSerialPortJob.enSpeakerVolume = stModemProperty[byPortNumber].enSpeakerVolume;
+            cSerialPortJob.nWaitForModemCommunication = nWaitForModemCommunication[byPortNumber];
+            cSerialPortJob.nWaitForModemDialing = nWaitForModemDialing[byPortNumber];
             cSerialPortJob.CurrentStateChangedEvent += new SerialPortChannelStateChangedEventDelegate(CurrentStateChangedEvent);
             cSerialPortJob.AcceptNewConnectionEvent += new SerialPortAcceptNewConnectionEventDelegate(AcceptNewConnectionEvent);
             cSerialPortJob.CloseExistConnectionEvent += new SerialPortAcceptNewConnectionEventDelegate(CloseExistConnectionEvent);
@@ -264,7 +264,7 @@ namespace SoltaBex
          }
          catch (Exception ex)
          {
-            ExceptionOccurred((byte)byPortNumber, ExceptionType.StartingConnectThreadFailed, ex.ToString());
+            ExceptionOccurred(byPortNumber, ExceptionType.StartingConnectThreadFailed, ex.ToString());
             Application.DoEvents();
          }
       }
@@ -280,7 +280,7 @@ namespace SoltaBex
          {
             // I prepare the job for start. I am providing the received event handler to the SerialPortJobClass class
             // so the SerialPortJobClass class can trigger this event any time it deems appropriate.
-            SerialPortJobClass cSerialPortJob = new SerialPortJobClass(cSerialPort[(int)byPortNumber], enCurrentState[(int)byPortNumber]);
+            SerialPortJobClass cSerialPortJob = new SerialPortJobClass(cSerialPort[byPortNumber], enCurrentState[byPortNumber]);
             cSerialPortJob.byPortNumber = byPortNumber;
             cSerialPortJob.CurrentStateChangedEvent += new SerialPortChannelStateChangedEventDelegate(CurrentStateChangedEvent);
             cSerialPortJob.AcceptNewConnectionEvent += new SerialPortAcceptNewConnectionEventDelegate(AcceptNewConnectionEvent);
@@ -290,7 +290,7 @@ namespace SoltaBex
          }
          catch (Exception ex)
          {
-            ExceptionOccurred((byte)byPortNumber, ExceptionType.StartingDisconnectThreadFailed, ex.ToString());
+            ExceptionOccurred(byPortNumber, ExceptionType.StartingDisconnectThreadFailed, ex.ToString());
             Application.DoEvents();
          }
       }
@@ -305,7 +305,7 @@ namespace SoltaBex
       private void CloseExistConnectionEvent(ushort usPortNumber, SerialPort cSerialPortValue)
       {
          cSerialPortValue.Close();
-         cSerialPort[(int)usPortNumber] = null;
+         cSerialPort[usPortNumber] = null;
 
          Application.DoEvents();
       }
@@ -320,7 +320,7 @@ namespace SoltaBex
          cSerialPortValue.DataReceived += new System.IO.Ports.SerialDataReceivedEventHandler(modem_DataReceived);
          cSerialPortValue.PinChanged += new System.IO.Ports.SerialPinChangedEventHandler(modem_PinChanged);
          cSerialPortValue.ErrorReceived += new System.IO.Ports.SerialErrorReceivedEventHandler(modem_ErrorReceived);
-         cSerialPort[(int)usPortNumber] = cSerialPortValue;
+         cSerialPort[usPortNumber] = cSerialPortValue;
 
          Application.DoEvents();
       }
@@ -331,7 +331,7 @@ namespace SoltaBex
       /// </summary>
       private void CurrentStateChangedEvent(ushort usPortNumber, CommunicationCurrentState enNewState)
       {
-         enCurrentState[(int)usPortNumber] = enNewState;
+         enCurrentState[usPortNumber] = enNewState;
 
          ChannelStateChanged((byte)usPortNumber, enNewState);
 
@@ -340,7 +340,7 @@ namespace SoltaBex
 
       private void BusyStateChangedEvent(ushort usPortNumber, bool bBusy)
       {
-         bBusyState[(int)usPortNumber] = bBusy;
+         bBusyState[usPortNumber] = bBusy;
          Application.DoEvents();
       }
 
@@ -376,7 +376,7 @@ namespace SoltaBex
 
                   // Modem replies during setup go only to the job's own handler and are not passed
                   // on to subscribers.
-                  switch (enCurrentState[(int)byPortNumber])
+                  switch (enCurrentState[byPortNumber])
                   {
                      case CommunicationCurrentState.Connecting:
                      case CommunicationCurrentState.Dialing:
@@ -390,7 +390,7 @@ namespace SoltaBex
                         cSerialPort.Read(byData, 0, byData.GetLength(0));
 
                         // Runs on the serial port's event thread, not the UI thread.
-                        DataReceivedEvent((byte)byPortNumber, byData);
+                        DataReceivedEvent(byPortNumber, byData);
                         break;
                   }
 

@@ -197,7 +197,7 @@ namespace SoltaBex
                 SerialPortJobClass clsSerialPortJob =
                     new SerialPortJobClass(this.cSerialPort[byPortNumber], this.enCurrentState[byPortNumber]);
 
-                clsSerialPortJob.byPortNumber = (byte)byPortNumber;
+                clsSerialPortJob.byPortNumber = byPortNumber;
 
                 clsSerialPortJob.nBaudRate = nBaudRate[byPortNumber];
                 clsSerialPortJob.enParity = enParity[byPortNumber];
@@ -236,7 +236,7 @@ namespace SoltaBex
                 SerialPortJobClass clsSerialPortJob =
                     new SerialPortJobClass(this.cSerialPort[byPortNumber], this.enCurrentState[byPortNumber]);
 
-                clsSerialPortJob.byPortNumber = (byte)byPortNumber;
+                clsSerialPortJob.byPortNumber = byPortNumber;
                 clsSerialPortJob.nWaitForCOMConnecting = nConnectionTimeout[byPortNumber];
                 clsSerialPortJob.CurrentStateChangedEvent += this.CurrentStateChangedEvent;
                 clsSerialPortJob.AcceptNewConnectionEvent += this.AcceptNewConnectionEvent;
@@ -377,9 +377,7 @@ namespace SoltaBex
         {
             try
             {
-                SerialPinChange SerialPinChange1 = e.EventType;
-
-                switch (SerialPinChange1)
+                switch (e.EventType)
                 {
                     case SerialPinChange.CDChanged:
                         break;
@@ -676,9 +674,7 @@ namespace SoltaBex
             {
                 try
                 {
-                    SerialPinChange SerialPinChange1 = e.EventType;
-
-                    switch (SerialPinChange1)
+                    switch (e.EventType)
                     {
                         case SerialPinChange.CDChanged:
                             break;

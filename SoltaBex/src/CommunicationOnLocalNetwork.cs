@@ -227,7 +227,7 @@ namespace SoltaBex
 			StateObject cState = new StateObject ();
 			cState.WorkSocket = cSocket;
 			cState.usPortNumber = usPortNumber;
-			cState.sIP = (((IPEndPoint) (Object) (cSocket.RemoteEndPoint)).Address.ToString ()).Trim ();
+			cState.sIP = (((IPEndPoint) cSocket.RemoteEndPoint).Address.ToString ()).Trim ();
 			cSocket.BeginReceive (cState.byBuffer, 0, StateObject.BufferSize, SocketFlags.None, new AsyncCallback (ReadCallback), cState);
 			this.cSocket [usPortNumber] = cSocket;
 			System.Windows.Forms.Application.DoEvents ();
@@ -265,7 +265,7 @@ namespace SoltaBex
 				String sRemoteIP = cState.sIP;
 				UInt16 usRemotePort = cState.usPortNumber;
 				Boolean bIsClient = false;
-				SocketError cError = SocketError.AccessDenied;
+				SocketError cError;
 				// EndReceive with an out error reports socket errors through cError instead of
 				// throwing SocketException.
 				Int32 nBytesReceived = cState.WorkSocket.EndReceive (_IAsyncResult, out cError);
@@ -505,7 +505,7 @@ namespace SoltaBex
 						cSocket.BeginAccept (new AsyncCallback (AcceptCallback), cSocket);
 					}
 
-					// Waits for the connect or accept callback to signal; -1 ... returns
+					// Waits for the connect or accept callback to signal; a timeout returns
 					// WaitTimeout, which falls to the default branch.
 					switch ( WaitHandle.WaitAny (this._eventArray, this.nWaitForLANConnecting, true) )
 					{

@@ -584,7 +584,7 @@ namespace SoltaBex
                 // Any exception from the send path turns the result to false and is returned
                 // through oMessage.
                 bVal = false;
-                oMessage = (Exception)ex;
+                oMessage = ex;
             }
 
             return bVal;
@@ -887,13 +887,9 @@ namespace SoltaBex
         /// <returns>An integer value of total connections</returns>
         public int TotalConnection()
         {
-            int nTotalConnection = 0;
-
             // Each count comes from its own transport object, so the total is only as current as
             // the three counts read here.
-            nTotalConnection = cRS232.ConnectionCount + cModem.ConnectionCount + cLocalNetwork.ConnectionCount;
-
-            return nTotalConnection;
+            return cRS232.ConnectionCount + cModem.ConnectionCount + cLocalNetwork.ConnectionCount;
         }
 
         /// <summary>
@@ -953,11 +949,11 @@ namespace SoltaBex
             switch (enConnectionType)
             {
                 case ConnectionType.COM: //RS232/RS422(COM)
-                    cRS232.SetPortBaudrate((byte)byPortNumber, nBaudRateValue);
+                    cRS232.SetPortBaudrate(byPortNumber, nBaudRateValue);
                     break;
 
                 case ConnectionType.MODEM: //Modem
-                    cModem.SetPortBaudrate((byte)byPortNumber, nBaudRateValue);
+                    cModem.SetPortBaudrate(byPortNumber, nBaudRateValue);
                     break;
                 default:
                     break;
@@ -1195,25 +1191,20 @@ namespace SoltaBex
             switch (cReceivedDataObject.enConnectionType)
             {
                 case ConnectionType.LAN:       //(LAN)
-                    // Invoking the delegate directly is a synchronous call, the same as calling
-                    // Connect. Exceptions from Connect propagate to the caller.
-                    OpenCloseDelegate LANOpenConnDel = new OpenCloseDelegate(cLocalNetwork.Connect);
-                    LANOpenConnDel(cReceivedDataObject.usPortNumber, cReceivedDataObject.sIP, cReceivedDataObject.bConnectAsClient);
+                    // A synchronous call: exceptions from Connect propagate to the caller.
+                    cLocalNetwork.Connect(cReceivedDataObject.usPortNumber, cReceivedDataObject.sIP, cReceivedDataObject.bConnectAsClient);
 
                     break;
                 case ConnectionType.COM:       //RS232/RS422(COM)
-
-                    OpenCloseDelegate OpenConnDel = new OpenCloseDelegate(cRS232.Connect);
                     // COM ignores the address and role. An empty string and false are passed, and
                     // the port is narrowed to a byte.
-                    OpenConnDel((byte)cReceivedDataObject.usPortNumber, "", false);
+                    cRS232.Connect((byte)cReceivedDataObject.usPortNumber, "", false);
                     break;
 
                 case ConnectionType.MODEM:     //MODEM
-                    OpenCloseDelegate MOpenConnDel = new OpenCloseDelegate(cModem.Connect);
                     // Same as COM. Modem dialing uses the values set through SetModemProperty, not
                     // the address field.
-                    MOpenConnDel((byte)cReceivedDataObject.usPortNumber, "", false);
+                    cModem.Connect((byte)cReceivedDataObject.usPortNumber, "", false);
                     break;
 
                 default:
@@ -1236,21 +1227,18 @@ namespace SoltaBex
                 case ConnectionType.LAN:       //(LAN)
                     // LAN Disconnect gets the same port, address and role flag the caller
                     // supplies. Use the values given to OpenConnection.
-                    OpenCloseDelegate LANCloseConnDel = new OpenCloseDelegate(cLocalNetwork.Disconnect);
-                    LANCloseConnDel(cReceivedDataObject.usPortNumber, cReceivedDataObject.sIP, cReceivedDataObject.bConnectAsClient);
+                    cLocalNetwork.Disconnect(cReceivedDataObject.usPortNumber, cReceivedDataObject.sIP, cReceivedDataObject.bConnectAsClient);
 
                     break;
 
                 case ConnectionType.COM:       //RS232/RS422(COM)
-                    OpenCloseDelegate CloseConnDel = new OpenCloseDelegate(cRS232.Disconnect);
                     // COM and MODEM close with an empty address and false, matching how they were
                     // opened.
-                    CloseConnDel((byte)cReceivedDataObject.usPortNumber, "", false);
+                    cRS232.Disconnect((byte)cReceivedDataObject.usPortNumber, "", false);
                     break;
 
                 case ConnectionType.MODEM:     //Modem
-                    OpenCloseDelegate MCloseConnDel = new OpenCloseDelegate(cModem.Disconnect);
-                    MCloseConnDel((byte)cReceivedDataObject.usPortNumber, "", false);
+                    cModem.Disconnect((byte)cReceivedDataObject.usPortNumber, "", false);
                     break;
 
                 default:
