@@ -1,5 +1,0 @@
-using SoltaBex;
-
-namespace CalroVia
-{
-}

@@ -1,5 +1,0 @@
-using System.ServiceProcess;
-
-namespace CalroVia
-{
-}
