@@ -86,9 +86,9 @@ namespace AgentService
         protected void LogMessage(String sMessage, String sTechnicalMessage, EMessageType enMessageType, EMessageLevel enMessageLevel)
         {
             String sCurrentDateTime;
-            String LogMessage;
-            StreamWriter log = null;
-            StreamWriter log_2 = null;
+            String sLogMessage;
+            StreamWriter logTrim = null;
+            StreamWriter logAppend = null;
 
             sCurrentDateTime = DateTime.Now.ToString().Trim();
             
@@ -98,19 +98,19 @@ namespace AgentService
                 {
                     // Each entry starts with "((" so that trimming can find where an entry begins;
                     // multi-line technical detail makes the other lines continuations.
-                    LogMessage = "((" + enMessageType.ToString().Trim().ToUpper() + "))";
+                    sLogMessage = "((" + enMessageType.ToString().Trim().ToUpper() + "))";
 
-                    LogMessage = LogMessage.PadRight(16, ' ');
+                    sLogMessage = sLogMessage.PadRight(16, ' ');
 
-                    LogMessage = LogMessage + "[" + enMessageLevel.ToString().Trim() + "] At [" + sCurrentDateTime + "]";
+                    sLogMessage = sLogMessage + "[" + enMessageLevel.ToString().Trim() + "] At [" + sCurrentDateTime + "]";
 
-                    LogMessage = LogMessage + "{" + sAgentServiceName + " reported this message}: ";
+                    sLogMessage = sLogMessage + "{" + sAgentServiceName + " reported this message}: ";
 
-                    LogMessage = LogMessage + sMessage.Trim();
+                    sLogMessage = sLogMessage + sMessage.Trim();
 
-                    LogMessage = LogMessage + " {Technical Detail}: ";
+                    sLogMessage = sLogMessage + " {Technical Detail}: ";
 
-                    LogMessage = LogMessage + sTechnicalMessage.Trim();
+                    sLogMessage = sLogMessage + sTechnicalMessage.Trim();
 
                     FileInfo loFileInfo = new FileInfo(_CAgentServiceProperties.sLogFileName.Trim());
 
@@ -127,19 +127,19 @@ namespace AgentService
                     // begins with "((".
                     if (loFileInfo.Length > 2100000)
                     {
-                        log = new StreamWriter(_CAgentServiceProperties.sLogFileName.Trim(), false);
-                        log.AutoFlush = true;
+                        logTrim = new StreamWriter(_CAgentServiceProperties.sLogFileName.Trim(), false);
+                        logTrim.AutoFlush = true;
 
                         String[] sMultipleLines;
                         sMultipleLines = sTotalLog.ToString().Trim().Split('\n');
 
                         bool bLetLogging = false;
 
-                        for (int cntDelete = (int)(sMultipleLines.Length / 2); cntDelete < sMultipleLines.Length; cntDelete++)
+                        for (int cntDelete = sMultipleLines.Length / 2; cntDelete < sMultipleLines.Length; cntDelete++)
                         {
                             if (bLetLogging)
                             {
-                                log.WriteLine(sMultipleLines[cntDelete]);
+                                logTrim.WriteLine(sMultipleLines[cntDelete]);
                             }
                             else
                             {
@@ -149,23 +149,23 @@ namespace AgentService
                                 {
                                     bLetLogging = true;
 
-                                    log.WriteLine(sMultipleLines[cntDelete]);
+                                    logTrim.WriteLine(sMultipleLines[cntDelete]);
                                 }
                             }
                         }
 
-                        log.Flush();
-                        log.Close();
+                        logTrim.Flush();
+                        logTrim.Close();
                     }
 
                     // The new entry is appended after any trimming, so it is never lost to the
                     // cut.
-                    log_2 = new StreamWriter(_CAgentServiceProperties.sLogFileName.Trim(), true);
-                    log_2.AutoFlush = true;
+                    logAppend = new StreamWriter(_CAgentServiceProperties.sLogFileName.Trim(), true);
+                    logAppend.AutoFlush = true;
 
-                    log_2.WriteLine(LogMessage);
-                    log_2.Flush();
-                    log_2.Close();
+                    logAppend.WriteLine(sLogMessage);
+                    logAppend.Flush();
+                    logAppend.Close();
                 }
             }
             catch (Exception ex)
@@ -176,8 +176,8 @@ namespace AgentService
             {
                 // A write that failed leaves its writer open; it is closed here so that the file
                 // is not kept locked.
-                if (log != null) log.Close();
-                if (log_2 != null) log_2.Close();
+                if (logTrim != null) logTrim.Close();
+                if (logAppend != null) logAppend.Close();
             }
 
             // Network alerts go out only while the Windows Messenger service is running, and each
@@ -446,8 +446,8 @@ namespace AgentService
             try
             {
                 // create and start new thread
-                Thread cNetworkThread = new Thread(new ThreadStart(AgentJob));
-                cNetworkThread.Start();
+                Thread cAgentThread = new Thread(new ThreadStart(AgentJob));
+                cAgentThread.Start();
             }
             catch (Exception ex)
             {
@@ -474,7 +474,7 @@ namespace AgentService
         /// </summary>
         private void AgentJob()
         {
-            bool bRunning = false;
+            bool bExiting = false;
             int nTryingCount = 0;
 
             try
@@ -492,7 +492,7 @@ namespace AgentService
                     if (nSignaledEvent == 0)
                     {
                         // exit 
-                        bRunning = true;
+                        bExiting = true;
                     }
                     else
                     {
@@ -501,21 +501,21 @@ namespace AgentService
                         // current and no cached controller needs Refresh.
                         scServices = ServiceController.GetServices();
 
-                        ServiceController sMainService = null;
+                        ServiceController scMainService = null;
 
                         foreach (ServiceController scTmpServices in scServices)
                         {
                             if (scTmpServices.ServiceName.Equals(sMainServiceName))
                             {
-                                sMainService = scTmpServices;
+                                scMainService = scTmpServices;
                                 break;
                             }
                         }
 
                         // If the main service is not installed, nothing is counted or restarted.
-                        if (sMainService != null)
+                        if (scMainService != null)
                         {
-                            if (sMainService.Status == ServiceControllerStatus.Running)
+                            if (scMainService.Status == ServiceControllerStatus.Running)
                                 nTryingCount = 0;
                             else
                             {
@@ -528,24 +528,24 @@ namespace AgentService
                                 {
                                     try
                                     {
-                                        if (sMainService.Status == ServiceControllerStatus.Paused)
+                                        if (scMainService.Status == ServiceControllerStatus.Paused)
                                         {
                                             LogMessage(sMainServiceName + " has been paused more than time interval, trying to restart " + sMainServiceName + " ...", EMessageType.Error, EMessageLevel.Level1);
 
-                                            sMainService.Continue();
+                                            scMainService.Continue();
                                         }
                                         else
                                         {
                                             LogMessage(sMainServiceName + " has been stopped more than time interval, trying to restart " + sMainServiceName + " ...", EMessageType.Error, EMessageLevel.Level1);
 
-                                            sMainService.Start();
+                                            scMainService.Start();
                                         }
 
                                         // Waits up to 60 seconds. A timeout throws and is logged
                                         // as a failure, and further ticks wait until this
                                         // finishes.
                                         TimeSpan t = new TimeSpan(0, 0, 60);
-                                        sMainService.WaitForStatus(ServiceControllerStatus.Running, t);
+                                        scMainService.WaitForStatus(ServiceControllerStatus.Running, t);
 
                                         LogMessage(sMainServiceName + " has been restarted successfully.", EMessageType.Information, EMessageLevel.Level1);
                                     }
@@ -568,13 +568,13 @@ namespace AgentService
                                         {
                                             LogMessage("Trying to restart " + sMainServiceName + " ...", EMessageType.Information, EMessageLevel.Level1);
 
-                                            if (sMainService.Status == ServiceControllerStatus.Paused)
-                                                sMainService.Continue();
+                                            if (scMainService.Status == ServiceControllerStatus.Paused)
+                                                scMainService.Continue();
                                             else
-                                                sMainService.Start();
+                                                scMainService.Start();
 
                                             TimeSpan t = new TimeSpan(0, 0, 60);
-                                            sMainService.WaitForStatus(ServiceControllerStatus.Running, t);
+                                            scMainService.WaitForStatus(ServiceControllerStatus.Running, t);
 
                                             LogMessage(sMainServiceName + " has been restarted successfully.", EMessageType.Information, EMessageLevel.Level1);
                                         }
@@ -588,7 +588,7 @@ namespace AgentService
                         }
                     }
                 }
-                while (!bRunning);
+                while (!bExiting);
 
                 LogMessage(sAgentServiceName + " has been stopped.", EMessageType.Warning, EMessageLevel.Level2);
             }

@@ -179,7 +179,7 @@ namespace AgentService
                         // This is a custom service control code, which Windows accepts only in the
                         // range 128 to 255. It is sent only after the file write succeeds. A
                         // missing or stopped service throws here, and the error is swallowed.
-                        oServiceController.ExecuteCommand(129);
+                        oServiceController.ExecuteCommand((int)CustomAgentServiceCommand.RefreshAgentServiceProperties);
                         Application.DoEvents();
                     }
                     catch { }
@@ -300,8 +300,8 @@ namespace AgentService
 
         private void btnApply_Click(object sender, EventArgs e)
         {
-            bool Chkbool = false;
-            bool Chkint = false;
+            bool bMessageLevelChanged = false;
+            bool bTimeIntervalChanged = false;
 
             this._CAgentServiceProperties.sLogFileName = this.txtLogFileName.Text.Trim();
             this._CAgentServiceProperties.sNetSendRecipients = this.txtNetSendRecipient.Text.Trim();
@@ -310,14 +310,14 @@ namespace AgentService
             if (this._CAgentServiceProperties.nMessageLevel != this.cmbMessageLevel.SelectedIndex)
             {
                 this._CAgentServiceProperties.nMessageLevel = this.cmbMessageLevel.SelectedIndex;
-                Chkbool = true;
+                bMessageLevelChanged = true;
             }
 
             // The up-down has no decimal places, so the cast drops nothing.
             if (this._CAgentServiceProperties.nTimeInterval != (int)this.nudTimeInterval.Value)
             {
                 this._CAgentServiceProperties.nTimeInterval = (int)this.nudTimeInterval.Value;
-                Chkint = true;
+                bTimeIntervalChanged = true;
             }
 
             CServiceCommon oServiceCommon = new CServiceCommon();
@@ -335,21 +335,22 @@ namespace AgentService
                 try
                 {
                     ServiceController oServiceController = new ServiceController(this.sAgentServiceName);
-                    // Code 129 follows every successful write. Code 131 is sent only when the
-                    // message level changed, and 130 only when the interval changed. A failure
-                    // leaves the file written and stops any later commands.
-                    oServiceController.ExecuteCommand(129);
+                    // The refresh command follows every successful write. The message level
+                    // command is sent only when the level changed, and the interval command only
+                    // when the interval changed. A failure leaves the file written and stops any
+                    // later commands.
+                    oServiceController.ExecuteCommand((int)CustomAgentServiceCommand.RefreshAgentServiceProperties);
                     Application.DoEvents();
 
-                    if (Chkbool == true)
+                    if (bMessageLevelChanged == true)
                     {
-                        oServiceController.ExecuteCommand(131);
+                        oServiceController.ExecuteCommand((int)CustomAgentServiceCommand.MessageLevelChanged);
                         Application.DoEvents();
                     }
 
-                    if (Chkint == true)
+                    if (bTimeIntervalChanged == true)
                     {
-                        oServiceController.ExecuteCommand(130);
+                        oServiceController.ExecuteCommand((int)CustomAgentServiceCommand.TimeIntervalChanged);
                         Application.DoEvents();
                     }
                 }

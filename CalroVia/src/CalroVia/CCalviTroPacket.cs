@@ -401,10 +401,10 @@ namespace CalroVia
 			{
 				// Exchanges the two IDs so a reply can reuse the received packet. byDeviceID and
 				// the command stay unchanged.
-				ushort enReceiverID = usReceiverID;
+				ushort usOldReceiverID = usReceiverID;
 			
 				usReceiverID = usTransmitterID;
-				usTransmitterID = enReceiverID;
+				usTransmitterID = usOldReceiverID;
 			}
 			catch
 			{

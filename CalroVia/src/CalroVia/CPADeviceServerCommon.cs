@@ -31,20 +31,19 @@ public class CDeviceConnectionProperties {
   public CDeviceConnectionProperties() {
     sDeviceName = "";
     sTag = "";
-    enConnectionType = (ConnectionType)0;
+    enConnectionType = ConnectionType.None;
     usPortNumber = 0;
     sIP = "";
     bConnectAsClient = false;
     sPhoneNumber = "";
     enDialMode = ModemDialMode.Tone;
-    // The speaker volume is set through a numeric cast rather than a named member.
-    enSpeakerVolume = (ModemVolume) 49;
+    enSpeakerVolume = ModemVolume.Low;
     enDetectionType = DetectionType.Automatic;
     // Redetection defaults to 10 attempts with 100 between them.
     nRedetectAttempts = 10;
     nTimeBetweenAttempts = 100;
-    enDeviceType = (DeviceType)0;
-    enCommunicationProtocol = (CommunicationProtocol)0;
+    enDeviceType = DeviceType.Unspecified;
+    enCommunicationProtocol = CommunicationProtocol.CustomizedLAP_D;
   }
 }
 
@@ -323,7 +322,7 @@ public class CIPBasedCameraSupport {
           } else {
             // The bypass list holds entries separated by ';'. For example, "a;b" becomes two
             // entries.
-            string[] list = cCamerasProperties.sBypassList.Split(Convert.ToChar(";"));
+            string[] list = cCamerasProperties.sBypassList.Split(';');
             proxy = new WebProxy(new Uri(cCamerasProperties.sProxyAddress), cCamerasProperties.bBypassOnLocal, list);
           }
           
@@ -370,7 +369,7 @@ public class CIPBasedCameraSupport {
       rs.streamData = new MemoryStream();
       
       // Begin asynchronous reading of the response
-      IAsyncResult asynchronousInputRead = responseStream.BeginRead(rs.byBuffer, 0, RequestState.BufferSize, new AsyncCallback(ReadCallBack), rs);
+      responseStream.BeginRead(rs.byBuffer, 0, RequestState.BufferSize, new AsyncCallback(ReadCallBack), rs);
     } catch (WebException WebException) {
       dlgIPBasedCameraException.Invoke(cCamerasProperties.sCameraName, EIPBasedCameraExceptionType.ResponseCallbackFailed, WebException.Message);
     }

@@ -5,19 +5,14 @@ namespace CalroVia
 	/// </summary>
 	public enum CustomServiceCommand : byte
 	{
-		StartMonitoring = 128,
-		StopMonitoring,
-		About,
+		StartServiceStatusMonitoring = 128,
+		StopServiceStatusMonitoring,
+		AboutCalviTroCompany,
 		RestartManualDetectionDevice,
 		RereadSynchronizationItems,
 		RereadSynchronizationOptions,
 		CalculateConnectionString,
 		RereadScheduleItems,
-
-		// The names the data center service uses for the members above.
-		StartServiceStatusMonitoring = StartMonitoring,
-		StopServiceStatusMonitoring = StopMonitoring,
-		AboutCalviTroCompany = About,
 	}
 
 	/// <summary>
