@@ -1,2546 +1,763 @@
 using System;
-using System.Net.Sockets;
+using System.Data;
+using System.Data.SqlClient;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 
-using System.Data.SqlClient;
-
-using System.Drawing;
-using System.Drawing.Imaging;
-
+using CalroVia;
+using DatabaseManager;
 using PADataCenterCommon;
 using SoltaBex;
-using CalroVia;
 
 namespace PADataCenter
 {
+    /// <summary>
+    /// The state and life of the device service: its link to the device server, the queue of
+    /// device packets that PacketReceived handles, the lists of devices and cameras, the
+    /// settings it reads, the status monitoring, and the synchronization it sends to devices.
+    /// </summary>
     public partial class CDeviceServiceConnection
     {
-        private void PacketReceived(object oParameters)
+        #region Events
+
+        public event DDevicesResponse DevicesResponseEvent;
+        public event DServiceStatus ServiceStatusEvent;
+
+        #endregion
+
+        #region Members
+
+        private class CParameters
         {
-            CParameters oParam = (CParameters)oParameters;
+            public EventWaitHandle _exitThreadEvent = new AutoResetEvent(false);
+            public EventWaitHandle _recordReceivedEvent = new AutoResetEvent(false);
+        }
 
-            WaitHandle[] waitHandles = new WaitHandle[2];
-            waitHandles[0] = oParam._exitThreadEvent;
-            waitHandles[1] = oParam._recordReceivedEvent;
+        /// <summary>Milliseconds between two attempts to reach the device server.</summary>
+        private const int nReconnectingTimeout = 5000;
 
-            int[] oBuffer = new int[65535];
+        private CQUEUE qPacket;
+        private CARRAYLIST aDeviceProperty;
+        private CARRAYLIST aCameraProperty;
+        private CARRAYLIST _DevicesCamerasLinkProperties;
+        private CARRAYLIST aImageData_InOutControl;
+        private CARRAYLIST aImageData_ElectronicPurse;
+        private CARRAYLIST aImageData_Parking;
+        private CSynchronizationProperties _CSynchronizationProperties;
+        private string sConnectionString;
 
-            bool bExitThread = false;
-            CCalviTroPacket poPacket = null;
+        private PADeviceClient.PADeviceClient paDeviceClient;
+        private volatile bool bStarted;
+        private CParameters cParameters;
+        private System.Threading.Timer tmrDeviceList;
+        private int nMaxDevices;
+        private volatile CommunicationCurrentState enServiceState;
+        private CServiceStatusMonitoring cServiceStatusMonitoring;
+        private Thread thServiceStatusMonitoring;
 
-            while (true)
+        #endregion
+
+        public CDeviceServiceConnection()
+        {
+            qPacket = new CQUEUE();
+            aDeviceProperty = new CARRAYLIST();
+            aCameraProperty = new CARRAYLIST();
+            _DevicesCamerasLinkProperties = new CARRAYLIST();
+            aImageData_InOutControl = new CARRAYLIST();
+            aImageData_ElectronicPurse = new CARRAYLIST();
+            aImageData_Parking = new CARRAYLIST();
+            _CSynchronizationProperties = new CSynchronizationProperties();
+            enServiceState = CommunicationCurrentState.Disconnected;
+
+            DevicesResponseEvent += new DDevicesResponse(CDeviceServiceConnection_DevicesResponseEvent);
+            ServiceStatusEvent += new DServiceStatus(CDeviceServiceConnection_ServiceStatusEvent);
+        }
+
+        private void CDeviceServiceConnection_DevicesResponseEvent(string sDeviceName, DeviceType enDeviceType, CCalviTroPacket.CalviTroCommand enCommand, string sResponse)
+        {
+        }
+
+        private void CDeviceServiceConnection_ServiceStatusEvent(CommunicationCurrentState enNewState)
+        {
+        }
+
+        #region Start / Stop
+
+        /// <summary>
+        /// Links to the device server that the network settings name and handles the packets of
+        /// its devices; nMaxDevices limits the devices served (-1: no limit).
+        /// </summary>
+        public void Start(int nMaxDevices)
+        {
+            if (bStarted)
             {
+                return;
+            }
+            bStarted = true;
+            this.nMaxDevices = nMaxDevices;
+            CalculateConnectionString();
+            RefreshSynchronizationOptions();
+            RefreshDevicesCamerasLinkProperties();
 
-                poPacket = null;
-                lock (qPacket)
+            CNetworkConnectionProperties cNetwork = new CNetworkConnectionProperties();
+            object oMessage = null;
+            new CServiceCommon().ReadNetworkConnectionPropertyFile(Application.StartupPath, cNetwork, ref oMessage);
+
+            cParameters = new CParameters();
+            Thread thPacketReceived = new Thread(new ParameterizedThreadStart(PacketReceived));
+            thPacketReceived.IsBackground = true;
+            thPacketReceived.Start(cParameters);
+
+            paDeviceClient = new PADeviceClient.PADeviceClient();
+            // Automatic detection means the device server runs on this machine.
+            paDeviceClient.ServerIP = cNetwork.bAutomaticIPAddressDetectionForClient ? "127.0.0.1" : cNetwork.sServerIPForClient;
+            paDeviceClient.ServerPort = cNetwork.usServerPortForClient;
+            paDeviceClient.ReconnectingTimeout = nReconnectingTimeout;
+            paDeviceClient.ResolveConnectionMigraine = true;
+            paDeviceClient.PacketReceivedEvent += new PacketTransceiverEventDelegate(paDeviceClient_PacketReceivedEvent);
+            SetServiceState(CommunicationCurrentState.Connecting);
+            paDeviceClient.Running = true;
+
+            // The device list answers also tell that the link is up: it is asked for until it comes.
+            tmrDeviceList = new System.Threading.Timer(RequestDeviceList, null, 0, nReconnectingTimeout);
+        }
+
+        /// <summary>Safe on a service never started.</summary>
+        public void Stop()
+        {
+            if (tmrDeviceList != null)
+            {
+                tmrDeviceList.Dispose();
+                tmrDeviceList = null;
+            }
+            if (!bStarted)
+            {
+                return;
+            }
+            bStarted = false;
+            paDeviceClient.Running = false;
+            if (cParameters != null)
+            {
+                cParameters._exitThreadEvent.Set();
+                cParameters = null;
+            }
+            SetServiceState(CommunicationCurrentState.Disconnected);
+        }
+
+        public void Dispose()
+        {
+            Stop();
+            StopServiceStatusMonitoring();
+        }
+
+        private void RequestDeviceList(object oState)
+        {
+            if (bStarted && enServiceState != CommunicationCurrentState.Connected)
+            {
+                paDeviceClient.GetDeviceIDList();
+                paDeviceClient.GetCameraIDList();
+            }
+        }
+
+        /// <summary>
+        /// Server messages (transmitter IDs below 1024) update the lists and the link state; a
+        /// device packet is queued for PacketReceived.
+        /// </summary>
+        private void paDeviceClient_PacketReceivedEvent(CCalviTroPacket cCalviTroPacket)
+        {
+            if (cCalviTroPacket.usTransmitterID < 1024)
+            {
+                switch (cCalviTroPacket.usTransmitterID)
                 {
-                    if (qPacket.Count > 0)
-                    {
-                        poPacket = (CCalviTroPacket)qPacket.Data;
-                    }
-                }
-                if (poPacket != null)
-                {
-
-
-                    CCalviTroPacket.CalviTroResponse enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                    switch (poPacket.enResponseID)
-                    {
-                        case CCalviTroPacket.CalviTroResponse.NAK:
-                            Application.DoEvents();
-                            switch (poPacket.enCommandID)
-                            {
-
-                                case CCalviTroPacket.CalviTroCommand.DOWNLOAD_ELECTRONIC_PURSE_CREDIT_TABLE:
-                                    {
-                                        RefreshSynchronizationOptions();
-                                        int iTotalRec = 0;
-                                        int iTotalRecord = 0;
-                                        byte[] byData = poPacket.byData;
-
-                                        try
-                                        {
-                                            for (int i = 0; i < byData.Length; i++)
-                                            {
-                                                byte b = byData[i];
-                                                Application.DoEvents();
-                                                switch (iTotalRec)
-                                                {
-                                                    case 0:
-                                                        iTotalRecord = b * 16777216;
-                                                        break;
-                                                    case 1:
-                                                        iTotalRecord = iTotalRecord + (b * 65536);
-                                                        break;
-                                                    case 2:
-                                                        iTotalRecord = iTotalRecord + (b * 256);
-                                                        break;
-                                                    case 3:
-                                                        iTotalRecord = iTotalRecord + (b);
-                                                        break;
-                                                    default:
-                                                        break;
-                                                }
-                                                iTotalRec += 1;
-                                            }
-                                        }
-                                        catch { }
-
-                                        DevicesResponse(poPacket.usTransmitterID, CCalviTroPacket.CalviTroResponse.NAK, CCalviTroPacket.CalviTroCommand.DOWNLOAD_ELECTRONIC_PURSE_CREDIT_TABLE, iTotalRecord);
-
-                                        if (_CSynchronizationProperties.bMessageLogEnabled == true)
-                                        {
-                                            try
-                                            {
-                                                string sDeviceName = "Not recognized";
-                                                for (int i = 0; i < aDeviceProperty.Count; i++)
-                                                {
-                                                    SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
-                                                    if (sDeviceProperty.usDeviceID == poPacket.usTransmitterID)
-                                                    {
-                                                        sDeviceName = sDeviceProperty.sDeviceName;
-                                                        break;
-                                                    }
-                                                }
-
-                                                StreamWriter sw = File.AppendText(_CSynchronizationProperties.sLogFileName);
-
-                                                sw.WriteLine("#".PadLeft(100, '#'));
-                                                sw.WriteLine("Device Name: " + sDeviceName + ", Current Date - Time: " + DateTime.Now.ToShortDateString() + " - " + DateTime.Now.ToShortTimeString());
-                                                sw.WriteLine("Total synchronization record expected: " + iTotalRecord.ToString());
-                                                sw.WriteLine("#".PadLeft(100, '#'));
-                                                sw.WriteLine();
-                                                sw.AutoFlush = true;
-                                                sw.Flush();
-                                                sw.Close();
-                                            }
-                                            catch { }
-                                        }
-                                    }
-                                    break;
-                                case CCalviTroPacket.CalviTroCommand.DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE:
-                                    {
-                                        RefreshSynchronizationOptions();
-
-                                        int iTotalRec = 0;
-                                        int iTotalRecord = 1;
-                                        byte[] byData = poPacket.byData;
-                                        try
-                                        {
-                                            for (int i = 0; i < byData.Length; i++)
-                                            {
-                                                byte b = byData[i];
-                                                Application.DoEvents();
-                                                switch (iTotalRec)
-                                                {
-                                                    case 0:
-                                                        iTotalRecord = b * 16777216;
-                                                        break;
-                                                    case 1:
-                                                        iTotalRecord = iTotalRecord + (b * 65536);
-                                                        break;
-                                                    case 2:
-                                                        iTotalRecord = iTotalRecord + (b * 256);
-                                                        break;
-                                                    case 3:
-                                                        iTotalRecord = iTotalRecord + (b);
-                                                        break;
-                                                    default:
-                                                        break;
-                                                }
-                                                iTotalRec += 1;
-                                            }
-                                        }
-                                        catch { }
-                                        DevicesResponse(poPacket.usTransmitterID, CCalviTroPacket.CalviTroResponse.NAK, CCalviTroPacket.CalviTroCommand.DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE, iTotalRecord);
-
-                                        if (_CSynchronizationProperties.bMessageLogEnabled == true)
-                                        {
-                                            try
-                                            {
-                                                string sDeviceName = "Not recognized";
-                                                for (int i = 0; i < aDeviceProperty.Count; i++)
-                                                {
-                                                    SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
-                                                    if (sDeviceProperty.usDeviceID == poPacket.usTransmitterID)
-                                                    {
-                                                        sDeviceName = sDeviceProperty.sDeviceName;
-                                                        break;
-                                                    }
-                                                }
-                                                StreamWriter sw = File.AppendText(_CSynchronizationProperties.sLogFileName);
-
-                                                sw.WriteLine("*".PadLeft(100, '*'));
-                                                sw.WriteLine("Device Name: " + sDeviceName + ", Current Date - Time: " + DateTime.Now.ToShortDateString() + " - " + DateTime.Now.ToShortTimeString());
-                                                sw.WriteLine("Total synchronization record expected: " + iTotalRecord.ToString());
-                                                sw.WriteLine("*".PadLeft(100, '*'));
-                                                sw.WriteLine();
-                                                sw.AutoFlush = true;
-                                                sw.Flush();
-                                                sw.Close();
-                                            }
-                                            catch { }
-                                        }
-                                        oBuffer[poPacket.usTransmitterID] = 0;
-                                    }
-                                    break;
-                                default:
-                                    break;
-                            }
-                            break;
-
-                        case CCalviTroPacket.CalviTroResponse.See_CommandID_NAK:
-                            switch (poPacket.enCommandID)
-                            {
-                                case CCalviTroPacket.CalviTroCommand.DOWNLOAD_ELECTRONIC_PURSE_CREDIT_TABLE:
-                                case CCalviTroPacket.CalviTroCommand.DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE:
-                                    RefreshSynchronizationOptions();
-                                    DevicesResponse(poPacket.usTransmitterID, CCalviTroPacket.CalviTroResponse.See_CommandID_NAK, poPacket.enCommandID, null);
-
-                                    if (_CSynchronizationProperties.bMessageLogEnabled == true)
-                                    {
-                                        try
-                                        {
-                                            string sDeviceName = "Not recognized";
-                                            for (int i = 0; i < aDeviceProperty.Count; i++)
-                                            {
-                                                SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
-                                                if (sDeviceProperty.usDeviceID == poPacket.usTransmitterID)
-                                                {
-                                                    sDeviceName = sDeviceProperty.sDeviceName;
-                                                    break;
-                                                }
-                                            }
-                                            StreamWriter sw = File.AppendText(_CSynchronizationProperties.sLogFileName);
-
-                                            sw.WriteLine("&".PadLeft(100, '&'));
-                                            sw.WriteLine("Device Name: " + sDeviceName + ", Current Date - Time: " + DateTime.Now.ToShortDateString() + " - " + DateTime.Now.ToShortTimeString());
-                                            sw.WriteLine("Synchronization Failed(Aborted by device).");
-                                            sw.WriteLine("&".PadLeft(100, '&'));
-                                            sw.WriteLine();
-                                            sw.AutoFlush = true;
-                                            sw.Flush();
-                                            sw.Close();
-                                        }
-                                        catch { }
-                                    }
-                                    break;
-                                default:
-                                    break;
-                            }
-                            break;
-                        //Main Control
-                        #region Main Control
-                        case CCalviTroPacket.CalviTroResponse.ACK:
-                            switch (poPacket.enCommandID)
-                            {
-                                //Synchronization
-                                #region Download In Out Control Credit Table Related [On Device Request]
-                                case CCalviTroPacket.CalviTroCommand.DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE:
-                                    {
-                                        //if Downloading finished
-                                        if (poPacket.byData != null && poPacket.byData.Length > 0 && poPacket.byData[0] == 0x00)
-                                        {
-                                            enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                            if (_CSynchronizationProperties.bMessageLogEnabled == true)
-                                            {
-                                                try
-                                                {
-                                                    string sDeviceName = "Not recognized";
-                                                    for (int i = 0; i < aDeviceProperty.Count; i++)
-                                                    {
-                                                        SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
-                                                        if (sDeviceProperty.usDeviceID == poPacket.usTransmitterID)
-                                                        {
-                                                            sDeviceName = sDeviceProperty.sDeviceName;
-                                                            break;
-                                                        }
-                                                    }
-                                                    StreamWriter sw = File.AppendText(_CSynchronizationProperties.sLogFileName);
-
-                                                    sw.WriteLine("=".PadLeft(100, '='));
-                                                    sw.WriteLine("Device Name: " + sDeviceName + ", Current Date - Time: " + DateTime.Now.ToShortDateString() + " - " + DateTime.Now.ToShortTimeString());
-                                                    sw.WriteLine("Synchronization Done.");
-                                                    sw.WriteLine("=".PadLeft(100, '='));
-                                                    sw.WriteLine();
-                                                    sw.AutoFlush = true;
-                                                    sw.Flush();
-                                                    sw.Close();
-                                                }
-                                                catch { }
-                                            }
-                                            oBuffer[poPacket.usTransmitterID] = 0;
-                                            Application.DoEvents();
-
-                                            //[Callback Event]
-                                            DevicesResponse(poPacket.usTransmitterID, CCalviTroPacket.CalviTroResponse.ACK, CCalviTroPacket.CalviTroCommand.DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE, null);
-                                            poPacket.SwapTransmission();
-                                            poPacket.usTransmitterID = 0xFFFF;
-                                            poPacket.enResponseID = enResponse;
-
-                                            if (poPacket.CompositePacket())
-                                            {
-                                                paDeviceClient.SendCommand(poPacket);
-                                                Application.DoEvents();
-                                            }
-                                            break;
-                                        }
-
-                                        //Reset variables
-                                        int iByteIndex = 0;
-                                        int iFieldIndex = 0;
-                                        ushort uiLine = 0;
-                                        bool bFormCreditLine = false;
-
-                                        SoltaBex.DeviceType enDeviceType = (SoltaBex.DeviceType)0;
-                                        long lData = 0;
-                                        byte bYear = 0, bMonth = 0, bDay = 0, bHour = 0, bMin = 0, bSec = 0;
-                                        PADeviceClient.EntryType enEntry = PADeviceClient.EntryType.IN;
-                                        PADeviceClient.ReaderType enReader = PADeviceClient.ReaderType.MAIN_READER;
-                                        long lCounter = 0;
-                                        Int16 siCounter = 0;
-
-                                        try
-                                        {
-                                            foreach (byte number in poPacket.byData)
-                                            {
-                                                Application.DoEvents();
-                                                switch (iByteIndex)
-                                                {
-                                                    case 0:
-                                                        break;
-
-                                                    //Device type
-                                                    case 1:
-                                                        {
-                                                            uiLine = number;
-                                                            break;
-                                                        }
-                                                    case 2:
-                                                        {
-                                                            iFieldIndex = 0;
-                                                            lCounter = 0;
-                                                            siCounter = 0;
-                                                            uiLine += (ushort)(number * 256);
-                                                            try
-                                                            {
-                                                                enDeviceType = (SoltaBex.DeviceType)uiLine;
-                                                            }
-                                                            catch
-                                                            {
-                                                                enDeviceType = (SoltaBex.DeviceType)0;
-                                                            }
-
-                                                            break;
-                                                        }
-                                                    default:
-                                                        {
-                                                            switch (iFieldIndex)
-                                                            {
-                                                                //Card ID
-                                                                case 0:
-                                                                    {
-                                                                        lData = (number / 16 * 10 + number % 16) * 100000000L;
-                                                                        break;
-                                                                    }
-                                                                case 1:
-                                                                    {
-                                                                        lData += (number / 16 * 10 + number % 16) * 1000000L;
-                                                                        break;
-                                                                    }
-                                                                case 2:
-                                                                    {
-                                                                        lData += (number / 16 * 10 + number % 16) * 10000L;
-                                                                        break;
-                                                                    }
-                                                                case 3:
-                                                                    {
-                                                                        lData += (number / 16 * 10 + number % 16) * 100L;
-                                                                        break;
-                                                                    }
-                                                                case 4:
-                                                                    {
-                                                                        lData += (number / 16 * 10 + number % 16);
-                                                                        break;
-                                                                    }
-                                                                //BYTE [Date: YYMMDDhhmmss]
-                                                                case 5:
-                                                                    {
-                                                                        bYear = (byte)(number / 16 * 10 + number % 16);
-                                                                        break;
-                                                                    }
-                                                                case 6:
-                                                                    {
-                                                                        bMonth = (byte)(number / 16 * 10 + number % 16);
-                                                                        break;
-                                                                    }
-                                                                case 7:
-                                                                    {
-                                                                        bDay = (byte)(number / 16 * 10 + number % 16);
-                                                                        break;
-                                                                    }
-                                                                case 8:
-                                                                    {
-                                                                        bHour = (byte)(number / 16 * 10 + number % 16);
-                                                                        break;
-                                                                    }
-                                                                case 9:
-                                                                    {
-                                                                        bMin = (byte)(number / 16 * 10 + number % 16);
-                                                                        break;
-                                                                    }
-                                                                case 10:
-                                                                    {
-                                                                        bSec = (byte)(number / 16 * 10 + number % 16);
-                                                                        break;
-                                                                    }
-                                                                default:
-                                                                    {
-                                                                        switch (enDeviceType)
-                                                                        {
-                                                                            case DeviceType.OUTPUT_PRINTER:
-                                                                            case DeviceType.MAIN_GATE_SYSTEM:
-                                                                                {
-                                                                                    switch (iFieldIndex)
-                                                                                    {
-                                                                                        case 11:
-                                                                                            {
-                                                                                                enEntry = (PADeviceClient.EntryType)number;
-                                                                                            }
-                                                                                            break;
-                                                                                        case 12:
-                                                                                            {
-                                                                                                enReader = (PADeviceClient.ReaderType)number;
-                                                                                                bFormCreditLine = true;
-                                                                                            }
-                                                                                            break;
-                                                                                    }
-                                                                                }
-                                                                                break;
-
-                                                                            case DeviceType.OUTPUT_PRINTER_WITH_COUNTER:
-                                                                                {
-                                                                                    switch (iFieldIndex)
-                                                                                    {
-                                                                                        //Counter [Credit_I(4bytes)Rem(2bytes)]
-                                                                                        case 11:
-                                                                                            {
-                                                                                                lCounter = number * 256;
-                                                                                            }
-                                                                                            break;
-                                                                                        case 12:
-                                                                                            {
-                                                                                                lCounter += number;
-                                                                                                lCounter *= 10000;
-                                                                                            }
-                                                                                            break;
-                                                                                        case 13:
-                                                                                            {
-                                                                                                lCounter += number * 256;
-                                                                                            }
-                                                                                            break;
-                                                                                        case 14:
-                                                                                            {
-                                                                                                lCounter += number;
-                                                                                            }
-                                                                                            break;
-                                                                                        case 15:
-                                                                                            {
-                                                                                                siCounter = number;
-                                                                                            }
-                                                                                            break;
-                                                                                        case 16:
-                                                                                            {
-                                                                                                if (number == 0x00)//0x00:negative
-                                                                                                {
-                                                                                                    lCounter = -lCounter;
-                                                                                                    siCounter = (Int16)(-siCounter);
-                                                                                                }
-                                                                                            }
-                                                                                            break;
-                                                                                        case 17:
-                                                                                            {
-                                                                                                enReader = (PADeviceClient.ReaderType)number;
-                                                                                                bFormCreditLine = true;
-                                                                                            }
-                                                                                            break;
-                                                                                    }
-                                                                                }
-                                                                                break;
-
-                                                                            case DeviceType.OUTPUT_PRINTER_WITH_ELECTRONIC_PURSE_OPTION:
-                                                                                {
-                                                                                    switch (iFieldIndex)
-                                                                                    {
-                                                                                        case 11:
-                                                                                            {
-                                                                                            }
-                                                                                            break;
-                                                                                        case 12:
-                                                                                            {
-                                                                                                enReader = (PADeviceClient.ReaderType)number;
-                                                                                                bFormCreditLine = true;
-                                                                                            }
-                                                                                            break;
-                                                                                    }
-                                                                                }
-                                                                                break;
-
-                                                                            default:
-                                                                                {
-                                                                                }
-                                                                                break;
-                                                                        }
-                                                                    }
-                                                                    break;
-                                                            }
-                                                            iFieldIndex += 1;
-                                                            break;
-                                                        }
-                                                }
-                                                iByteIndex += 1;
-
-                                                //After Each Credit Line Is Formed
-                                                if (bFormCreditLine == true)
-                                                {
-                                                    switch (enDeviceType)
-                                                    {
-                                                        case DeviceType.OUTPUT_PRINTER:
-                                                        case DeviceType.MAIN_GATE_SYSTEM:
-                                                            {
-                                                                bool bInvalidCardTypePresent = false;
-                                                                if (RestoreInOutControlDataToDatabase(poPacket.usTransmitterID, lData, bYear, bMonth, bDay, bHour, bMin, bSec, (byte)enEntry, (byte)enReader, ref bInvalidCardTypePresent))
-                                                                {
-                                                                    enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                                }
-                                                                else if (bInvalidCardTypePresent == true)
-                                                                {
-                                                                    enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                                }
-                                                                else
-                                                                {
-                                                                    enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                                    if (_CSynchronizationProperties.bMessageLogEnabled == true)
-                                                                    {
-                                                                        try
-                                                                        {
-                                                                            string sDeviceName = "Not recognized";
-                                                                            for (int i = 0; i < aDeviceProperty.Count; i++)
-                                                                            {
-                                                                                SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
-                                                                                if (sDeviceProperty.usDeviceID == poPacket.usTransmitterID)
-                                                                                {
-                                                                                    sDeviceName = sDeviceProperty.sDeviceName;
-                                                                                    break;
-                                                                                }
-                                                                            }
-                                                                            StreamWriter sw = File.AppendText(_CSynchronizationProperties.sLogFileName);
-
-                                                                            sw.WriteLine("!".PadLeft(100, '!'));
-                                                                            sw.WriteLine("Device Name: " + sDeviceName + ", Current Date - Time: " + DateTime.Now.ToShortDateString() + " - " + DateTime.Now.ToShortTimeString());
-                                                                            sw.WriteLine("Can not restore record to database." +
-                                                                                "{ " +
-                                                                                lData.ToString().Trim().PadLeft(10, '0') + " - " +
-                                                                                bYear.ToString().Trim().PadLeft(2, '0') + "/" +
-                                                                                bMonth.ToString().Trim().PadLeft(2, '0') + "/" +
-                                                                                bDay.ToString().Trim().PadLeft(2, '0') + " - " +
-                                                                                bHour.ToString().Trim().PadLeft(2, '0') + ":" +
-                                                                                bMin.ToString().Trim().PadLeft(2, '0') + ":" +
-                                                                                bSec.ToString().Trim().PadLeft(2, '0') + " - " +
-                                                                                ((byte)enEntry).ToString().Trim() + "[" + enEntry.ToString() + "] - " +
-                                                                                ((byte)enReader).ToString().Trim() + "[" + enReader.ToString() + "] }");
-                                                                            sw.WriteLine("!".PadLeft(100, '!'));
-                                                                            sw.WriteLine();
-                                                                            sw.AutoFlush = true;
-                                                                            sw.Flush();
-                                                                            sw.Close();
-                                                                        }
-                                                                        catch { }
-                                                                    }
-                                                                }
-                                                            }
-                                                            break;
-
-                                                        case DeviceType.OUTPUT_PRINTER_WITH_COUNTER:
-                                                            {
-                                                                long lBalance = 0;
-                                                                Int16 siRebateBalance = 0;
-                                                                bool bPasswordOrFingerPrintNeeded = false;
-                                                                bool bUseHolidayCredit = false;
-                                                                byte bResponseCode = 0;
-                                                                string sMessage = "";
-                                                                bool bInvalidCredit = false;
-
-                                                                if (RequestElectronicPurseAccountFromDatabase(poPacket.usTransmitterID, lData, bYear, bMonth, bDay, bHour, bMin, bSec, lCounter, siCounter, (byte)enReader, true, ref lBalance, ref siRebateBalance, ref bPasswordOrFingerPrintNeeded, ref bUseHolidayCredit, ref bResponseCode, ref bInvalidCredit))
-                                                                {
-                                                                    enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                                }
-                                                                else if (bInvalidCredit == true)
-                                                                {
-                                                                    enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                                }
-                                                                else
-                                                                {
-                                                                    enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                                    sMessage = "Can not restore record to database.";
-                                                                }
-                                                                if (enResponse == CCalviTroPacket.CalviTroResponse.NAK)
-                                                                {
-                                                                    switch (bResponseCode)
-                                                                    {
-                                                                        case 0:
-                                                                            {
-                                                                                sMessage = "";
-                                                                            }
-                                                                            break;
-                                                                        case 1:
-                                                                            {
-                                                                                enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                                                sMessage = "Card ID not found on 'Credit Table'.";
-                                                                            }
-                                                                            break;
-                                                                        case 8:
-                                                                            {
-                                                                                enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                                                sMessage = "Can not update 'Credit Table'.";
-                                                                            }
-                                                                            break;
-                                                                        case 10:
-                                                                            {
-                                                                                sMessage = "Record Already Exist.";
-                                                                            }
-                                                                            break;
-                                                                        default:
-                                                                            {
-                                                                                enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                                                sMessage = "Unknown response received when storing data into database.";
-                                                                            }
-                                                                            break;
-                                                                    }
-                                                                }
-
-                                                                if ((_CSynchronizationProperties.bMessageLogEnabled == true) && (sMessage.Length > 0))
-                                                                {
-                                                                    try
-                                                                    {
-                                                                        string sDeviceName = "Not recognized";
-                                                                        for (int i = 0; i < aDeviceProperty.Count; i++)
-                                                                        {
-                                                                            SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
-                                                                            if (sDeviceProperty.usDeviceID == poPacket.usTransmitterID)
-                                                                            {
-                                                                                sDeviceName = sDeviceProperty.sDeviceName;
-                                                                                break;
-                                                                            }
-                                                                        }
-                                                                        StreamWriter sw = File.AppendText(_CSynchronizationProperties.sLogFileName);
-
-                                                                        sw.WriteLine("!".PadLeft(100, '!'));
-                                                                        sw.WriteLine("Device Name: " + sDeviceName + ", Current Date - Time: " + DateTime.Now.ToShortDateString() + " - " + DateTime.Now.ToShortTimeString());
-                                                                        sw.WriteLine(sMessage +
-                                                                            "{ " +
-                                                                            lData.ToString().Trim().PadLeft(10, '0') + " - " +
-                                                                            bYear.ToString().Trim().PadLeft(2, '0') + "/" +
-                                                                            bMonth.ToString().Trim().PadLeft(2, '0') + "/" +
-                                                                            bDay.ToString().Trim().PadLeft(2, '0') + " - " +
-                                                                            bHour.ToString().Trim().PadLeft(2, '0') + ":" +
-                                                                            bMin.ToString().Trim().PadLeft(2, '0') + ":" +
-                                                                            bSec.ToString().Trim().PadLeft(2, '0') + " - " +
-                                                                            lCounter.ToString().Trim() + "." + Math.Abs(siCounter).ToString().Trim().PadLeft(2, '0') + " - " +
-                                                                            ((byte)enReader).ToString().Trim() + "[" + enReader.ToString() + "] }");
-                                                                        sw.WriteLine("!".PadLeft(100, '!'));
-                                                                        sw.WriteLine();
-                                                                        sw.AutoFlush = true;
-                                                                        sw.Flush();
-                                                                        sw.Close();
-                                                                    }
-                                                                    catch { }
-                                                                }
-                                                            }
-                                                            break;
-                                                        case DeviceType.OUTPUT_PRINTER_WITH_ELECTRONIC_PURSE_OPTION:
-                                                            {
-                                                            }
-                                                            break;
-                                                        default:
-                                                            {
-                                                            }
-                                                            break;
-                                                    }
-                                                    iFieldIndex = 0;
-                                                    lCounter = 0;
-                                                    siCounter = 0;
-                                                    oBuffer[poPacket.usTransmitterID]++;
-                                                    Application.DoEvents();
-
-                                                    //[Callback Event]
-                                                    DevicesResponse(poPacket.usTransmitterID, CCalviTroPacket.CalviTroResponse.ACK, CCalviTroPacket.CalviTroCommand.DOWNLOAD_IN_OUT_CONTROL_CREDIT_TABLE, oBuffer[poPacket.usTransmitterID]);
-                                                    poPacket.SwapTransmission();
-                                                    poPacket.usTransmitterID = 0xFFFF;
-                                                    poPacket.enResponseID = enResponse;
-                                                    if (poPacket.CompositePacket())
-                                                    {
-                                                        paDeviceClient.SendCommand(poPacket);
-                                                        Application.DoEvents();
-                                                    }
-                                                    // The next line of the packet is again the device's.
-                                                    poPacket.SwapTransmission();
-                                                    bFormCreditLine = false;
-                                                }
-                                            }
-                                        }
-                                        catch (Exception e)
-                                        {
-                                            if (_CSynchronizationProperties.bMessageLogEnabled == true)
-                                            {
-                                                try
-                                                {
-                                                    string sDeviceName = "Not recognized";
-                                                    for (int i = 0; i < aDeviceProperty.Count; i++)
-                                                    {
-                                                        SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
-                                                        if (sDeviceProperty.usDeviceID == poPacket.usTransmitterID)
-                                                        {
-                                                            sDeviceName = sDeviceProperty.sDeviceName;
-                                                            break;
-                                                        }
-                                                    }
-                                                    StreamWriter sw = File.AppendText(_CSynchronizationProperties.sLogFileName);
-
-                                                    sw.WriteLine("#".PadLeft(100, '#'));
-                                                    sw.WriteLine("Device Name: " + sDeviceName + ", Current Date - Time: " + DateTime.Now.ToShortDateString() + " - " + DateTime.Now.ToShortTimeString());
-                                                    sw.WriteLine("Exception: " + e.ToString());
-                                                    sw.WriteLine("#".PadLeft(100, '#'));
-                                                    sw.WriteLine();
-                                                    sw.AutoFlush = true;
-                                                    sw.Flush();
-                                                    sw.Close();
-                                                }
-                                                catch { }
-                                            }
-                                        }
-                                    }
-                                    break;
-                                #endregion
-
-                                #region In Out Control Related [On Device Request]
-                                case CCalviTroPacket.CalviTroCommand.UPLOAD_INOUT_CONTROL_DATA:
-                                    {
-                                        if (poPacket.byData.Length == 13)
-                                        {
-                                            long lCardID = 0;
-                                            lCardID = (poPacket.byData[0] / 16 * 10 + poPacket.byData[0] % 16) * 100000000L;
-                                            lCardID += (poPacket.byData[1] / 16 * 10 + poPacket.byData[1] % 16) * 1000000L;
-                                            lCardID += (poPacket.byData[2] / 16 * 10 + poPacket.byData[2] % 16) * 10000L;
-                                            lCardID += (poPacket.byData[3] / 16 * 10 + poPacket.byData[3] % 16) * 100L;
-                                            lCardID += (poPacket.byData[4] / 16 * 10 + poPacket.byData[4] % 16);
-                                            byte bYear = (byte)(poPacket.byData[5] / 16 * 10 + poPacket.byData[5] % 16);
-                                            byte bMonth = (byte)(poPacket.byData[6] / 16 * 10 + poPacket.byData[6] % 16);
-                                            byte bDay = (byte)(poPacket.byData[7] / 16 * 10 + poPacket.byData[7] % 16);
-                                            byte bHour = (byte)(poPacket.byData[8] / 16 * 10 + poPacket.byData[8] % 16);
-                                            byte bMin = (byte)(poPacket.byData[9] / 16 * 10 + poPacket.byData[9] % 16);
-                                            byte bSec = (byte)(poPacket.byData[10] / 16 * 10 + poPacket.byData[10] % 16);
-                                            byte bEntry = poPacket.byData[11];
-                                            byte bReader = poPacket.byData[12];
-
-                                            bool bInvalidCardTypePresent = false;
-                                            byte bResponseCode = 0;
-                                            string sCandidateCode = "";
-                                            string sServiceCode = "";
-                                            if (RestoreInOutControlDataToDatabase(poPacket.usTransmitterID, lCardID, bYear, bMonth, bDay, bHour, bMin, bSec, bEntry, bReader, ref bInvalidCardTypePresent))
-                                            {
-                                                enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                RequestInOutControlCardInformation(lCardID, ref sCandidateCode, ref sServiceCode, ref bResponseCode);
-
-                                                CMessageConvert oConverter = new CMessageConvert();
-                                                //Candidate
-                                                if (sCandidateCode.Length > 0)
-                                                {
-                                                    if (sCandidateCode.Length > 16)
-                                                    {
-                                                        sCandidateCode = sCandidateCode.Substring(0, 16);
-                                                    }
-                                                    sCandidateCode += " ";
-                                                    sCandidateCode = oConverter.ConvertWinMessageToDosMessage(sCandidateCode).Trim();
-                                                }
-                                                //Service
-                                                if (sServiceCode.Length > 0)
-                                                {
-                                                    if (sServiceCode.Length > 16)
-                                                    {
-                                                        sServiceCode = sServiceCode.Substring(0, 16);
-                                                    }
-                                                    sServiceCode += " ";
-                                                    sServiceCode = oConverter.ConvertWinMessageToDosMessage(sServiceCode).Trim();
-                                                }
-
-                                                byte[] byReceivedData = new byte[poPacket.byData.Length];
-                                                poPacket.byData.CopyTo(byReceivedData, 0);
-                                                poPacket.byData = new byte[poPacket.byData.Length + 1 + sCandidateCode.Length + 1 + sServiceCode.Length];
-                                                byReceivedData.CopyTo(poPacket.byData, 0);
-
-                                                int index = byReceivedData.Length;
-                                                poPacket.byData[index++] = (byte)sCandidateCode.Length;
-                                                for (int i = 0; i < sCandidateCode.Length; i++)
-                                                {
-                                                    poPacket.byData[index++] = (byte)sCandidateCode[i];
-                                                }
-                                                poPacket.byData[index++] = (byte)sServiceCode.Length;
-                                                for (int i = 0; i < sServiceCode.Length; i++)
-                                                {
-                                                    poPacket.byData[index++] = (byte)sServiceCode[i];
-                                                }
-
-                                                string sDeviceName = "Unknown";
-                                                DeviceType enType = (DeviceType)0;
-                                                for (int i = 0; i < aDeviceProperty.Count; i++)
-                                                {
-                                                    SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
-                                                    if (sDeviceProperty.usDeviceID == poPacket.usTransmitterID)
-                                                    {
-                                                        sDeviceName = sDeviceProperty.sDeviceName;
-                                                        enType = sDeviceProperty.enDeviceType;
-                                                        break;
-                                                    }
-                                                }
-
-                                                //[Capture IP Camera]
-                                                RefreshDevicesCamerasLinkProperties();
-                                                for (int i = 0; i < _DevicesCamerasLinkProperties.Count; i++)
-                                                {
-                                                    CDevicesCamerasLinkProperties oDevicesCamerasLinkProperties = (CDevicesCamerasLinkProperties)_DevicesCamerasLinkProperties[i];
-                                                    if (oDevicesCamerasLinkProperties.sDeviceName.Equals(sDeviceName))
-                                                    {
-                                                        if (oDevicesCamerasLinkProperties.enDeviceType == enType)
-                                                        {
-                                                            if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.StoreData)
-                                                            {
-                                                                for (int j = 0; j < aCameraProperty.Count; j++)
-                                                                {
-                                                                    SCameraProperty oSCameraProperty = (SCameraProperty)aCameraProperty[j];
-                                                                    if (oSCameraProperty.sCameraName.Equals(oDevicesCamerasLinkProperties.sCameraName))
-                                                                    {
-                                                                        CCamerasProperties oCamerasProperties = new CCamerasProperties();
-                                                                        oCamerasProperties.sCameraName = oSCameraProperty.sCameraName;
-                                                                        oCamerasProperties.sDomain = oSCameraProperty.sDomain;
-                                                                        oCamerasProperties.sUserName = oSCameraProperty.sUserName;
-                                                                        oCamerasProperties.sPassword = oSCameraProperty.sPassword;
-                                                                        oCamerasProperties.bUseProxy = oSCameraProperty.bUseProxy;
-                                                                        oCamerasProperties.bBypassOnLocal = oSCameraProperty.bBypassOnLocal;
-                                                                        oCamerasProperties.sProxyAddress = oSCameraProperty.sProxyAddress;
-                                                                        oCamerasProperties.sBypassList = oSCameraProperty.sBypassList;
-                                                                        oCamerasProperties.sURL = oSCameraProperty.sURI;
-
-                                                                        CCaptureIPCamera oCaptureIPCamera = new CCaptureIPCamera(lCardID, bYear, bMonth, bDay, bHour, bMin, bSec, oDevicesCamerasLinkProperties.enDeviceType, oDevicesCamerasLinkProperties.bReplaceCapturedImage);
-                                                                        oCaptureIPCamera.CaptureIPCameraDataReceivedEvent += new CCaptureIPCamera.DCaptureIPCameraDataReceived(_CCaptureIPCamera_CaptureIPCameraDataReceivedEvent);
-                                                                        oCaptureIPCamera.CamerasProperties = oCamerasProperties;
-                                                                        oCaptureIPCamera.Snapshot();
-                                                                    }
-                                                                }
-                                                            }
-                                                        }
-                                                    }
-                                                }
-                                            }
-                                            else
-                                            {
-                                                enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                            }
-                                        }
-                                        else
-                                        {
-                                            enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                        }
-
-                                        //Send response packet
-                                        poPacket.SwapTransmission();
-                                        poPacket.usTransmitterID = 0xFFFF;
-                                        poPacket.enResponseID = enResponse;
-                                        if (poPacket.CompositePacket())
-                                        {
-                                            paDeviceClient.SendCommand(poPacket);
-                                            Application.DoEvents();
-                                        }
-                                        break;
-                                    }
-                                #endregion
-
-                                #region In Out Control Captured Image Related [On Device Request]
-                                case CCalviTroPacket.CalviTroCommand.UPLOAD_INOUT_CONTROL_CAPTURED_IMAGE:
-                                    {
-                                        if (poPacket.byData == null || poPacket.byData.Length < 13)
-                                        {
-                                            break;
-                                        }
-                                        long lCardID = 0;
-                                        lCardID = (poPacket.byData[0] / 16 * 10 + poPacket.byData[0] % 16) * 100000000L;
-                                        lCardID += (poPacket.byData[1] / 16 * 10 + poPacket.byData[1] % 16) * 1000000L;
-                                        lCardID += (poPacket.byData[2] / 16 * 10 + poPacket.byData[2] % 16) * 10000L;
-                                        lCardID += (poPacket.byData[3] / 16 * 10 + poPacket.byData[3] % 16) * 100L;
-                                        lCardID += (poPacket.byData[4] / 16 * 10 + poPacket.byData[4] % 16);
-                                        byte bYear = (byte)(poPacket.byData[5] / 16 * 10 + poPacket.byData[5] % 16);
-                                        byte bMonth = (byte)(poPacket.byData[6] / 16 * 10 + poPacket.byData[6] % 16);
-                                        byte bDay = (byte)(poPacket.byData[7] / 16 * 10 + poPacket.byData[7] % 16);
-                                        byte bHour = (byte)(poPacket.byData[8] / 16 * 10 + poPacket.byData[8] % 16);
-                                        byte bMin = (byte)(poPacket.byData[9] / 16 * 10 + poPacket.byData[9] % 16);
-                                        byte bSec = (byte)(poPacket.byData[10] / 16 * 10 + poPacket.byData[10] % 16);
-                                        byte bInOutDecision = poPacket.byData[11];
-                                        byte bBoardTestBit = poPacket.byData[12];
-
-                                        //Captured Image
-                                        CARRAYLIST oCapturedImage = new CARRAYLIST();
-                                        for (int i = 13; i < poPacket.byData.Length; i++)
-                                        {
-                                            oCapturedImage.Add(poPacket.byData[i]);
-                                        }
-
-                                        RestoreInOutControlCapturedImageToDatabase(lCardID, bYear, bMonth, bDay, bHour, bMin, bSec, bInOutDecision, bBoardTestBit, oCapturedImage);
-                                        break;
-                                    }
-                                #endregion
-
-                                #region Electronic Purse Related [On Device Request]
-                                case CCalviTroPacket.CalviTroCommand.GET_CARD_INFORMATION_UNDER_NEGATIVE_CONDITION:
-                                    {
-                                        int iLength = 0;
-                                        if (poPacket.byData.Length >= 1)
-                                        {
-                                            switch ((EElectronicPurseCommand)poPacket.byData[iLength++])
-                                            {
-                                                //Board Test
-                                                #region Board Test
-                                                case EElectronicPurseCommand.BOARD_TEST:
-                                                    {
-                                                        if (poPacket.byData.Length == 21)
-                                                        {
-                                                            long lCardID = 0;
-                                                            byte bYear = 0;
-                                                            byte bMonth = 0;
-                                                            byte bDay = 0;
-                                                            byte bHour = 0;
-                                                            byte bMin = 0;
-                                                            byte bSec = 0;
-                                                            long lData = 0;
-                                                            short siCount = 0;
-                                                            long lBalance = 0;
-                                                            short siRebateBalance = 0;
-                                                            byte bReaderID = 0;
-                                                            UInt16 uiCounter = 0;
-
-                                                            lCardID = (poPacket.byData[iLength] / 16 * 10 + poPacket.byData[iLength] % 16) * 100000000L;
-                                                            iLength++;
-                                                            lCardID += (poPacket.byData[iLength] / 16 * 10 + poPacket.byData[iLength] % 16) * 1000000L;
-                                                            iLength++;
-                                                            lCardID += (poPacket.byData[iLength] / 16 * 10 + poPacket.byData[iLength] % 16) * 10000L;
-                                                            iLength++;
-                                                            lCardID += (poPacket.byData[iLength] / 16 * 10 + poPacket.byData[iLength] % 16) * 100L;
-                                                            iLength++;
-                                                            lCardID += (poPacket.byData[iLength] / 16 * 10 + poPacket.byData[iLength] % 16);
-                                                            iLength++;
-                                                            bYear = (byte)(poPacket.byData[iLength] / 16 * 10 + poPacket.byData[iLength] % 16);
-                                                            iLength++;
-                                                            bMonth = (byte)(poPacket.byData[iLength] / 16 * 10 + poPacket.byData[iLength] % 16);
-                                                            iLength++;
-                                                            bDay = (byte)(poPacket.byData[iLength] / 16 * 10 + poPacket.byData[iLength] % 16);
-                                                            iLength++;
-                                                            bHour = (byte)(poPacket.byData[iLength] / 16 * 10 + poPacket.byData[iLength] % 16);
-                                                            iLength++;
-                                                            bMin = (byte)(poPacket.byData[iLength] / 16 * 10 + poPacket.byData[iLength] % 16);
-                                                            iLength++;
-                                                            bSec = (byte)(poPacket.byData[iLength] / 16 * 10 + poPacket.byData[iLength] % 16);
-                                                            iLength++;
-
-                                                            lData = poPacket.byData[iLength] * 16777216;
-                                                            iLength++;
-                                                            lData += poPacket.byData[iLength] * 65536;
-                                                            iLength++;
-                                                            lData += poPacket.byData[iLength] * 256;
-                                                            iLength++;
-                                                            lData += poPacket.byData[iLength];
-                                                            iLength++;
-
-                                                            siCount = poPacket.byData[iLength];
-                                                            iLength++;
-                                                            if (poPacket.byData[iLength] == 0x00)//0x00:negative
-                                                            {
-                                                                lData = -lData;
-                                                                siCount = (Int16)(-siCount);
-                                                            }
-                                                            iLength++;
-
-                                                            bReaderID = poPacket.byData[iLength];
-                                                            iLength++;
-
-                                                            uiCounter = (ushort)(poPacket.byData[iLength] * 256);
-                                                            iLength++;
-                                                            uiCounter += poPacket.byData[iLength];
-                                                            iLength++;
-
-                                                            lBalance = 0;
-                                                            siRebateBalance = 0;
-
-                                                            bool bPasswordOrFingerPrintNeeded = false;
-                                                            bool bUseHolidayCredit = false;
-                                                            byte bResponseCode = 0;
-                                                            string sCandidateCode = "";
-                                                            string sServiceCode = "";
-
-                                                            System.Console.WriteLine(lCardID.ToString() + " - " + uiCounter.ToString());
-
-                                                            if (IsElectronicPursePasswordOrFingerPrintNeeded(lCardID, uiCounter, ref bPasswordOrFingerPrintNeeded, ref bUseHolidayCredit, ref bResponseCode) == true)
-                                                            {
-                                                                if ((bPasswordOrFingerPrintNeeded == true) || (bUseHolidayCredit == true))
-                                                                {
-                                                                    enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                                    poPacket.byData = new byte[3];
-                                                                    if (bResponseCode == 0)
-                                                                    {
-                                                                        poPacket.byData[0] = 3;
-                                                                    }
-                                                                    else if (bResponseCode == 1)
-                                                                    {
-                                                                        poPacket.byData[0] = 4;
-                                                                    }
-                                                                    else if (bResponseCode == 2)
-                                                                    {
-                                                                        poPacket.byData[0] = 17;
-                                                                    }
-                                                                    else
-                                                                    {
-                                                                        poPacket.byData[0] = 64;
-                                                                    }
-
-                                                                    if (bPasswordOrFingerPrintNeeded == true)
-                                                                    {
-                                                                        poPacket.byData[1] = 18;
-                                                                    }
-                                                                    else
-                                                                    {
-                                                                        poPacket.byData[1] = 19;
-                                                                    }
-
-                                                                    if (bUseHolidayCredit == true)
-                                                                    {
-                                                                        poPacket.byData[2] = 34;
-                                                                    }
-                                                                    else
-                                                                    {
-                                                                        poPacket.byData[2] = 35;
-                                                                    }
-                                                                    break;
-                                                                }
-
-                                                                bool bInvalidCardTypePassed = false;
-                                                                if (RequestElectronicPurseAccountFromDatabase(poPacket.usTransmitterID, lCardID, bYear, bMonth, bDay, bHour, bMin, bSec, lData, siCount, bReaderID, false, ref lBalance, ref siRebateBalance, ref bPasswordOrFingerPrintNeeded, ref bUseHolidayCredit, ref bResponseCode, ref bInvalidCardTypePassed))
-                                                                {
-                                                                    enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                                    switch (bResponseCode)
-                                                                    {
-                                                                        case 0:
-                                                                            {
-                                                                                RequestElectronicPurseCardInformation(lCardID, ref sCandidateCode, ref sServiceCode, ref bResponseCode);
-
-                                                                                CMessageConvert oConverter = new CMessageConvert();
-                                                                                //Candidate
-                                                                                if (sCandidateCode.Length > 0)
-                                                                                {
-                                                                                    if (sCandidateCode.Length > 16)
-                                                                                    {
-                                                                                        sCandidateCode = sCandidateCode.Substring(0, 16);
-                                                                                    }
-                                                                                    sCandidateCode += " ";
-                                                                                    sCandidateCode = oConverter.ConvertWinMessageToDosMessage(sCandidateCode).Trim();
-                                                                                }
-                                                                                //Service
-                                                                                if (sServiceCode.Length > 0)
-                                                                                {
-                                                                                    if (sServiceCode.Length > 16)
-                                                                                    {
-                                                                                        sServiceCode = sServiceCode.Substring(0, 16);
-                                                                                    }
-                                                                                    sServiceCode += " ";
-                                                                                    sServiceCode = oConverter.ConvertWinMessageToDosMessage(sServiceCode).Trim();
-                                                                                }
-                                                                                poPacket.byData = new byte[7 + sCandidateCode.Length + 1 + sServiceCode.Length];
-                                                                                int index = 0;
-                                                                                poPacket.byData[index++] = 1;
-
-                                                                                poPacket.byData[index++] = (byte)(Math.Abs(lBalance) / (long)16777216);
-                                                                                poPacket.byData[index++] = (byte)((Math.Abs(lBalance) % (long)16777216) / (long)65536);
-                                                                                poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % (long)16777216) % (long)65536) / (long)256);
-                                                                                poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % (long)16777216) % (long)65536) % (long)256);
-                                                                                poPacket.byData[index++] = (byte)Math.Abs(siRebateBalance);
-
-                                                                                poPacket.byData[index++] = (byte)sCandidateCode.Length;
-                                                                                for (int i = 0; i < sCandidateCode.Length; i++)
-                                                                                {
-                                                                                    poPacket.byData[index++] = (byte)sCandidateCode[i];
-                                                                                }
-                                                                                poPacket.byData[index++] = (byte)sServiceCode.Length;
-                                                                                for (int i = 0; i < sServiceCode.Length; i++)
-                                                                                {
-                                                                                    poPacket.byData[index++] = (byte)sServiceCode[i];
-                                                                                }
-
-                                                                                string sDeviceName = "Unknown";
-                                                                                DeviceType enType = (DeviceType)0;
-                                                                                for (int i = 0; i < aDeviceProperty.Count; i++)
-                                                                                {
-                                                                                    SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
-                                                                                    if (sDeviceProperty.usDeviceID == poPacket.usTransmitterID)
-                                                                                    {
-                                                                                        sDeviceName = sDeviceProperty.sDeviceName;
-                                                                                        enType = sDeviceProperty.enDeviceType;
-                                                                                        break;
-                                                                                    }
-                                                                                }
-
-                                                                                //[Capture IP Camera]
-                                                                                RefreshDevicesCamerasLinkProperties();
-                                                                                for (int i = 0; i < _DevicesCamerasLinkProperties.Count; i++)
-                                                                                {
-                                                                                    CDevicesCamerasLinkProperties oDevicesCamerasLinkProperties = (CDevicesCamerasLinkProperties)_DevicesCamerasLinkProperties[i];
-                                                                                    if (oDevicesCamerasLinkProperties.sDeviceName.Equals(sDeviceName))
-                                                                                    {
-                                                                                        if (oDevicesCamerasLinkProperties.enDeviceType == enType)
-                                                                                        {
-                                                                                            if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.CheckAccount)
-                                                                                            {
-                                                                                                for (int j = 0; j < aCameraProperty.Count; j++)
-                                                                                                {
-                                                                                                    SCameraProperty oSCameraProperty = (SCameraProperty)aCameraProperty[j];
-                                                                                                    if (oSCameraProperty.sCameraName.Equals(oDevicesCamerasLinkProperties.sCameraName))
-                                                                                                    {
-                                                                                                        CCamerasProperties oCamerasProperties = new CCamerasProperties();
-                                                                                                        oCamerasProperties.sCameraName = oSCameraProperty.sCameraName;
-                                                                                                        oCamerasProperties.sDomain = oSCameraProperty.sDomain;
-                                                                                                        oCamerasProperties.sUserName = oSCameraProperty.sUserName;
-                                                                                                        oCamerasProperties.sPassword = oSCameraProperty.sPassword;
-                                                                                                        oCamerasProperties.bUseProxy = oSCameraProperty.bUseProxy;
-                                                                                                        oCamerasProperties.bBypassOnLocal = oSCameraProperty.bBypassOnLocal;
-                                                                                                        oCamerasProperties.sProxyAddress = oSCameraProperty.sProxyAddress;
-                                                                                                        oCamerasProperties.sBypassList = oSCameraProperty.sBypassList;
-                                                                                                        oCamerasProperties.sURL = oSCameraProperty.sURI;
-
-                                                                                                        CCaptureIPCamera oCaptureIPCamera = new CCaptureIPCamera(lCardID, bYear, bMonth, bDay, bHour, bMin, bSec, oDevicesCamerasLinkProperties.enDeviceType, oDevicesCamerasLinkProperties.bReplaceCapturedImage);
-                                                                                                        oCaptureIPCamera.CaptureIPCameraDataReceivedEvent += new CCaptureIPCamera.DCaptureIPCameraDataReceived(_CCaptureIPCamera_CaptureIPCameraDataReceivedEvent);
-                                                                                                        oCaptureIPCamera.CamerasProperties = oCamerasProperties;
-                                                                                                        oCaptureIPCamera.TransactionType = 1;
-                                                                                                        oCaptureIPCamera.Snapshot();
-                                                                                                    }
-                                                                                                }
-                                                                                            }
-                                                                                        }
-                                                                                    }
-                                                                                }
-                                                                            }
-                                                                            break;
-                                                                        case 1:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 4;
-                                                                            break;
-                                                                        case 2:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 48;
-                                                                            break;
-                                                                        case 3:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 49;
-                                                                            break;
-                                                                        case 4:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 50;
-                                                                            break;
-                                                                        case 5:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 51;
-                                                                            break;
-                                                                        case 6:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 52;
-                                                                            break;
-                                                                        case 7:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 2;
-                                                                            break;
-                                                                        case 8:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 53;
-                                                                            break;
-                                                                        case 9:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 64;
-                                                                            break;
-                                                                        default:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 0;
-                                                                            break;
-                                                                    }
-                                                                }
-                                                                else
-                                                                {
-                                                                    enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                                    poPacket.byData = null;
-                                                                }
-                                                            }
-                                                            else
-                                                            {
-                                                                enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                                poPacket.byData = null;
-                                                            }
-                                                        }
-                                                        else
-                                                        {
-                                                            enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                            poPacket.byData = null;
-                                                        }
-                                                    }
-                                                    break;
-                                                #endregion
-
-                                                default:
-                                                    {
-                                                        enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                        poPacket.byData = new byte[1];
-                                                        poPacket.byData[0] = 5;
-                                                    }
-                                                    break;
-                                            }
-                                        }
-                                        else
-                                        {
-                                            enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                            poPacket.byData = null;
-                                        }
-
-                                        //Send response packet
-                                        poPacket.SwapTransmission();
-                                        poPacket.usTransmitterID = 0xFFFF;
-                                        poPacket.enResponseID = enResponse;
-                                        if (poPacket.CompositePacket())
-                                        {
-                                            paDeviceClient.SendCommand(poPacket);
-                                            Application.DoEvents();
-                                        }
-                                        break;
-                                    }
-                                #endregion
-
-                                #region Electronic Purse Credit Captured Image Related [On Device Request]
-                                case CCalviTroPacket.CalviTroCommand.UPLOAD_ELECTRONIC_PURSE_CAPTURED_IMAGE:
-                                    {
-                                        if (poPacket.byData == null || poPacket.byData.Length < 14)
-                                        {
-                                            break;
-                                        }
-                                        byte bSubCommand = poPacket.byData[0];
-                                        long lCardID = 0;
-                                        lCardID = (poPacket.byData[1] / 16 * 10 + poPacket.byData[1] % 16) * 100000000L;
-                                        lCardID += (poPacket.byData[2] / 16 * 10 + poPacket.byData[2] % 16) * 1000000L;
-                                        lCardID += (poPacket.byData[3] / 16 * 10 + poPacket.byData[3] % 16) * 10000L;
-                                        lCardID += (poPacket.byData[4] / 16 * 10 + poPacket.byData[4] % 16) * 100L;
-                                        lCardID += (poPacket.byData[5] / 16 * 10 + poPacket.byData[5] % 16);
-                                        byte bYear = (byte)(poPacket.byData[6] / 16 * 10 + poPacket.byData[6] % 16);
-                                        byte bMonth = (byte)(poPacket.byData[7] / 16 * 10 + poPacket.byData[7] % 16);
-                                        byte bDay = (byte)(poPacket.byData[8] / 16 * 10 + poPacket.byData[8] % 16);
-                                        byte bHour = (byte)(poPacket.byData[9] / 16 * 10 + poPacket.byData[9] % 16);
-                                        byte bMin = (byte)(poPacket.byData[10] / 16 * 10 + poPacket.byData[10] % 16);
-                                        byte bSec = (byte)(poPacket.byData[11] / 16 * 10 + poPacket.byData[11] % 16);
-                                        byte bTransactionType = poPacket.byData[12];
-                                        byte bBoardTestBit = poPacket.byData[13];
-
-                                        //Captured Image
-                                        CARRAYLIST oCapturedImage = new CARRAYLIST();
-                                        for (int i = 14; i < poPacket.byData.Length; i++)
-                                        {
-                                            oCapturedImage.Add(poPacket.byData[i]);
-                                        }
-
-                                        if (RestoreElectronicPurseCapturedImageToDatabase(bSubCommand, lCardID, bYear, bMonth, bDay, bHour, bMin, bSec, bTransactionType, bBoardTestBit, oCapturedImage) == false)
-                                        {
-                                            break;
-                                        }
-                                        break;
-                                    }
-                                #endregion
-
-                                //Parking
-                                #region Parking Related
-                                case CCalviTroPacket.CalviTroCommand.PAYING_PARK_COMMAND:
-                                    {
-                                        int iIndex = 0;
-                                        if (poPacket.byData.Length >= 1)
-                                        {
-                                            switch ((EParkingCommand)poPacket.byData[iIndex++])
-                                            {
-                                                //User code password checking
-                                                #region User code password checking
-                                                case EParkingCommand.PARKING_USER_CODE_CHECKING:
-                                                    {
-                                                        if (poPacket.byData.Length == 11)
-                                                        {
-                                                            UInt16 uiSequenceNumber = (ushort)(poPacket.byData[iIndex] * 256);
-                                                            iIndex++;
-                                                            uiSequenceNumber += poPacket.byData[iIndex];
-                                                            iIndex++;
-                                                            string sPassword = "";
-                                                            bool bDigitTerminationFound = false;
-                                                            for (int i = 0; i < 8; i++)
-                                                            {
-                                                                if (poPacket.byData[iIndex] >= 0x00 && poPacket.byData[iIndex] <= 0x09 && bDigitTerminationFound == false)
-                                                                {
-                                                                    sPassword += poPacket.byData[iIndex].ToString();
-                                                                }
-                                                                else
-                                                                {
-                                                                    bDigitTerminationFound = true;
-                                                                }
-                                                                iIndex++;
-                                                            }
-
-                                                            DateTime dtNow = DateTime.Now;
-                                                            byte bYear = (byte)(dtNow.Year % 100);
-                                                            byte bMonth = (byte)dtNow.Month;
-                                                            byte bDay = (byte)dtNow.Day;
-                                                            byte bHour = (byte)dtNow.Hour;
-                                                            byte bMin = (byte)dtNow.Minute;
-                                                            byte bSec = (byte)dtNow.Second;
-
-                                                            byte bResponseCode = 0;
-                                                            string sName = "";
-
-                                                            if (IsParkigUserCodePasswordValid(poPacket.usTransmitterID, uiSequenceNumber, bYear, bMonth, bDay, bHour, bMin, bSec, sPassword, ref sName, ref bResponseCode) == true)
-                                                            {
-                                                                enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                                switch (bResponseCode)
-                                                                {
-                                                                    case 0:
-                                                                        {
-                                                                            if (sName.Length == 0)
-                                                                            {
-                                                                                poPacket.byData = new byte[3];
-                                                                                poPacket.byData[0] = 6;
-                                                                                poPacket.byData[1] = 10;
-                                                                                poPacket.byData[2] = (byte)0;
-                                                                            }
-                                                                            else
-                                                                            {
-                                                                                CMessageConvert oConverter = new CMessageConvert();
-                                                                                if (sName.Length > 16)
-                                                                                {
-                                                                                    sName = sName.Substring(0, 16);
-                                                                                }
-                                                                                sName += " ";
-                                                                                sName = oConverter.ConvertWinMessageToDosMessage(sName).Trim();
-
-                                                                                poPacket.byData = new byte[2 + sName.Length + 1];
-                                                                                poPacket.byData[0] = 6;
-                                                                                poPacket.byData[1] = 9;
-                                                                                poPacket.byData[2] = (byte)sName.Length;
-                                                                                int jIndex = 0;
-                                                                                int xIndex = 3;
-                                                                                while (jIndex < sName.Length)
-                                                                                {
-                                                                                    poPacket.byData[xIndex] = (byte)sName[jIndex];
-                                                                                    jIndex++;
-                                                                                    xIndex++;
-                                                                                }
-                                                                            }
-
-                                                                            string sDeviceName = "Unknown";
-                                                                            DeviceType enType = (DeviceType)0;
-                                                                            for (int i = 0; i < aDeviceProperty.Count; i++)
-                                                                            {
-                                                                                SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
-                                                                                if (sDeviceProperty.usDeviceID == poPacket.usTransmitterID)
-                                                                                {
-                                                                                    sDeviceName = sDeviceProperty.sDeviceName;
-                                                                                    enType = sDeviceProperty.enDeviceType;
-                                                                                    break;
-                                                                                }
-                                                                            }
-
-                                                                            //[Capture IP Camera]
-                                                                            RefreshDevicesCamerasLinkProperties();
-                                                                            for (int i = 0; i < _DevicesCamerasLinkProperties.Count; i++)
-                                                                            {
-                                                                                CDevicesCamerasLinkProperties oDevicesCamerasLinkProperties = (CDevicesCamerasLinkProperties)_DevicesCamerasLinkProperties[i];
-                                                                                if (oDevicesCamerasLinkProperties.sDeviceName.Equals(sDeviceName))
-                                                                                {
-                                                                                    if (oDevicesCamerasLinkProperties.enDeviceType == enType)
-                                                                                    {
-                                                                                        if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.Login)
-                                                                                        {
-                                                                                            for (int j = 0; j < aCameraProperty.Count; j++)
-                                                                                            {
-                                                                                                SCameraProperty oSCameraProperty = (SCameraProperty)aCameraProperty[j];
-                                                                                                if (oSCameraProperty.sCameraName.Equals(oDevicesCamerasLinkProperties.sCameraName))
-                                                                                                {
-                                                                                                    CCamerasProperties oCamerasProperties = new CCamerasProperties();
-                                                                                                    oCamerasProperties.sCameraName = oSCameraProperty.sCameraName;
-                                                                                                    oCamerasProperties.sDomain = oSCameraProperty.sDomain;
-                                                                                                    oCamerasProperties.sUserName = oSCameraProperty.sUserName;
-                                                                                                    oCamerasProperties.sPassword = oSCameraProperty.sPassword;
-                                                                                                    oCamerasProperties.bUseProxy = oSCameraProperty.bUseProxy;
-                                                                                                    oCamerasProperties.bBypassOnLocal = oSCameraProperty.bBypassOnLocal;
-                                                                                                    oCamerasProperties.sProxyAddress = oSCameraProperty.sProxyAddress;
-                                                                                                    oCamerasProperties.sBypassList = oSCameraProperty.sBypassList;
-                                                                                                    oCamerasProperties.sURL = oSCameraProperty.sURI;
-
-                                                                                                    CCaptureIPCamera oCaptureIPCamera = new CCaptureIPCamera(uiSequenceNumber, bYear, bMonth, bDay, bHour, bMin, bSec, oDevicesCamerasLinkProperties.enDeviceType, oDevicesCamerasLinkProperties.bReplaceCapturedImage);
-                                                                                                    oCaptureIPCamera.CaptureIPCameraDataReceivedEvent += new CCaptureIPCamera.DCaptureIPCameraDataReceived(_CCaptureIPCamera_CaptureIPCameraDataReceivedEvent);
-                                                                                                    oCaptureIPCamera.CamerasProperties = oCamerasProperties;
-                                                                                                    oCaptureIPCamera.TransactionType = 1;
-                                                                                                    oCaptureIPCamera.Snapshot();
-                                                                                                }
-                                                                                            }
-                                                                                        }
-                                                                                    }
-                                                                                }
-                                                                            }
-                                                                        }
-                                                                        break;
-                                                                    case 1:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 7;
-                                                                        break;
-                                                                    case 2:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 8;
-                                                                        break;
-                                                                    case 3:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 11;
-                                                                        break;
-                                                                    default:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 0;
-                                                                        break;
-                                                                }
-                                                            }
-                                                            else
-                                                            {
-                                                                enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                                poPacket.byData = null;
-                                                            }
-                                                        }
-                                                        else
-                                                        {
-                                                            enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                            poPacket.byData = null;
-                                                        }
-                                                    }
-                                                    break;
-                                                #endregion
-
-                                                //Account Checking
-                                                #region Account Checking
-                                                case EParkingCommand.PARKING_ACCOUNT_CHECKING:
-                                                    {
-                                                        if (poPacket.byData.Length == 41)
-                                                        {
-                                                            long lCardID = 0;
-                                                            lCardID = (poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16) * 100000000L;
-                                                            iIndex++;
-                                                            lCardID += (poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16) * 1000000L;
-                                                            iIndex++;
-                                                            lCardID += (poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16) * 10000L;
-                                                            iIndex++;
-                                                            lCardID += (poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16) * 100L;
-                                                            iIndex++;
-                                                            lCardID += (poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-                                                            byte bYear = (byte)(poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-                                                            byte bMonth = (byte)(poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-                                                            byte bDay = (byte)(poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-                                                            byte bHour = (byte)(poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-                                                            byte bMin = (byte)(poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-                                                            byte bSec = (byte)(poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-
-                                                            UInt16 uiCounter = (ushort)(poPacket.byData[iIndex] * 256);
-                                                            iIndex++;
-                                                            uiCounter += poPacket.byData[iIndex];
-                                                            iIndex++;
-
-                                                            short siRebateBalance = (short)(poPacket.byData[iIndex] * 256);
-                                                            iIndex++;
-                                                            siRebateBalance += poPacket.byData[iIndex];
-                                                            iIndex++;
-
-                                                            short siCounter = (short)(poPacket.byData[iIndex] * 256);
-                                                            iIndex++;
-                                                            siCounter += poPacket.byData[iIndex];
-                                                            iIndex++;
-
-                                                            short siDefaultFee = (short)(poPacket.byData[iIndex] * 256);
-                                                            iIndex++;
-                                                            siDefaultFee += poPacket.byData[iIndex];
-                                                            iIndex++;
-
-                                                            short siRebate = (short)(poPacket.byData[iIndex] * 256);
-                                                            iIndex++;
-                                                            siRebate += poPacket.byData[iIndex];
-                                                            iIndex++;
-
-                                                            byte bLocationIDLength = poPacket.byData[iIndex];
-                                                            iIndex++;
-                                                            string sLocationID = "";
-                                                            bool bLocationIDDigitTerminationFound = false;
-                                                            for (int i = 0; i < bLocationIDLength; i++)
-                                                            {
-                                                                if (bLocationIDDigitTerminationFound == false)
-                                                                {
-                                                                    if (poPacket.byData[iIndex] == 0x00)
-                                                                    {
-                                                                        bLocationIDDigitTerminationFound = true;
-                                                                    }
-                                                                    else
-                                                                    {
-                                                                        sLocationID += ((char)poPacket.byData[iIndex]).ToString();
-                                                                    }
-                                                                }
-                                                                iIndex++;
-                                                            }
-
-                                                            byte bTransactionIDLength = poPacket.byData[iIndex];
-                                                            iIndex++;
-                                                            string sTransactionID = "";
-                                                            bool bTransactionIDDigitTerminationFound = false;
-                                                            for (int i = 0; i < bTransactionIDLength; i++)
-                                                            {
-                                                                if (bTransactionIDDigitTerminationFound == false)
-                                                                {
-                                                                    if (poPacket.byData[iIndex] == 0x00)
-                                                                    {
-                                                                        bTransactionIDDigitTerminationFound = true;
-                                                                    }
-                                                                    else
-                                                                    {
-                                                                        sTransactionID += ((char)poPacket.byData[iIndex]).ToString();
-                                                                    }
-                                                                }
-                                                                iIndex++;
-                                                            }
-
-                                                            byte bReaderID = poPacket.byData[iIndex];
-                                                            iIndex++;
-
-                                                            byte bResponseCode = 0;
-                                                            if (RequestParkingPlaceFromDatabase(poPacket.usTransmitterID, lCardID, bYear, bMonth, bDay, bHour, bMin, bSec, uiCounter, siRebateBalance, siCounter, siDefaultFee, siRebate, sLocationID, sTransactionID, bReaderID, false, ref bResponseCode) == true)
-                                                            {
-                                                                enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                                switch (bResponseCode)
-                                                                {
-                                                                    case 0:
-                                                                        {
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 128;
-
-                                                                            string sDeviceName = "Unknown";
-                                                                            DeviceType enType = (DeviceType)0;
-                                                                            for (int i = 0; i < aDeviceProperty.Count; i++)
-                                                                            {
-                                                                                SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
-                                                                                if (sDeviceProperty.usDeviceID == poPacket.usTransmitterID)
-                                                                                {
-                                                                                    sDeviceName = sDeviceProperty.sDeviceName;
-                                                                                    enType = sDeviceProperty.enDeviceType;
-                                                                                    break;
-                                                                                }
-                                                                            }
-
-                                                                            //[Capture IP Camera]
-                                                                            RefreshDevicesCamerasLinkProperties();
-                                                                            for (int i = 0; i < _DevicesCamerasLinkProperties.Count; i++)
-                                                                            {
-                                                                                CDevicesCamerasLinkProperties oDevicesCamerasLinkProperties = (CDevicesCamerasLinkProperties)_DevicesCamerasLinkProperties[i];
-                                                                                if (oDevicesCamerasLinkProperties.sDeviceName.Equals(sDeviceName))
-                                                                                {
-                                                                                    if (oDevicesCamerasLinkProperties.enDeviceType == enType)
-                                                                                    {
-                                                                                        if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.VehicleInput)
-                                                                                        {
-                                                                                            for (int j = 0; j < aCameraProperty.Count; j++)
-                                                                                            {
-                                                                                                SCameraProperty oSCameraProperty = (SCameraProperty)aCameraProperty[j];
-                                                                                                if (oSCameraProperty.sCameraName.Equals(oDevicesCamerasLinkProperties.sCameraName))
-                                                                                                {
-                                                                                                    CCamerasProperties oCamerasProperties = new CCamerasProperties();
-                                                                                                    oCamerasProperties.sCameraName = oSCameraProperty.sCameraName;
-                                                                                                    oCamerasProperties.sDomain = oSCameraProperty.sDomain;
-                                                                                                    oCamerasProperties.sUserName = oSCameraProperty.sUserName;
-                                                                                                    oCamerasProperties.sPassword = oSCameraProperty.sPassword;
-                                                                                                    oCamerasProperties.bUseProxy = oSCameraProperty.bUseProxy;
-                                                                                                    oCamerasProperties.bBypassOnLocal = oSCameraProperty.bBypassOnLocal;
-                                                                                                    oCamerasProperties.sProxyAddress = oSCameraProperty.sProxyAddress;
-                                                                                                    oCamerasProperties.sBypassList = oSCameraProperty.sBypassList;
-                                                                                                    oCamerasProperties.sURL = oSCameraProperty.sURI;
-
-                                                                                                    CCaptureIPCamera oCaptureIPCamera = new CCaptureIPCamera(lCardID, bYear, bMonth, bDay, bHour, bMin, bSec, oDevicesCamerasLinkProperties.enDeviceType, oDevicesCamerasLinkProperties.bReplaceCapturedImage);
-                                                                                                    oCaptureIPCamera.CaptureIPCameraDataReceivedEvent += new CCaptureIPCamera.DCaptureIPCameraDataReceived(_CCaptureIPCamera_CaptureIPCameraDataReceivedEvent);
-                                                                                                    oCaptureIPCamera.CamerasProperties = oCamerasProperties;
-                                                                                                    oCaptureIPCamera.TransactionType = 2;
-                                                                                                    oCaptureIPCamera.Snapshot();
-                                                                                                }
-                                                                                            }
-                                                                                        }
-                                                                                    }
-                                                                                }
-                                                                            }
-                                                                        }
-                                                                        break;
-                                                                    case 51:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 129;
-                                                                        break;
-                                                                    case 52:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 130;
-                                                                        break;
-                                                                    case 53:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 131;
-                                                                        break;
-                                                                    case 54:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 132;
-                                                                        break;
-                                                                    case 55:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 133;
-                                                                        break;
-                                                                    case 56:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 134;
-                                                                        break;
-                                                                    case 57:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 135;
-                                                                        break;
-                                                                    case 58:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 136;
-                                                                        break;
-                                                                    case 59:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 137;
-                                                                        break;
-                                                                    case 60:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 138;
-                                                                        break;
-                                                                    case 61:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 139;
-                                                                        break;
-                                                                    case 62:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 141;
-                                                                        break;
-                                                                    case 63:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 140;
-                                                                        break;
-                                                                    case 64:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 142;
-                                                                        break;
-                                                                    default:
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 0;
-                                                                        break;
-                                                                }
-                                                            }
-                                                            else
-                                                            {
-                                                                enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                                poPacket.byData = null;
-                                                            }
-                                                        }
-                                                        else
-                                                        {
-                                                            enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                            poPacket.byData = null;
-                                                        }
-                                                    }
-                                                    break;
-                                                #endregion
-
-                                                //Card Information
-                                                #region Card Information
-                                                case EParkingCommand.PARKING_REQUEST_FOR_CARD_INFORMATION:
-                                                    {
-                                                        if (poPacket.byData.Length == 17)
-                                                        {
-                                                            long lCardID = 0;
-                                                            lCardID = (poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16) * 100000000L;
-                                                            iIndex++;
-                                                            lCardID += (poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16) * 1000000L;
-                                                            iIndex++;
-                                                            lCardID += (poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16) * 10000L;
-                                                            iIndex++;
-                                                            lCardID += (poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16) * 100L;
-                                                            iIndex++;
-                                                            lCardID += (poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-                                                            byte bYear = (byte)(poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-                                                            byte bMonth = (byte)(poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-                                                            byte bDay = (byte)(poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-                                                            byte bHour = (byte)(poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-                                                            byte bMin = (byte)(poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-                                                            byte bSec = (byte)(poPacket.byData[iIndex] / 16 * 10 + poPacket.byData[iIndex] % 16);
-                                                            iIndex++;
-
-                                                            UInt16 uiCounter = (ushort)(poPacket.byData[iIndex] * 256);
-                                                            iIndex++;
-                                                            uiCounter += poPacket.byData[iIndex];
-                                                            iIndex++;
-
-                                                            byte bReaderID = poPacket.byData[iIndex];
-                                                            iIndex++;
-
-                                                            UInt16 uiValidationCounter = (ushort)(poPacket.byData[iIndex] * 256);
-                                                            iIndex++;
-                                                            uiValidationCounter += poPacket.byData[iIndex];
-                                                            iIndex++;
-
-                                                            bool bPasswordOrFingerPrintNeeded = false;
-                                                            bool bUseHolidayCredit = false;
-                                                            byte bResponseCode = 0;
-                                                            byte bParkingResponseCode = 0xFF;
-                                                            byte bPurseResponseCode = 0xFF;
-                                                            int iDiscount = 0;
-                                                            long lCustomerBalance = 0;
-                                                            short siCustomerRebateBalance = 0;
-                                                            long lBalance = 0;
-                                                            short siRebateBalance = 0;
-                                                            long lParkingBalance = 0;
-                                                            short siParkingRebateBalance = 0;
-                                                            bool bParkingPasswordOrFingerPrintNeeded = false;
-                                                            bool bParkingUseHolidayCredit = false;
-                                                            string sParkingCandidateCode = "";
-                                                            string sParkingServiceCode = "";
-                                                            long lPurseBalance = 0;
-                                                            short siPurseRebateBalance = 0;
-                                                            bool bPursePasswordOrFingerPrintNeeded = false;
-                                                            bool bPurseUseHolidayCredit = false;
-                                                            string sPurseCandidateCode = "";
-                                                            string sPurseServiceCode = "";
-
-                                                            if (IsParkingPasswordOrFingerPrintNeeded(lCardID, uiValidationCounter, ref bPasswordOrFingerPrintNeeded, ref bUseHolidayCredit, ref bResponseCode) == true)
-                                                            {
-                                                                if ((bPasswordOrFingerPrintNeeded == true) || (bUseHolidayCredit == true))
-                                                                {
-                                                                    enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                                    poPacket.byData = new byte[3];
-
-                                                                    if (bResponseCode == 0)
-                                                                    {
-                                                                        poPacket.byData[0] = 3;
-                                                                    }
-                                                                    else if (bResponseCode == 1)
-                                                                    {
-                                                                        poPacket.byData[0] = 4;
-                                                                    }
-                                                                    else if (bResponseCode == 2)
-                                                                    {
-                                                                        poPacket.byData[0] = 17;
-                                                                    }
-                                                                    else
-                                                                    {
-                                                                        poPacket.byData[0] = 64;
-                                                                    }
-
-                                                                    if (bPasswordOrFingerPrintNeeded == true)
-                                                                    {
-                                                                        poPacket.byData[1] = 18;
-                                                                    }
-                                                                    else
-                                                                    {
-                                                                        poPacket.byData[1] = 19;
-                                                                    }
-
-                                                                    if (bUseHolidayCredit == true)
-                                                                    {
-                                                                        poPacket.byData[2] = 34;
-                                                                    }
-                                                                    else
-                                                                    {
-                                                                        poPacket.byData[2] = 35;
-                                                                    }
-                                                                    break;
-                                                                }
-
-                                                                if (RequestParkingAccountFromDatabase(poPacket.usTransmitterID, lCardID, bYear, bMonth, bDay, bHour, bMin, bSec, uiCounter, bReaderID, false, ref iDiscount, ref lBalance, ref siRebateBalance, ref lParkingBalance, ref siParkingRebateBalance, ref bParkingPasswordOrFingerPrintNeeded, ref bParkingUseHolidayCredit, ref lPurseBalance, ref siPurseRebateBalance, ref bPursePasswordOrFingerPrintNeeded, ref bPurseUseHolidayCredit, ref bResponseCode, ref bParkingResponseCode, ref bPurseResponseCode) == true)
-                                                                {
-                                                                    bool bAccessWebCode = false;
-                                                                    byte bFirstResponseCode = 0;
-                                                                    enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                                    switch (bResponseCode)
-                                                                    {
-                                                                        case 0:
-                                                                            {
-                                                                                RequestParkingCardInformation(lCardID, ref sParkingCandidateCode, ref sParkingServiceCode, ref bResponseCode);
-
-                                                                                RequestElectronicPurseCardInformation(lCardID, ref sPurseCandidateCode, ref sPurseServiceCode, ref bResponseCode);
-
-                                                                                bAccessWebCode = true;
-                                                                                bFirstResponseCode = 176;
-
-                                                                                string sDeviceName = "Unknown";
-                                                                                DeviceType enType = (DeviceType)0;
-                                                                                for (int i = 0; i < aDeviceProperty.Count; i++)
-                                                                                {
-                                                                                    SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
-                                                                                    if (sDeviceProperty.usDeviceID == poPacket.usTransmitterID)
-                                                                                    {
-                                                                                        sDeviceName = sDeviceProperty.sDeviceName;
-                                                                                        enType = sDeviceProperty.enDeviceType;
-                                                                                        break;
-                                                                                    }
-                                                                                }
-
-                                                                                //[Capture IP Camera]
-                                                                                RefreshDevicesCamerasLinkProperties();
-                                                                                for (int i = 0; i < _DevicesCamerasLinkProperties.Count; i++)
-                                                                                {
-                                                                                    CDevicesCamerasLinkProperties oDevicesCamerasLinkProperties = (CDevicesCamerasLinkProperties)_DevicesCamerasLinkProperties[i];
-                                                                                    if (oDevicesCamerasLinkProperties.sDeviceName.Equals(sDeviceName))
-                                                                                    {
-                                                                                        if (oDevicesCamerasLinkProperties.enDeviceType == enType)
-                                                                                        {
-                                                                                            if (oDevicesCamerasLinkProperties.enPacketType == CDevicesCamerasLinkProperties.EPacketType.VehicleOutput)
-                                                                                            {
-                                                                                                for (int j = 0; j < aCameraProperty.Count; j++)
-                                                                                                {
-                                                                                                    SCameraProperty oSCameraProperty = (SCameraProperty)aCameraProperty[j];
-                                                                                                    if (oSCameraProperty.sCameraName.Equals(oDevicesCamerasLinkProperties.sCameraName))
-                                                                                                    {
-                                                                                                        CCamerasProperties oCamerasProperties = new CCamerasProperties();
-                                                                                                        oCamerasProperties.sCameraName = oSCameraProperty.sCameraName;
-                                                                                                        oCamerasProperties.sDomain = oSCameraProperty.sDomain;
-                                                                                                        oCamerasProperties.sUserName = oSCameraProperty.sUserName;
-                                                                                                        oCamerasProperties.sPassword = oSCameraProperty.sPassword;
-                                                                                                        oCamerasProperties.bUseProxy = oSCameraProperty.bUseProxy;
-                                                                                                        oCamerasProperties.bBypassOnLocal = oSCameraProperty.bBypassOnLocal;
-                                                                                                        oCamerasProperties.sProxyAddress = oSCameraProperty.sProxyAddress;
-                                                                                                        oCamerasProperties.sBypassList = oSCameraProperty.sBypassList;
-                                                                                                        oCamerasProperties.sURL = oSCameraProperty.sURI;
-
-                                                                                                        CCaptureIPCamera oCaptureIPCamera = new CCaptureIPCamera(lCardID, bYear, bMonth, bDay, bHour, bMin, bSec, oDevicesCamerasLinkProperties.enDeviceType, oDevicesCamerasLinkProperties.bReplaceCapturedImage);
-                                                                                                        oCaptureIPCamera.CaptureIPCameraDataReceivedEvent += new CCaptureIPCamera.DCaptureIPCameraDataReceived(_CCaptureIPCamera_CaptureIPCameraDataReceivedEvent);
-                                                                                                        oCaptureIPCamera.CamerasProperties = oCamerasProperties;
-                                                                                                        oCaptureIPCamera.TransactionType = 4;
-                                                                                                        oCaptureIPCamera.Snapshot();
-                                                                                                    }
-                                                                                                }
-                                                                                            }
-                                                                                        }
-                                                                                    }
-                                                                                }
-                                                                            }
-                                                                            break;
-                                                                        case 101:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 177;
-                                                                            break;
-                                                                        case 102:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 178;
-                                                                            break;
-                                                                        case 103:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 179;
-                                                                            break;
-                                                                        case 104:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 180;
-                                                                            break;
-                                                                        case 105:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 181;
-                                                                            break;
-                                                                        case 106:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 182;
-                                                                            break;
-                                                                        case 108:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 184;
-                                                                            break;
-                                                                        case 109:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 199;
-                                                                            break;
-                                                                        case 110:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 198;
-                                                                            break;
-                                                                        case 111:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 200;
-                                                                            break;
-                                                                        case 112:
-                                                                            bAccessWebCode = true;
-                                                                            bFirstResponseCode = 192;
-                                                                            break;
-                                                                        default:
-                                                                            poPacket.byData = new byte[1];
-                                                                            poPacket.byData[0] = 0;
-                                                                            break;
-                                                                    }
-                                                                    if (bAccessWebCode == false)
-                                                                    {
-                                                                        break;
-                                                                    }
-                                                                    string sCustomerName = "";
-                                                                    string sCustomerAddress = "";
-                                                                    string sCustomerPointCode = "";
-                                                                    string sCustomerVersion = "";
-                                                                    string sCustomerDescription = "";
-                                                                    string sCustomerDescription2 = "";
-                                                                    if (RequestCarSpecificationFromDatabase(lCardID, ref sCustomerName, ref sCustomerAddress, ref sCustomerPointCode, ref sCustomerVersion, ref sCustomerDescription, ref sCustomerDescription2, ref iDiscount, ref lCustomerBalance, ref siCustomerRebateBalance, ref bResponseCode))
-                                                                    {
-                                                                        switch (bResponseCode)
-                                                                        {
-                                                                            case 0:
-                                                                                {
-                                                                                    CMessageConvert oConverter = new CMessageConvert();
-                                                                                    if (sParkingCandidateCode.Length > 0)
-                                                                                    {
-                                                                                        if (sParkingCandidateCode.Length > 16)
-                                                                                        {
-                                                                                            sParkingCandidateCode = sParkingCandidateCode.Substring(0, 16);
-                                                                                        }
-                                                                                        sParkingCandidateCode += " ";
-                                                                                        sParkingCandidateCode = oConverter.ConvertWinMessageToDosMessage(sParkingCandidateCode).Trim();
-                                                                                    }
-                                                                                    if (sParkingServiceCode.Length > 0)
-                                                                                    {
-                                                                                        if (sParkingServiceCode.Length > 16)
-                                                                                        {
-                                                                                            sParkingServiceCode = sParkingServiceCode.Substring(0, 16);
-                                                                                        }
-                                                                                        sParkingServiceCode += " ";
-                                                                                        sParkingServiceCode = oConverter.ConvertWinMessageToDosMessage(sParkingServiceCode).Trim();
-                                                                                    }
-                                                                                    if (sPurseCandidateCode.Length > 0)
-                                                                                    {
-                                                                                        if (sPurseCandidateCode.Length > 16)
-                                                                                        {
-                                                                                            sPurseCandidateCode = sPurseCandidateCode.Substring(0, 16);
-                                                                                        }
-                                                                                        sPurseCandidateCode += " ";
-                                                                                        sPurseCandidateCode = oConverter.ConvertWinMessageToDosMessage(sPurseCandidateCode).Trim();
-                                                                                    }
-                                                                                    if (sPurseServiceCode.Length > 0)
-                                                                                    {
-                                                                                        if (sPurseServiceCode.Length > 16)
-                                                                                        {
-                                                                                            sPurseServiceCode = sPurseServiceCode.Substring(0, 16);
-                                                                                        }
-                                                                                        sPurseServiceCode += " ";
-                                                                                        sPurseServiceCode = oConverter.ConvertWinMessageToDosMessage(sPurseServiceCode).Trim();
-                                                                                    }
-
-                                                                                    byte bCustomerNameTag = 186;
-                                                                                    byte bCustomerAddressTag = 188;
-                                                                                    byte bCustomerPointCodeTag = 190;
-                                                                                    byte bCustomerVersionTag = 193;
-                                                                                    byte bCustomerDescriptionTag = 195;
-                                                                                    if (sCustomerName.Length > 0)
-                                                                                    {
-                                                                                        if (sCustomerName.Length > 16)
-                                                                                        {
-                                                                                            sCustomerName = sCustomerName.Substring(0, 16);
-                                                                                        }
-                                                                                        sCustomerName += " ";
-                                                                                        sCustomerName = oConverter.ConvertWinMessageToDosMessage(sCustomerName).Trim();
-                                                                                        bCustomerNameTag = 185;
-                                                                                    }
-                                                                                    if (sCustomerAddress.Length > 0)
-                                                                                    {
-                                                                                        if (sCustomerAddress.Length > 16)
-                                                                                        {
-                                                                                            sCustomerAddress = sCustomerAddress.Substring(0, 16);
-                                                                                        }
-                                                                                        sCustomerAddress += " ";
-                                                                                        sCustomerAddress = oConverter.ConvertWinMessageToDosMessage(sCustomerAddress).Trim();
-                                                                                        bCustomerAddressTag = 187;
-                                                                                    }
-                                                                                    if (sCustomerPointCode.Length > 0)
-                                                                                    {
-                                                                                        if (sCustomerPointCode.Length > 16)
-                                                                                        {
-                                                                                            sCustomerPointCode = sCustomerPointCode.Substring(0, 16);
-                                                                                        }
-                                                                                        sCustomerPointCode += " ";
-                                                                                        sCustomerPointCode = oConverter.ConvertWinMessageToDosMessage(sCustomerPointCode).Trim();
-                                                                                        bCustomerPointCodeTag = 189;
-                                                                                    }
-                                                                                    if (sCustomerVersion.Length > 0)
-                                                                                    {
-                                                                                        if (sCustomerVersion.Length > 16)
-                                                                                        {
-                                                                                            sCustomerVersion = sCustomerVersion.Substring(0, 16);
-                                                                                        }
-                                                                                        sCustomerVersion += " ";
-                                                                                        sCustomerVersion = oConverter.ConvertWinMessageToDosMessage(sCustomerVersion).Trim();
-                                                                                        bCustomerVersionTag = 191;
-                                                                                    }
-                                                                                    if (sCustomerDescription.Length > 0)
-                                                                                    {
-                                                                                        if (sCustomerDescription.Length > 16)
-                                                                                        {
-                                                                                            sCustomerDescription = sCustomerDescription.Substring(0, 16);
-                                                                                        }
-                                                                                        bCustomerDescriptionTag = 194;
-                                                                                    }
-
-                                                                                    poPacket.byData = new byte[3 + sCustomerName.Length
-                                                                                        + 2 + sCustomerAddress.Length
-                                                                                        + 2 + sCustomerPointCode.Length
-                                                                                        + 2 + sCustomerVersion.Length
-                                                                                        + 2 + sCustomerDescription.Length
-                                                                                        + 1 + sCustomerDescription2.Length
-                                                                                        + 6 + 4 + 1 + 1
-                                                                                        + 4 + 1 + 1
-                                                                                        + 1 + 4 + 1 + 1 + sParkingCandidateCode.Length + 1 + sParkingServiceCode.Length
-                                                                                        + 1 + 4 + 1 + 1 + sPurseCandidateCode.Length + 1 + sPurseServiceCode.Length];
-                                                                                    int index = 0;
-                                                                                    poPacket.byData[index++] = bFirstResponseCode;
-                                                                                    poPacket.byData[index++] = bCustomerNameTag;
-                                                                                    poPacket.byData[index++] = (byte)sCustomerName.Length;
-                                                                                    for (int i = 0; i < sCustomerName.Length; i++)
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)sCustomerName[i];
-                                                                                    }
-                                                                                    poPacket.byData[index++] = bCustomerAddressTag;
-                                                                                    poPacket.byData[index++] = (byte)sCustomerAddress.Length;
-                                                                                    for (int i = 0; i < sCustomerAddress.Length; i++)
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)sCustomerAddress[i];
-                                                                                    }
-                                                                                    poPacket.byData[index++] = bCustomerPointCodeTag;
-                                                                                    poPacket.byData[index++] = (byte)sCustomerPointCode.Length;
-                                                                                    for (int i = 0; i < sCustomerPointCode.Length; i++)
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)sCustomerPointCode[i];
-                                                                                    }
-                                                                                    poPacket.byData[index++] = bCustomerVersionTag;
-                                                                                    poPacket.byData[index++] = (byte)sCustomerVersion.Length;
-                                                                                    for (int i = 0; i < sCustomerVersion.Length; i++)
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)sCustomerVersion[i];
-                                                                                    }
-                                                                                    poPacket.byData[index++] = bCustomerDescriptionTag;
-                                                                                    poPacket.byData[index++] = (byte)sCustomerDescription.Length;
-                                                                                    for (int i = 0; i < sCustomerDescription.Length; i++)
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)sCustomerDescription[i];
-                                                                                    }
-                                                                                    poPacket.byData[index++] = (byte)sCustomerDescription2.Length;
-                                                                                    for (int i = 0; i < sCustomerDescription2.Length; i++)
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)sCustomerDescription2[i];
-                                                                                    }
-                                                                                    //Discount
-                                                                                    poPacket.byData[index++] = (byte)(iDiscount / 100000000);
-                                                                                    poPacket.byData[index++] = (byte)((iDiscount % 100000000) / 10000000);
-                                                                                    poPacket.byData[index++] = (byte)(((iDiscount % 100000000) % 10000000) / 1000000);
-                                                                                    poPacket.byData[index++] = (byte)((((iDiscount % 100000000) % 10000000) % 1000000) / 10000);
-                                                                                    poPacket.byData[index++] = (byte)(((((iDiscount % 100000000) % 10000000) % 1000000) % 10000) / 100);
-                                                                                    poPacket.byData[index++] = (byte)(((((iDiscount % 100000000) % 10000000) % 1000000) % 10000) % 100);
-                                                                                    //Customer balance
-                                                                                    poPacket.byData[index++] = (byte)(Math.Abs(lCustomerBalance) / (long)16777216);
-                                                                                    poPacket.byData[index++] = (byte)((Math.Abs(lCustomerBalance) % (long)16777216) / (long)65536);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lCustomerBalance) % (long)16777216) % (long)65536) / (long)256);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lCustomerBalance) % (long)16777216) % (long)65536) % (long)256);
-                                                                                    poPacket.byData[index++] = (byte)Math.Abs(siCustomerRebateBalance);
-                                                                                    if ((lCustomerBalance < 0) || (siCustomerRebateBalance < 0))
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)0x00;
-                                                                                    }
-                                                                                    else
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)0x01;
-                                                                                    }
-                                                                                    //Balance
-                                                                                    poPacket.byData[index++] = (byte)(Math.Abs(lBalance) / (long)16777216);
-                                                                                    poPacket.byData[index++] = (byte)((Math.Abs(lBalance) % (long)16777216) / (long)65536);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % (long)16777216) % (long)65536) / (long)256);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % (long)16777216) % (long)65536) % (long)256);
-                                                                                    poPacket.byData[index++] = (byte)Math.Abs(siRebateBalance);
-                                                                                    if ((lBalance < 0) || (siRebateBalance < 0))
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)0x00;
-                                                                                    }
-                                                                                    else
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)0x01;
-                                                                                    }
-                                                                                    //Parking
-                                                                                    switch (bParkingResponseCode)
-                                                                                    {
-                                                                                        case 0:
-                                                                                            poPacket.byData[index] = 1;
-                                                                                            break;
-                                                                                        case 1:
-                                                                                            poPacket.byData[index] = 4;
-                                                                                            break;
-                                                                                        case 2:
-                                                                                            poPacket.byData[index] = 48;
-                                                                                            break;
-                                                                                        case 3:
-                                                                                            poPacket.byData[index] = 49;
-                                                                                            break;
-                                                                                        case 4:
-                                                                                            poPacket.byData[index] = 50;
-                                                                                            break;
-                                                                                        case 5:
-                                                                                            poPacket.byData[index] = 51;
-                                                                                            break;
-                                                                                        case 6:
-                                                                                            poPacket.byData[index] = 52;
-                                                                                            break;
-                                                                                        case 7:
-                                                                                            poPacket.byData[index] = 2;
-                                                                                            break;
-                                                                                        case 8:
-                                                                                            poPacket.byData[index] = 53;
-                                                                                            break;
-                                                                                        case 9:
-                                                                                            poPacket.byData[index] = 64;
-                                                                                            break;
-                                                                                        case 0xFF:
-                                                                                            poPacket.byData[index] = 196;
-                                                                                            break;
-                                                                                        default:
-                                                                                            poPacket.byData[index] = 0;
-                                                                                            break;
-                                                                                    }
-                                                                                    index++;
-                                                                                    poPacket.byData[index++] = (byte)(Math.Abs(lParkingBalance) / (long)16777216);
-                                                                                    poPacket.byData[index++] = (byte)((Math.Abs(lParkingBalance) % (long)16777216) / (long)65536);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lParkingBalance) % (long)16777216) % (long)65536) / (long)256);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lParkingBalance) % (long)16777216) % (long)65536) % (long)256);
-                                                                                    poPacket.byData[index++] = (byte)Math.Abs(siParkingRebateBalance);
-                                                                                    poPacket.byData[index++] = (byte)sParkingCandidateCode.Length;
-                                                                                    for (int i = 0; i < sParkingCandidateCode.Length; i++)
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)sParkingCandidateCode[i];
-                                                                                    }
-                                                                                    poPacket.byData[index++] = (byte)sParkingServiceCode.Length;
-                                                                                    for (int i = 0; i < sParkingServiceCode.Length; i++)
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)sParkingServiceCode[i];
-                                                                                    }
-                                                                                    //Electronic purse
-                                                                                    switch (bPurseResponseCode)
-                                                                                    {
-                                                                                        case 0:
-                                                                                            poPacket.byData[index] = 1;
-                                                                                            break;
-                                                                                        case 1:
-                                                                                            poPacket.byData[index] = 4;
-                                                                                            break;
-                                                                                        case 2:
-                                                                                            poPacket.byData[index] = 48;
-                                                                                            break;
-                                                                                        case 3:
-                                                                                            poPacket.byData[index] = 49;
-                                                                                            break;
-                                                                                        case 4:
-                                                                                            poPacket.byData[index] = 50;
-                                                                                            break;
-                                                                                        case 5:
-                                                                                            poPacket.byData[index] = 51;
-                                                                                            break;
-                                                                                        case 6:
-                                                                                            poPacket.byData[index] = 52;
-                                                                                            break;
-                                                                                        case 7:
-                                                                                            poPacket.byData[index] = 2;
-                                                                                            break;
-                                                                                        case 8:
-                                                                                            poPacket.byData[index] = 53;
-                                                                                            break;
-                                                                                        case 9:
-                                                                                            poPacket.byData[index] = 64;
-                                                                                            break;
-                                                                                        case 0xFF:
-                                                                                            poPacket.byData[index] = 197;
-                                                                                            break;
-                                                                                        default:
-                                                                                            poPacket.byData[index] = 0;
-                                                                                            break;
-                                                                                    }
-                                                                                    index++;
-                                                                                    poPacket.byData[index++] = (byte)(Math.Abs(lPurseBalance) / (long)16777216);
-                                                                                    poPacket.byData[index++] = (byte)((Math.Abs(lPurseBalance) % (long)16777216) / (long)65536);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lPurseBalance) % (long)16777216) % (long)65536) / (long)256);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lPurseBalance) % (long)16777216) % (long)65536) % (long)256);
-                                                                                    poPacket.byData[index++] = (byte)Math.Abs(siPurseRebateBalance);
-                                                                                    poPacket.byData[index++] = (byte)sPurseCandidateCode.Length;
-                                                                                    for (int i = 0; i < sPurseCandidateCode.Length; i++)
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)sPurseCandidateCode[i];
-                                                                                    }
-                                                                                    poPacket.byData[index++] = (byte)sPurseServiceCode.Length;
-                                                                                    for (int i = 0; i < sPurseServiceCode.Length; i++)
-                                                                                    {
-                                                                                        poPacket.byData[index++] = (byte)sPurseServiceCode[i];
-                                                                                    }
-                                                                                }
-                                                                                break;
-                                                                            case 51:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 129;
-                                                                                break;
-                                                                            case 52:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 130;
-                                                                                break;
-                                                                            case 53:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 131;
-                                                                                break;
-                                                                            case 54:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 132;
-                                                                                break;
-                                                                            case 55:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 133;
-                                                                                break;
-                                                                            case 56:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 134;
-                                                                                break;
-                                                                            case 57:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 135;
-                                                                                break;
-                                                                            case 58:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 136;
-                                                                                break;
-                                                                            case 59:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 137;
-                                                                                break;
-                                                                            case 60:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 138;
-                                                                                break;
-                                                                            case 61:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 139;
-                                                                                break;
-                                                                            case 62:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 141;
-                                                                                break;
-                                                                            case 63:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 140;
-                                                                                break;
-                                                                            case 101:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 177;
-                                                                                break;
-                                                                            case 102:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 178;
-                                                                                break;
-                                                                            case 103:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 179;
-                                                                                break;
-                                                                            case 104:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 180;
-                                                                                break;
-                                                                            case 105:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 181;
-                                                                                break;
-                                                                            case 106:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 182;
-                                                                                break;
-                                                                            case 108:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 184;
-                                                                                break;
-                                                                            case 109:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 199;
-                                                                                break;
-                                                                            case 110:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 198;
-                                                                                break;
-                                                                            case 111:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 200;
-                                                                                break;
-                                                                            default:
-                                                                                poPacket.byData = new byte[1];
-                                                                                poPacket.byData[0] = 0;
-                                                                                break;
-                                                                        }
-                                                                    }
-                                                                    else
-                                                                    {
-                                                                        poPacket.byData = new byte[1];
-                                                                        poPacket.byData[0] = 177;
-                                                                    }
-                                                                }
-                                                                else
-                                                                {
-                                                                    enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                                    poPacket.byData = null;
-                                                                }
-                                                            }
-                                                            else
-                                                            {
-                                                                enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                                poPacket.byData = null;
-                                                            }
-                                                        }
-                                                        else
-                                                        {
-                                                            enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                                            poPacket.byData = null;
-                                                        }
-                                                    }
-                                                    break;
-                                                #endregion
-
-                                                default:
-                                                    {
-                                                        enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                                        poPacket.byData = new byte[1];
-                                                        poPacket.byData[0] = 5;
-                                                    }
-                                                    break;
-                                            }
-                                        }
-                                        else
-                                        {
-                                            enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                            poPacket.byData = null;
-                                        }
-
-                                        //Send response packet
-                                        poPacket.SwapTransmission();
-                                        poPacket.usTransmitterID = 0xFFFF;
-                                        poPacket.enResponseID = enResponse;
-                                        if (poPacket.CompositePacket())
-                                        {
-                                            paDeviceClient.SendCommand(poPacket);
-                                            Application.DoEvents();
-                                        }
-                                        break;
-                                    }
-                                #endregion
-
-                                #region Parking Captured Image Related [On Device Request]
-                                case CCalviTroPacket.CalviTroCommand.LOG_UPLOAD_PARKING_CAPTURED_IMAGE:
-                                    {
-                                        if (poPacket.byData == null || poPacket.byData.Length < 14)
-                                        {
-                                            break;
-                                        }
-                                        byte bSubCommand = poPacket.byData[0];
-                                        long lCardID = 0;
-                                        lCardID = (poPacket.byData[1] / 16 * 10 + poPacket.byData[1] % 16) * 100000000L;
-                                        lCardID += (poPacket.byData[2] / 16 * 10 + poPacket.byData[2] % 16) * 1000000L;
-                                        lCardID += (poPacket.byData[3] / 16 * 10 + poPacket.byData[3] % 16) * 10000L;
-                                        lCardID += (poPacket.byData[4] / 16 * 10 + poPacket.byData[4] % 16) * 100L;
-                                        lCardID += (poPacket.byData[5] / 16 * 10 + poPacket.byData[5] % 16);
-                                        byte bYear = (byte)(poPacket.byData[6] / 16 * 10 + poPacket.byData[6] % 16);
-                                        byte bMonth = (byte)(poPacket.byData[7] / 16 * 10 + poPacket.byData[7] % 16);
-                                        byte bDay = (byte)(poPacket.byData[8] / 16 * 10 + poPacket.byData[8] % 16);
-                                        byte bHour = (byte)(poPacket.byData[9] / 16 * 10 + poPacket.byData[9] % 16);
-                                        byte bMin = (byte)(poPacket.byData[10] / 16 * 10 + poPacket.byData[10] % 16);
-                                        byte bSec = (byte)(poPacket.byData[11] / 16 * 10 + poPacket.byData[11] % 16);
-                                        byte bInOutDecision = poPacket.byData[12];
-                                        byte bBoardTestBit = poPacket.byData[13];
-
-                                        //Captured Image
-                                        CARRAYLIST oCapturedImage = new CARRAYLIST();
-                                        for (int i = 14; i < poPacket.byData.Length; i++)
-                                        {
-                                            oCapturedImage.Add(poPacket.byData[i]);
-                                        }
-
-                                        if (RestoreParkingCapturedImageToDatabase(bSubCommand, lCardID, bYear, bMonth, bDay, bHour, bMin, bSec, bInOutDecision, bBoardTestBit, oCapturedImage) == false)
-                                        {
-                                            break;
-                                        }
-                                        break;
-                                    }
-                                #endregion
-
-                                #region Parking Information Related [On Device Request]
-                                case CCalviTroPacket.CalviTroCommand.READ_PARKING_TABLE_SETTINGS:
-                                    {
-                                        string sLotName = "";
-                                        short siTotalCapacity = 0;
-                                        short siGraceTimeLimit = 0;
-                                        short siRebateTime = 0;
-                                        short siRebateAmount = 0;
-                                        byte bResponseCode = 0;
-                                        if (GetParkingCapacity(ref sLotName, ref siTotalCapacity, ref siGraceTimeLimit, ref siRebateTime, ref siRebateAmount, ref bResponseCode) == true)
-                                        {
-                                            enResponse = CCalviTroPacket.CalviTroResponse.NAK;
-                                            switch (bResponseCode)
-                                            {
-                                                case 0:
-                                                    {
-                                                        if (sLotName.Length == 0)
-                                                        {
-                                                            //No lot name
-                                                            poPacket.byData = new byte[1 + 2 + 2 + 2 + 2 + 1];
-                                                            poPacket.byData[0] = 80;
-                                                            poPacket.byData[1] = (byte)(siTotalCapacity / (int)256);
-                                                            poPacket.byData[2] = (byte)(siTotalCapacity % (int)256);
-                                                            poPacket.byData[3] = (byte)(siGraceTimeLimit / (int)256);
-                                                            poPacket.byData[4] = (byte)(siGraceTimeLimit % (int)256);
-                                                            poPacket.byData[5] = (byte)(siRebateTime / (int)256);
-                                                            poPacket.byData[6] = (byte)(siRebateTime % (int)256);
-                                                            poPacket.byData[7] = (byte)(siRebateAmount / (int)256);
-                                                            poPacket.byData[8] = (byte)(siRebateAmount % (int)256);
-                                                            poPacket.byData[9] = (byte)0x00;
-                                                        }
-                                                        else
-                                                        {
-                                                            CMessageConvert oConverter = new CMessageConvert();
-                                                            if (sLotName.Length > 64)
-                                                            {
-                                                                sLotName = sLotName.Substring(0, 64);
-                                                            }
-                                                            sLotName += " ";
-                                                            sLotName = oConverter.ConvertWinMessageToDosMessage(sLotName).Trim();
-
-                                                            poPacket.byData = new byte[1 + 2 + 2 + 2 + 2 + 1 + sLotName.Length];
-                                                            poPacket.byData[0] = 80;
-                                                            poPacket.byData[1] = (byte)(siTotalCapacity / (int)256);
-                                                            poPacket.byData[2] = (byte)(siTotalCapacity % (int)256);
-                                                            poPacket.byData[3] = (byte)(siGraceTimeLimit / (int)256);
-                                                            poPacket.byData[4] = (byte)(siGraceTimeLimit % (int)256);
-                                                            poPacket.byData[5] = (byte)(siRebateTime / (int)256);
-                                                            poPacket.byData[6] = (byte)(siRebateTime % (int)256);
-                                                            poPacket.byData[7] = (byte)(siRebateAmount / (int)256);
-                                                            poPacket.byData[8] = (byte)(siRebateAmount % (int)256);
-                                                            poPacket.byData[9] = (byte)sLotName.Length;
-
-                                                            int index = 0;
-                                                            int jIndex = 10;
-                                                            while (index < sLotName.Length)
-                                                            {
-                                                                poPacket.byData[jIndex] = (byte)sLotName[index];
-                                                                index++;
-                                                                jIndex++;
-                                                            }
-                                                        }
-                                                    }
-                                                    break;
-                                                case 1:
-                                                    {
-                                                        poPacket.byData = new byte[1];
-                                                        poPacket.byData[0] = 224;
-                                                    }
-                                                    break;
-                                                case 2:
-                                                    {
-                                                        poPacket.byData = new byte[1];
-                                                        poPacket.byData[0] = 225;
-                                                    }
-                                                    break;
-                                                case 3:
-                                                    {
-                                                        poPacket.byData = new byte[1];
-                                                        poPacket.byData[0] = 226;
-                                                    }
-                                                    break;
-                                                default:
-                                                    {
-                                                        poPacket.byData = new byte[1];
-                                                        poPacket.byData[0] = 0;
-                                                    }
-                                                    break;
-                                            }
-                                        }
-                                        else
-                                        {
-                                            enResponse = CCalviTroPacket.CalviTroResponse.See_CommandID_NAK;
-                                            poPacket.byData = null;
-                                        }
-
-                                        //Send response packet
-                                        poPacket.SwapTransmission();
-                                        poPacket.usTransmitterID = 0xFFFF;
-                                        poPacket.enResponseID = enResponse;
-                                        if (poPacket.CompositePacket())
-                                        {
-                                            paDeviceClient.SendCommand(poPacket);
-                                            Application.DoEvents();
-                                        }
-                                        break;
-                                    }
-                                #endregion
-
-                                default:
-                                    break;
-                            }
-                            break;
-                        #endregion
-
-                        default:
-                            //General Error Transmission
-                            DevicesResponse(poPacket.usTransmitterID, poPacket.enResponseID, poPacket.enCommandID, null);
-                            break;
-                    }
-                }
-                Application.DoEvents();
-                if (poPacket == null)
-                {
-                    switch (WaitHandle.WaitAny(waitHandles, 100, true))
-                    {
-                        case 0:
-                            //_exitThreadEvent
-                            bExitThread = true;
-                            break;
-                        case 1:
-                            //_recordReceivedEvent
-                            break;
-                        default:
-                            break;
-                    }
-                    Application.DoEvents();
-                    if (bExitThread == true)
-                    {
+                    case 508:
+                    case 1021:
+                        aDeviceProperty = ReadDeviceList(cCalviTroPacket.byData);
+                        SetServiceState(CommunicationCurrentState.Connected);
                         break;
+                    case 1020:
+                        aCameraProperty = ReadCameraList(cCalviTroPacket.byData);
+                        break;
+                    case 507:
+                        paDeviceClient.GetCameraIDList();
+                        break;
+                    case 1:
+                        SetServiceState(CommunicationCurrentState.Disconnected);
+                        break;
+                }
+                return;
+            }
+
+            if (nMaxDevices >= 0 && !IsServedDevice(cCalviTroPacket.usTransmitterID))
+            {
+                return;
+            }
+            CParameters cCurrent = cParameters;
+            if (cCurrent != null)
+            {
+                qPacket.Data = cCalviTroPacket;
+                cCurrent._recordReceivedEvent.Set();
+            }
+        }
+
+        private bool IsServedDevice(ushort usDeviceID)
+        {
+            CARRAYLIST aDevices = aDeviceProperty;
+            for (int i = 0; i < aDevices.Count; i++)
+            {
+                if (((SDeviceProperty)aDevices[i]).usDeviceID == usDeviceID)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Records of the device server: ID and type (two bytes each, low byte first), protocol,
+        /// and the name (its length in characters, then UTF-16 code units).
+        /// </summary>
+        private CARRAYLIST ReadDeviceList(byte[] byData)
+        {
+            CARRAYLIST aDevices = new CARRAYLIST();
+            int i = 0;
+            while (byData != null && i + 6 <= byData.Length && i + 6 + byData[i + 5] * 2 <= byData.Length && (nMaxDevices < 0 || aDevices.Count < nMaxDevices))
+            {
+                SDeviceProperty sDeviceProperty = new SDeviceProperty();
+                sDeviceProperty.usDeviceID = (ushort)(byData[i + 1] * 256 + byData[i]);
+                sDeviceProperty.enDeviceType = (DeviceType)(ushort)(byData[i + 3] * 256 + byData[i + 2]);
+                sDeviceProperty.enCommunicationProtocol = (CommunicationProtocol)byData[i + 4];
+                i += 5;
+                sDeviceProperty.sDeviceName = ReadText(byData, ref i, false);
+                aDevices.Add(sDeviceProperty);
+            }
+            return aDevices;
+        }
+
+        /// <summary>
+        /// Records of the device server: ID, name, domain, user, password, proxy use, bypass on
+        /// local, proxy, bypass list (two-byte length) and URI (two-byte length).
+        /// </summary>
+        private CARRAYLIST ReadCameraList(byte[] byData)
+        {
+            CARRAYLIST aCameras = new CARRAYLIST();
+            int i = 0;
+            try
+            {
+                while (byData != null && i + 2 < byData.Length)
+                {
+                    SCameraProperty sCameraProperty = new SCameraProperty();
+                    sCameraProperty.usCameraID = (ushort)(byData[i + 1] * 256 + byData[i]);
+                    i += 2;
+                    sCameraProperty.sCameraName = ReadText(byData, ref i, false);
+                    sCameraProperty.sDomain = ReadText(byData, ref i, false);
+                    sCameraProperty.sUserName = ReadText(byData, ref i, false);
+                    sCameraProperty.sPassword = ReadText(byData, ref i, false);
+                    sCameraProperty.bUseProxy = byData[i++] == 1;
+                    sCameraProperty.bBypassOnLocal = byData[i++] == 1;
+                    sCameraProperty.sProxyAddress = ReadText(byData, ref i, false);
+                    sCameraProperty.sBypassList = ReadText(byData, ref i, true);
+                    sCameraProperty.sURI = ReadText(byData, ref i, true);
+                    aCameras.Add(sCameraProperty);
+                }
+            }
+            catch (IndexOutOfRangeException)
+            {
+                // A record cut short ends the list; the records before it stay.
+            }
+            return aCameras;
+        }
+
+        private static string ReadText(byte[] byData, ref int i, bool bWordLength)
+        {
+            int nLength = bWordLength ? byData[i + 1] * 256 + byData[i] : byData[i];
+            i += bWordLength ? 2 : 1;
+            if (i + nLength * 2 > byData.Length)
+            {
+                throw new IndexOutOfRangeException();
+            }
+            string sText = System.Text.Encoding.Unicode.GetString(byData, i, nLength * 2);
+            i += nLength * 2;
+            return sText;
+        }
+
+        #endregion
+
+        #region Service status
+
+        /// <summary>
+        /// Status monitoring listens at the port of the service options; each client that
+        /// connects is sent the state of the device service as one byte, and again on each change.
+        /// </summary>
+        public void StartServiceStatusMonitoring()
+        {
+            if (cServiceStatusMonitoring != null)
+            {
+                return;
+            }
+            CServiceOptions cServiceOptions = new CServiceOptions();
+            object oMessage = null;
+            new CServiceCommon().ReadServiceOptionsFile(Application.StartupPath, cServiceOptions, ref oMessage);
+
+            CServiceStatusMonitoring cMonitoring = new CServiceStatusMonitoring(new CSyncEvents());
+            cMonitoring.usPortNumber = cServiceOptions.usServiceStatusMonitoringPort;
+            cMonitoring.AcceptNewConnectionEvent += new CServiceStatusMonitoring.ServiceStatusMonitoringAcceptNewConnectionEventDelegate(SendServiceState);
+            cServiceStatusMonitoring = cMonitoring;
+            thServiceStatusMonitoring = new Thread(new ParameterizedThreadStart(ConnectServiceStatusMonitoring));
+            thServiceStatusMonitoring.IsBackground = true;
+            thServiceStatusMonitoring.Start(cMonitoring);
+        }
+
+        private void ConnectServiceStatusMonitoring(object oMonitoring)
+        {
+            try
+            {
+                ((CServiceStatusMonitoring)oMonitoring).Connect();
+            }
+            catch (Exception ex)
+            {
+                new CSQLConsole().Write("", "StartServiceStatusMonitoring", ex.Message);
+            }
+        }
+
+        public void StopServiceStatusMonitoring()
+        {
+            if (cServiceStatusMonitoring != null)
+            {
+                cServiceStatusMonitoring.Dispose();
+                cServiceStatusMonitoring = null;
+                // The listener is closed before the service goes on: a socket still open when the
+                // process ends keeps Mono from ending it.
+                thServiceStatusMonitoring.Join(3000);
+            }
+        }
+
+        public void GetServiceStatus()
+        {
+            ServiceStatusEvent(enServiceState);
+        }
+
+        private void SetServiceState(CommunicationCurrentState enNewState)
+        {
+            if (enServiceState == enNewState)
+            {
+                return;
+            }
+            enServiceState = enNewState;
+            ServiceStatusEvent(enNewState);
+            SendServiceState();
+        }
+
+        /// <summary>Sent on each change, and to each client as it connects.</summary>
+        private void SendServiceState()
+        {
+            CServiceStatusMonitoring cMonitoring = cServiceStatusMonitoring;
+            if (cMonitoring != null)
+            {
+                cMonitoring.SendData(new byte[] { (byte)enServiceState });
+            }
+        }
+
+        #endregion
+
+        #region Synchronization
+
+        /// <summary>Asks the item's target devices to synchronize, with the item's data.</summary>
+        public void SynchronizeDevices(string sItemName, byte[] byData, ETargetType enTargetType, string sTargets, DeviceType enDeviceType, bool bLogMessage, string sFileName)
+        {
+            SendToTargets(sItemName, CCalviTroPacket.CalviTroCommand.P_CMD_SYNCHRONIZE, byData, enTargetType, sTargets, enDeviceType, bLogMessage, sFileName);
+        }
+
+        /// <summary>Asks the item's target devices for the total of their records.</summary>
+        public void SynchronizeTotal(string sItemName, ETargetType enTargetType, string sTargets, DeviceType enDeviceType, bool bLogMessage, string sFileName)
+        {
+            SendToTargets(sItemName, CCalviTroPacket.CalviTroCommand.P_CMD_RECORD_RESTORE_DATA_4M, null, enTargetType, sTargets, enDeviceType, bLogMessage, sFileName);
+        }
+
+        /// <summary>
+        /// One request a target, from the data center (transmitter 0xFFFF) to the device: all
+        /// devices, those of a type, the static IDs or the device names listed (", " between).
+        /// </summary>
+        private void SendToTargets(string sItemName, CCalviTroPacket.CalviTroCommand enCommand, byte[] byData, ETargetType enTargetType, string sTargets, DeviceType enDeviceType, bool bLogMessage, string sFileName)
+        {
+            if (!bStarted)
+            {
+                return;
+            }
+            System.Collections.Generic.List<string> aSent = new System.Collections.Generic.List<string>();
+            string[] sListed = (sTargets ?? "").Split(',');
+            CARRAYLIST aDevices = aDeviceProperty;
+            System.Collections.Generic.List<ushort> aTargets = new System.Collections.Generic.List<ushort>();
+            if (enTargetType == ETargetType.StaticID)
+            {
+                foreach (string sID in sListed)
+                {
+                    ushort usID;
+                    if (ushort.TryParse(sID.Trim(), out usID))
+                    {
+                        aTargets.Add(usID);
                     }
+                }
+            }
+            else
+            {
+                for (int i = 0; i < aDevices.Count; i++)
+                {
+                    SDeviceProperty sDeviceProperty = (SDeviceProperty)aDevices[i];
+                    bool bListed = false;
+                    for (int j = 0; j < sListed.Length; j++)
+                    {
+                        bListed |= sListed[j].Trim() == sDeviceProperty.sDeviceName.Trim();
+                    }
+                    if (enTargetType == ETargetType.All
+                        || (enTargetType == ETargetType.DeviceType && sDeviceProperty.enDeviceType == enDeviceType)
+                        || (enTargetType == ETargetType.DeviceName && bListed))
+                    {
+                        aTargets.Add(sDeviceProperty.usDeviceID);
+                    }
+                }
+            }
+
+            foreach (ushort usTarget in aTargets)
+            {
+                CCalviTroPacket cPacket = new CCalviTroPacket();
+                cPacket.usTransmitterID = 0xFFFF;
+                cPacket.usReceiverID = usTarget;
+                cPacket.enCommandID = enCommand;
+                cPacket.enResponseID = CCalviTroPacket.CalviTroResponse.ACK;
+                cPacket.byData = byData;
+                if (cPacket.CompositePacket())
+                {
+                    paDeviceClient.SendCommand(cPacket);
+                    aSent.Add(DeviceName(usTarget) + " (" + usTarget + ")");
+                }
+            }
+
+            if (bLogMessage)
+            {
+                try
+                {
+                    File.AppendAllText(sFileName, "Synchronization Item Name: " + sItemName + ", " + (enCommand == CCalviTroPacket.CalviTroCommand.P_CMD_SYNCHRONIZE ? "synchronization" : "status")
+                        + " sent to " + aSent.Count + " device(s): " + string.Join(", ", aSent.ToArray()) + Environment.NewLine);
+                }
+                catch
+                {
                 }
             }
         }
 
+        #endregion
+
+        #region Settings
+
+        /// <summary>The connection string of the database settings, as DatabaseManager builds it.</summary>
+        public void CalculateConnectionString()
+        {
+            string sNewConnectionString = "";
+            new frmDatabaseConnection().GetConnectionString(frmDatabaseConnection.ReadDatabaseSettings(Application.StartupPath), ref sNewConnectionString);
+            sConnectionString = sNewConnectionString;
+        }
+
+        private void RefreshSynchronizationOptions()
+        {
+            object oMessage = null;
+            CSynchronizationProperty cSynchronizationProperty = new CSynchronizationProperty();
+            if (cSynchronizationProperty.CheckSynchronizationPropertiesFileExist(Application.StartupPath, ref oMessage))
+            {
+                cSynchronizationProperty.ReadSynchronizationPropertiesFile(Application.StartupPath, _CSynchronizationProperties, ref oMessage);
+            }
+        }
+
+        /// <summary>Reads the links that the client's link editor writes.</summary>
+        private void RefreshDevicesCamerasLinkProperties()
+        {
+            object oMessage = null;
+            CDevicesCamerasLink cDevicesCamerasLink = new CDevicesCamerasLink();
+            if (cDevicesCamerasLink.CheckDevicesCamerasLinkPropertiesFileExist(Application.StartupPath, ref oMessage))
+            {
+                cDevicesCamerasLink.ReadDevicesCamerasLinkPropertiesFile(Application.StartupPath, _DevicesCamerasLinkProperties, ref oMessage);
+            }
+            else
+            {
+                _DevicesCamerasLinkProperties.Clear();
+            }
+        }
+
+        #endregion
+
+        #region Devices response and camera snapshots
+
+        /// <summary>Hands a device reply to the service.</summary>
+        private void g(string sDeviceName, DeviceType enDeviceType, CCalviTroPacket.CalviTroCommand enCommand, string sResponse)
+        {
+            DevicesResponseEvent(sDeviceName, enDeviceType, enCommand, sResponse);
+        }
+
+        /// <summary>Stores a camera's snapshot with the transaction that took it, by the kind of device.</summary>
+        private void _CCaptureIPCamera_CaptureIPCameraDataReceivedEvent(long lCardID, byte byYear, byte byMonth, byte byDay, byte byHour, byte byMinute, byte bySecond,
+            DeviceType enDeviceType, bool bReplaceCapturedImage, string sCameraName, MemoryStream streamData, object[] parameters)
+        {
+            bool bRecordExist = false;
+            byte byTransactionType = (parameters != null && parameters.Length > 0) ? (byte)parameters[0] : (byte)0;
+            switch (enDeviceType)
+            {
+                case DeviceType.ElectronicPurse:
+                    RestoreElectronicPurseCapturedImageFromIPCameraToDatabase(byTransactionType, lCardID, byYear, byMonth, byDay, byHour, byMinute, bySecond, bReplaceCapturedImage, sCameraName, streamData, ref bRecordExist);
+                    break;
+                case DeviceType.Parking:
+                    RestoreParkingCapturedImageFromIPCameraToDatabase(lCardID, byYear, byMonth, byDay, byHour, byMinute, bySecond, bReplaceCapturedImage, sCameraName, streamData);
+                    break;
+                default:
+                    RestoreInOutControlCapturedImageFromIPCameraToDatabase(lCardID, byYear, byMonth, byDay, byHour, byMinute, bySecond, bReplaceCapturedImage, sCameraName, streamData, ref bRecordExist);
+                    break;
+            }
+        }
+
+        /// <summary>The other half of the camera capture: what it holds for its transaction.</summary>
+        private partial class CCaptureIPCamera
+        {
+            private DCaptureIPCameraDataReceived i;
+            private long lCardID;
+            private byte byYear;
+            private byte byMonth;
+            private byte byDay;
+            private byte byHour;
+            private byte byMinute;
+            private byte bySecond;
+            private DeviceType enDeviceType;
+            private bool bReplaceCapturedImage;
+            private byte byTransactionType;
+            private CCamerasProperties cCamerasProperties;
+            private CIPBasedCameraSupport cIPBasedCameraSupport;
+
+            public CCamerasProperties CamerasProperties
+            {
+                set
+                {
+                    cCamerasProperties = value;
+                    cIPBasedCameraSupport.CamerasProperties = value;
+                }
+            }
+
+            public byte TransactionType
+            {
+                set { byTransactionType = value; }
+            }
+        }
+
+        #endregion
+
+        #region Parking database
+
+        private static SqlParameter Parameter(string sName, SqlDbType enType, object oValue)
+        {
+            SqlParameter sparParameter = new SqlParameter(sName, enType);
+            sparParameter.Value = oValue;
+            return sparParameter;
+        }
+
+        private static SqlParameter Output(string sName, SqlDbType enType, int nSize)
+        {
+            SqlParameter sparParameter = nSize > 0 ? new SqlParameter(sName, enType, nSize) : new SqlParameter(sName, enType);
+            sparParameter.Direction = ParameterDirection.Output;
+            return sparParameter;
+        }
+
+        private static SqlParameter[] DateParameters(byte byYear, byte byMonth, byte byDay, byte byHour, byte byMinute, byte bySecond)
+        {
+            return new SqlParameter[] { Parameter("@Year", SqlDbType.TinyInt, byYear), Parameter("@Month", SqlDbType.TinyInt, byMonth), Parameter("@Day", SqlDbType.TinyInt, byDay),
+                Parameter("@Hour", SqlDbType.TinyInt, byHour), Parameter("@Minute", SqlDbType.TinyInt, byMinute), Parameter("@Second", SqlDbType.TinyInt, bySecond) };
+        }
+
+        /// <summary>The 16-bit password goes big-endian into the last two bytes of 50, as the purse check sends it.</summary>
+        private static SqlParameter PasswordParameter(ushort usPassword)
+        {
+            byte[] aPassword = new byte[50];
+            aPassword[48] = (byte)(usPassword >> 0x08);
+            aPassword[49] = (byte)usPassword;
+            SqlParameter sparPassword = new SqlParameter("@Password", SqlDbType.Binary, 50);
+            sparPassword.Value = aPassword;
+            return sparPassword;
+        }
+
+        private static SqlParameter[] Join(params object[] oParameters)
+        {
+            System.Collections.Generic.List<SqlParameter> aParameters = new System.Collections.Generic.List<SqlParameter>();
+            foreach (object oParameter in oParameters)
+            {
+                if (oParameter is SqlParameter[])
+                    aParameters.AddRange((SqlParameter[])oParameter);
+                else
+                    aParameters.Add((SqlParameter)oParameter);
+            }
+            return aParameters.ToArray();
+        }
+
+        /// <summary>Runs a procedure of dbDataCenter; false, with the failure written to the SQL console, when it fails.</summary>
+        private bool RunProcedure(string sMethod, string sProcedure, SqlParameter[] sParameters)
+        {
+            if (sConnectionString == null || sConnectionString.Length == 0)
+            {
+                return false;
+            }
+            string sConnectionString_Cloned = sConnectionString.Replace("master", "dbDataCenter");
+            try
+            {
+                SqlHelper.ExecuteNonQuery(sConnectionString_Cloned, CommandType.StoredProcedure, sProcedure, sParameters);
+                return true;
+            }
+            catch (Exception ee)
+            {
+                new CSQLConsole().Write(sConnectionString_Cloned, sMethod, ee.Message);
+                return false;
+            }
+        }
+
+        private string DeviceName(ushort usTransmitterID)
+        {
+            CARRAYLIST aDevices = aDeviceProperty;
+            for (int i = 0; i < aDevices.Count; i++)
+            {
+                SDeviceProperty sDeviceProperty = (SDeviceProperty)aDevices[i];
+                if (sDeviceProperty.usDeviceID == usTransmitterID)
+                {
+                    return sDeviceProperty.sDeviceName;
+                }
+            }
+            return "Unknown";
+        }
+
+        /// <summary>A user of a lot device logs in with its code's password; the login is stored when valid.</summary>
+        private bool IsParkigUserCodePasswordValid(ushort usTransmitterID, ushort usSequenceNumber, byte byYear, byte byMonth, byte byDay, byte byHour, byte byMinute, byte bySecond,
+            string sPassword, ref string sName, ref byte byResponse)
+        {
+            SqlParameter sparUserName = Output("@UserName", SqlDbType.NChar, 50);
+            SqlParameter sparResponse = Output("@Response", SqlDbType.TinyInt, 0);
+            if (!RunProcedure("IsParkigUserCodePasswordValid", "sp_InsertParkingUserLogin;1", Join(Parameter("@UserCode", SqlDbType.Int, (int)usSequenceNumber),
+                DateParameters(byYear, byMonth, byDay, byHour, byMinute, bySecond), Parameter("@Password", SqlDbType.NChar, sPassword),
+                Parameter("@DeviceName", SqlDbType.NChar, DeviceName(usTransmitterID)), sparUserName, sparResponse)))
+            {
+                return false;
+            }
+            sName = sparUserName.Value.ToString().Trim();
+            byResponse = (byte)sparResponse.Value;
+            return true;
+        }
+
+        private bool IsParkingPasswordOrFingerPrintNeeded(long lCardID, ushort usPassword, ref bool bPasswordNeeded, ref bool bFingerPrintNeeded, ref byte byResponse)
+        {
+            SqlParameter sparPasswordNeeded = Output("@PasswordNeeded", SqlDbType.Bit, 0);
+            SqlParameter sparFingerPrintNeeded = Output("@FingerPrintNeeded", SqlDbType.Bit, 0);
+            SqlParameter sparResponse = Output("@Response", SqlDbType.TinyInt, 0);
+            if (!RunProcedure("IsParkingPasswordOrFingerPrintNeeded", "sp_SelectParkingCardData;2", Join(Parameter("@CardID", SqlDbType.BigInt, lCardID), PasswordParameter(usPassword),
+                sparPasswordNeeded, sparFingerPrintNeeded, sparResponse)))
+            {
+                return false;
+            }
+            bPasswordNeeded = (bool)sparPasswordNeeded.Value;
+            bFingerPrintNeeded = (bool)sparFingerPrintNeeded.Value;
+            byResponse = (byte)sparResponse.Value;
+            return true;
+        }
+
+        private bool RequestParkingCardInformation(long lCardID, ref string sFirstName, ref string sLastName, ref byte byResponse)
+        {
+            SqlParameter sparFirstName = Output("@FirstName", SqlDbType.NChar, 16);
+            SqlParameter sparLastName = Output("@LastName", SqlDbType.NChar, 16);
+            SqlParameter sparResponse = Output("@Response", SqlDbType.TinyInt, 0);
+            if (!RunProcedure("RequestParkingCardInformation", "sp_SelectParkingCardInformation;1", Join(Parameter("@CardID", SqlDbType.BigInt, lCardID), sparFirstName, sparLastName, sparResponse)))
+            {
+                return false;
+            }
+            sFirstName = sparFirstName.Value.ToString().Trim();
+            sLastName = sparLastName.Value.ToString().Trim();
+            byResponse = (byte)sparResponse.Value;
+            return true;
+        }
+
+        private bool GetParkingCapacity(ref string sLotName, ref short siTotalCapacity, ref short siGraceTimeLimit, ref short siRebateTime, ref short siRebateAmount, ref byte byResponse)
+        {
+            SqlParameter sparLotName = Output("@LotName", SqlDbType.NChar, 64);
+            SqlParameter sparTotalCapacity = Output("@TotalCapacity", SqlDbType.SmallInt, 0);
+            SqlParameter sparGraceTimeLimit = Output("@GraceTimeLimit", SqlDbType.SmallInt, 0);
+            SqlParameter sparRebateTime = Output("@RebateTime", SqlDbType.SmallInt, 0);
+            SqlParameter sparRebateAmount = Output("@RebateAmount", SqlDbType.SmallInt, 0);
+            SqlParameter sparResponse = Output("@Response", SqlDbType.TinyInt, 0);
+            if (!RunProcedure("GetParkingCapacity", "sp_SelectParkingSettings;1", Join(sparLotName, sparTotalCapacity, sparGraceTimeLimit, sparRebateTime, sparRebateAmount, sparResponse)))
+            {
+                return false;
+            }
+            byResponse = (byte)sparResponse.Value;
+            if (byResponse == 0)
+            {
+                sLotName = sparLotName.Value.ToString().Trim();
+                siTotalCapacity = (short)sparTotalCapacity.Value;
+                siGraceTimeLimit = (short)sparGraceTimeLimit.Value;
+                siRebateTime = (short)sparRebateTime.Value;
+                siRebateAmount = (short)sparRebateAmount.Value;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Puts together an image that a lot device sends in pieces, in the card's buffer that its
+        /// entry opened, and stores it with the stay once every piece is there.
+        /// </summary>
+        private bool RestoreParkingCapturedImageToDatabase(byte byTransactionType, long lCardID, byte byYear, byte byMonth, byte byDay, byte byHour, byte byMinute, byte bySecond,
+            byte byCapturedImageTotal, byte byCapturedImageCounter, CARRAYLIST aCapturedImage)
+        {
+            CARRAYLIST aImage = null;
+            for (int i = 0; i < aImageData_Parking.Count && aImage == null; i++)
+            {
+                SImageRecord sImageRecord = (SImageRecord)aImageData_Parking[i];
+                if (sImageRecord.lCardID == lCardID)
+                {
+                    SImageData sData;
+                    sData.bProcceed = false;
+                    sData.byIndex = byCapturedImageCounter;
+                    sData.byImage = aCapturedImage.ReadAllToByte();
+                    sImageRecord.AddPiece(sData);
+                    if (sImageRecord.aImage.Count < byCapturedImageTotal)
+                    {
+                        return false;
+                    }
+                    aImage = new CARRAYLIST();
+                    for (int j = 0; j < sImageRecord.aImage.Count; j++)
+                    {
+                        aImage.AddRange(((SImageData)sImageRecord.aImage[j]).byImage);
+                    }
+                    aImageData_Parking.Remove(sImageRecord);
+                }
+            }
+            if (aImage == null)
+            {
+                return false;
+            }
+            SqlParameter sparResult = new SqlParameter("@Result", SqlDbType.Int);
+            sparResult.Direction = ParameterDirection.ReturnValue;
+            return RunProcedure("RestoreParkingCapturedImageToDatabase", "sp_InsertParkingCardData3", Join(Parameter("@CardID", SqlDbType.BigInt, lCardID),
+                DateParameters(byYear, byMonth, byDay, byHour, byMinute, bySecond), Parameter("@CapturedImage", SqlDbType.Image, aImage.ReadAllToByte()), sparResult))
+                && (int)sparResult.Value == 1;
+        }
+
+        /// <summary>
+        /// A camera's snapshot of a parking login, entry or exit: the stay's own image when it
+        /// replaces the captured one, else a camera image of that transaction.
+        /// </summary>
+        private bool RestoreParkingCapturedImageFromIPCameraToDatabase(long lCardID, byte byYear, byte byMonth, byte byDay, byte byHour, byte byMinute, byte bySecond,
+            bool bReplaceCapturedImage, string sCameraName, MemoryStream streamData)
+        {
+            SqlParameter sparResult = new SqlParameter("@Result", SqlDbType.Int);
+            sparResult.Direction = ParameterDirection.ReturnValue;
+            SqlParameter[] sDate = DateParameters(byYear, byMonth, byDay, byHour, byMinute, bySecond);
+            SqlParameter sparImage = Parameter("@CapturedImage", SqlDbType.Image, streamData.ToArray());
+            bool bStored = bReplaceCapturedImage
+                ? RunProcedure("RestoreParkingCapturedImageFromIPCameraToDatabase", "sp_InsertParkingCardData3", Join(Parameter("@CardID", SqlDbType.BigInt, lCardID), sDate, sparImage, sparResult))
+                : RunProcedure("RestoreParkingCapturedImageFromIPCameraToDatabase", "sp_InsertParkingCardImage;1", Join(Parameter("@CardID", SqlDbType.BigInt, lCardID), sDate,
+                    Parameter("@CameraName", SqlDbType.NChar, sCameraName.Trim()), sparImage, sparResult));
+            return bStored && (int)sparResult.Value == 1;
+        }
+
+        #endregion
     }
 }
