@@ -289,8 +289,8 @@ namespace EllaDex
         {
             // When exit flag is true, exit from the time table checking thread
             bool bExitFlag = false;
-            bool m;
-            bool d;
+            bool bMonthMatches;
+            bool bDayMatches;
             bool bInvokeSynchronizationItemFlag;
             int iMonth = 0;
             DayOfWeek eDayOfWeek = DayOfWeek.Monday;
@@ -339,55 +339,55 @@ namespace EllaDex
                                     bInvokeSynchronizationItemFlag = false;
                                     if (oSynchronizationTimeTableProperties.bSpecifiedTime)
                                     {
-                                        m = false;
-                                        d = false;
+                                        bMonthMatches = false;
+                                        bDayMatches = false;
                                         // Month 0 means every month; otherwise it must equal the
                                         // current month 1..12.
                                         if (oSynchronizationTimeTableProperties.byMonth == 0)
                                         {
-                                            m = true;
+                                            bMonthMatches = true;
                                         }
                                         else
                                         {
                                             if (oSynchronizationTimeTableProperties.byMonth == iMonth)
                                             {
-                                                m = true;
+                                                bMonthMatches = true;
                                             }
                                         }
-                                        if (m == true)
+                                        if (bMonthMatches == true)
                                         {
 
-                                            // A day value outside the named cases leaves d false,
+                                            // A day value outside the named cases leaves bDayMatches false,
                                             // so the item never fires.
                                             switch ((EDayType)oSynchronizationTimeTableProperties.byDay)
                                             {
                                                 case EDayType.AllDays:
-                                                    d = true;
+                                                    bDayMatches = true;
                                                     break;
                                                 case EDayType.Monday:
-                                                    if (eDayOfWeek == DayOfWeek.Monday) d = true;
+                                                    if (eDayOfWeek == DayOfWeek.Monday) bDayMatches = true;
                                                     break;
                                                 case EDayType.Tuesday:
-                                                    if (eDayOfWeek == DayOfWeek.Tuesday) d = true;
+                                                    if (eDayOfWeek == DayOfWeek.Tuesday) bDayMatches = true;
                                                     break;
                                                 case EDayType.Wednesday:
-                                                    if (eDayOfWeek == DayOfWeek.Wednesday) d = true;
+                                                    if (eDayOfWeek == DayOfWeek.Wednesday) bDayMatches = true;
                                                     break;
                                                 case EDayType.Thursday:
-                                                    if (eDayOfWeek == DayOfWeek.Thursday) d = true;
+                                                    if (eDayOfWeek == DayOfWeek.Thursday) bDayMatches = true;
                                                     break;
                                                 case EDayType.Friday:
-                                                    if (eDayOfWeek == DayOfWeek.Friday) d = true;
+                                                    if (eDayOfWeek == DayOfWeek.Friday) bDayMatches = true;
                                                     break;
                                                 case EDayType.Saturday:
-                                                    if (eDayOfWeek == DayOfWeek.Saturday) d = true;
+                                                    if (eDayOfWeek == DayOfWeek.Saturday) bDayMatches = true;
                                                     break;
                                                 case EDayType.Sunday:
-                                                    if (eDayOfWeek == DayOfWeek.Sunday) d = true;
+                                                    if (eDayOfWeek == DayOfWeek.Sunday) bDayMatches = true;
                                                     break;
                                             }
                                         }
-                                        if (d == true)
+                                        if (bDayMatches == true)
                                         {
                                             // sTimeInterval is a comma list of H:M times, e.g.
                                             // "8:30, 17:05" fires at 08:30 and 17:05.

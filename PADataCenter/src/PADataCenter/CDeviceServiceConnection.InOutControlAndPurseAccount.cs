@@ -51,12 +51,12 @@ namespace PADataCenter
 					{
 						case CalroVia.CCalviTroPacket.CalviTroCommand.P_CMD_SYNCHRONIZE:
 							sMessage = "{message_synchronize_expected} (" + ( (int) response ).ToString() + ")";
-							g( sTransmitterName, enDeviceType, enCommandID, sMessage );
+							RaiseDevicesResponse( sTransmitterName, enDeviceType, enCommandID, sMessage );
 							break;
 
 						case CalroVia.CCalviTroPacket.CalviTroCommand.P_CMD_RECORD_RESTORE_DATA_4M:
 							sMessage = "{message_synchronize_total} (" + ( (int) response ).ToString() + ")";
-							g( sTransmitterName, enDeviceType, enCommandID, sMessage );
+							RaiseDevicesResponse( sTransmitterName, enDeviceType, enCommandID, sMessage );
 							break;
 					}
 					break;
@@ -64,7 +64,7 @@ namespace PADataCenter
 
 				case CalroVia.CCalviTroPacket.CalviTroResponse.P_RES_ABORT:
 					sMessage = "{message_task_aborted_by_device}";
-					g( sTransmitterName, enDeviceType, enCommandID, sMessage );
+					RaiseDevicesResponse( sTransmitterName, enDeviceType, enCommandID, sMessage );
 					break;
 
 				case CalroVia.CCalviTroPacket.CalviTroResponse.P_RES_REC_OK:
@@ -84,7 +84,7 @@ namespace PADataCenter
 								sMessage = "{message_received_record} (" + ( (int) response ).ToString() + ")";
 							}
 
-							g( sTransmitterName, enDeviceType, enCommandID, sMessage );
+							RaiseDevicesResponse( sTransmitterName, enDeviceType, enCommandID, sMessage );
 							break;
 					}
 					break;
@@ -94,7 +94,7 @@ namespace PADataCenter
 					// Any other response is reported under a key built from the enum name, so
 					// renaming an enum member changes the key.
 					sMessage = "{message_" + enResponseID.ToString() + "}";
-					g( sTransmitterName, enDeviceType, enCommandID, sMessage );
+					RaiseDevicesResponse( sTransmitterName, enDeviceType, enCommandID, sMessage );
 					break;
 			}
 		}
@@ -217,13 +217,13 @@ namespace PADataCenter
 					else
 					{
 						PADataCenterCommon.CSQLConsole cSQLConsole = new PADataCenterCommon.CSQLConsole();
-						cSQLConsole.Write( sConnection, "RestoreInOutControlDataToDatabase", eException.Message.ToString() );
+						cSQLConsole.Write( sConnection, "RestoreInOutControlDataToDatabase", eException.Message );
 					}
 				}
 				catch( Exception eException )
 				{
 					PADataCenterCommon.CSQLConsole cSQLConsole = new PADataCenterCommon.CSQLConsole();
-					cSQLConsole.Write( sConnection, "RestoreInOutControlDataToDatabase", eException.Message.ToString() );
+					cSQLConsole.Write( sConnection, "RestoreInOutControlDataToDatabase", eException.Message );
 				}
 				finally
 				{
@@ -262,7 +262,7 @@ namespace PADataCenter
 						catch( System.Exception eException )
 						{
 							PADataCenterCommon.CSQLConsole cSQLConsole = new PADataCenterCommon.CSQLConsole();
-							cSQLConsole.Write( sConnection, "RestoreInOutControlDataToDatabase", eException.Message.ToString() );
+							cSQLConsole.Write( sConnection, "RestoreInOutControlDataToDatabase", eException.Message );
 						}
 					}
 					#endregion
@@ -355,7 +355,7 @@ namespace PADataCenter
 				catch( System.Exception eException )
 				{
 					PADataCenterCommon.CSQLConsole cSQLConsole = new PADataCenterCommon.CSQLConsole();
-					cSQLConsole.Write( sConnection, "RestoreInOutControlCapturedImageToDatabase", eException.Message.ToString() );
+					cSQLConsole.Write( sConnection, "RestoreInOutControlCapturedImageToDatabase", eException.Message );
 				}
 
 				// bResult is reused here. It is cleared so that the final result reflects only the
@@ -419,7 +419,7 @@ namespace PADataCenter
 					catch( System.Exception eException )
 					{
 						PADataCenterCommon.CSQLConsole cSQLConsole = new PADataCenterCommon.CSQLConsole();
-						cSQLConsole.Write( sConnection, "RestoreInOutControlCapturedImageToDatabase", eException.Message.ToString() );
+						cSQLConsole.Write( sConnection, "RestoreInOutControlCapturedImageToDatabase", eException.Message );
 					}
 					#endregion
 				}
@@ -487,7 +487,7 @@ namespace PADataCenter
 				catch( System.Exception eException )
 				{
 					PADataCenterCommon.CSQLConsole cSQLConsole = new PADataCenterCommon.CSQLConsole();
-					cSQLConsole.Write( sConnection, "RequestInOutControlCardInformation", eException.Message.ToString() );
+					cSQLConsole.Write( sConnection, "RequestInOutControlCardInformation", eException.Message );
 				}
 				#endregion
 			}
@@ -610,13 +610,13 @@ namespace PADataCenter
 					else
 					{
 						PADataCenterCommon.CSQLConsole cSQLConsole = new PADataCenterCommon.CSQLConsole();
-						cSQLConsole.Write( sConnection, "RestoreInOutControlCapturedImageFromIPCameraToDatabase", eException.Message.ToString() );
+						cSQLConsole.Write( sConnection, "RestoreInOutControlCapturedImageFromIPCameraToDatabase", eException.Message );
 					}
 				}
 				catch( Exception eException )
 				{
 					PADataCenterCommon.CSQLConsole cSQLConsole = new PADataCenterCommon.CSQLConsole();
-					cSQLConsole.Write( sConnection, "RestoreInOutControlCapturedImageFromIPCameraToDatabase", eException.Message.ToString() );
+					cSQLConsole.Write( sConnection, "RestoreInOutControlCapturedImageFromIPCameraToDatabase", eException.Message );
 				}
 				#endregion
 			}
@@ -773,13 +773,13 @@ namespace PADataCenter
 					else
 					{
 						PADataCenterCommon.CSQLConsole cSQLConsole = new PADataCenterCommon.CSQLConsole();
-						cSQLConsole.Write( sConnection, "RequestElectronicPurseAccountFromDatabase", eException.Message.ToString() );
+						cSQLConsole.Write( sConnection, "RequestElectronicPurseAccountFromDatabase", eException.Message );
 					}
 				}
 				catch( Exception eException )
 				{
 					PADataCenterCommon.CSQLConsole cSQLConsole = new PADataCenterCommon.CSQLConsole();
-					cSQLConsole.Write( sConnection, "RequestElectronicPurseAccountFromDatabase", eException.Message.ToString() );
+					cSQLConsole.Write( sConnection, "RequestElectronicPurseAccountFromDatabase", eException.Message );
 				}
 				finally
 				{
@@ -817,7 +817,7 @@ namespace PADataCenter
 						catch( System.Exception eException )
 						{
 							PADataCenterCommon.CSQLConsole cSQLConsole = new PADataCenterCommon.CSQLConsole();
-							cSQLConsole.Write( sConnection, "RequestElectronicPurseAccountFromDatabase", eException.Message.ToString() );
+							cSQLConsole.Write( sConnection, "RequestElectronicPurseAccountFromDatabase", eException.Message );
 						}
 					}
 					#endregion
@@ -896,7 +896,7 @@ namespace PADataCenter
 				catch( System.Exception eException )
 				{
 					PADataCenterCommon.CSQLConsole cSQLConsole = new PADataCenterCommon.CSQLConsole();
-					cSQLConsole.Write( sConnection, "IsElectronicPursePasswordOrFingerPrintNeeded", eException.Message.ToString() );
+					cSQLConsole.Write( sConnection, "IsElectronicPursePasswordOrFingerPrintNeeded", eException.Message );
 				}
 				#endregion
 			}

@@ -294,7 +294,7 @@ namespace PADataCenter
                                         ushort uiLine = 0;
                                         bool bFormCreditLine = false;
 
-                                        SoltaBex.DeviceType enDeviceType = (SoltaBex.DeviceType)0;
+                                        SoltaBex.DeviceType enDeviceType = SoltaBex.DeviceType.Unspecified;
                                         long lData = 0;
                                         byte bYear = 0, bMonth = 0, bDay = 0, bHour = 0, bMin = 0, bSec = 0;
                                         PADeviceClient.EntryType enEntry = PADeviceClient.EntryType.IN;
@@ -330,7 +330,7 @@ namespace PADataCenter
                                                             }
                                                             catch
                                                             {
-                                                                enDeviceType = (SoltaBex.DeviceType)0;
+                                                                enDeviceType = SoltaBex.DeviceType.Unspecified;
                                                             }
 
                                                             break;
@@ -794,7 +794,7 @@ namespace PADataCenter
                                                 }
 
                                                 string sDeviceName = "Unknown";
-                                                DeviceType enType = (DeviceType)0;
+                                                DeviceType enType = DeviceType.Unspecified;
                                                 for (int i = 0; i < aDeviceProperty.Count; i++)
                                                 {
                                                     SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
@@ -1067,10 +1067,10 @@ namespace PADataCenter
                                                                                 int index = 0;
                                                                                 poPacket.byData[index++] = 1;
 
-                                                                                poPacket.byData[index++] = (byte)(Math.Abs(lBalance) / (long)16777216);
-                                                                                poPacket.byData[index++] = (byte)((Math.Abs(lBalance) % (long)16777216) / (long)65536);
-                                                                                poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % (long)16777216) % (long)65536) / (long)256);
-                                                                                poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % (long)16777216) % (long)65536) % (long)256);
+                                                                                poPacket.byData[index++] = (byte)(Math.Abs(lBalance) / 16777216);
+                                                                                poPacket.byData[index++] = (byte)((Math.Abs(lBalance) % 16777216) / 65536);
+                                                                                poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % 16777216) % 65536) / 256);
+                                                                                poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % 16777216) % 65536) % 256);
                                                                                 poPacket.byData[index++] = (byte)Math.Abs(siRebateBalance);
 
                                                                                 poPacket.byData[index++] = (byte)sCandidateCode.Length;
@@ -1085,7 +1085,7 @@ namespace PADataCenter
                                                                                 }
 
                                                                                 string sDeviceName = "Unknown";
-                                                                                DeviceType enType = (DeviceType)0;
+                                                                                DeviceType enType = DeviceType.Unspecified;
                                                                                 for (int i = 0; i < aDeviceProperty.Count; i++)
                                                                                 {
                                                                                     SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
@@ -1323,7 +1323,7 @@ namespace PADataCenter
                                                                                 poPacket.byData = new byte[3];
                                                                                 poPacket.byData[0] = 6;
                                                                                 poPacket.byData[1] = 10;
-                                                                                poPacket.byData[2] = (byte)0;
+                                                                                poPacket.byData[2] = 0;
                                                                             }
                                                                             else
                                                                             {
@@ -1350,7 +1350,7 @@ namespace PADataCenter
                                                                             }
 
                                                                             string sDeviceName = "Unknown";
-                                                                            DeviceType enType = (DeviceType)0;
+                                                                            DeviceType enType = DeviceType.Unspecified;
                                                                             for (int i = 0; i < aDeviceProperty.Count; i++)
                                                                             {
                                                                                 SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
@@ -1545,7 +1545,7 @@ namespace PADataCenter
                                                                             poPacket.byData[0] = 128;
 
                                                                             string sDeviceName = "Unknown";
-                                                                            DeviceType enType = (DeviceType)0;
+                                                                            DeviceType enType = DeviceType.Unspecified;
                                                                             for (int i = 0; i < aDeviceProperty.Count; i++)
                                                                             {
                                                                                 SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
@@ -1801,7 +1801,7 @@ namespace PADataCenter
                                                                                 bFirstResponseCode = 176;
 
                                                                                 string sDeviceName = "Unknown";
-                                                                                DeviceType enType = (DeviceType)0;
+                                                                                DeviceType enType = DeviceType.Unspecified;
                                                                                 for (int i = 0; i < aDeviceProperty.Count; i++)
                                                                                 {
                                                                                     SDeviceProperty sDeviceProperty = (SDeviceProperty)aDeviceProperty[i];
@@ -2065,32 +2065,32 @@ namespace PADataCenter
                                                                                     poPacket.byData[index++] = (byte)(((((iDiscount % 100000000) % 10000000) % 1000000) % 10000) / 100);
                                                                                     poPacket.byData[index++] = (byte)(((((iDiscount % 100000000) % 10000000) % 1000000) % 10000) % 100);
                                                                                     //Customer balance
-                                                                                    poPacket.byData[index++] = (byte)(Math.Abs(lCustomerBalance) / (long)16777216);
-                                                                                    poPacket.byData[index++] = (byte)((Math.Abs(lCustomerBalance) % (long)16777216) / (long)65536);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lCustomerBalance) % (long)16777216) % (long)65536) / (long)256);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lCustomerBalance) % (long)16777216) % (long)65536) % (long)256);
+                                                                                    poPacket.byData[index++] = (byte)(Math.Abs(lCustomerBalance) / 16777216);
+                                                                                    poPacket.byData[index++] = (byte)((Math.Abs(lCustomerBalance) % 16777216) / 65536);
+                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lCustomerBalance) % 16777216) % 65536) / 256);
+                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lCustomerBalance) % 16777216) % 65536) % 256);
                                                                                     poPacket.byData[index++] = (byte)Math.Abs(siCustomerRebateBalance);
                                                                                     if ((lCustomerBalance < 0) || (siCustomerRebateBalance < 0))
                                                                                     {
-                                                                                        poPacket.byData[index++] = (byte)0x00;
+                                                                                        poPacket.byData[index++] = 0x00;
                                                                                     }
                                                                                     else
                                                                                     {
-                                                                                        poPacket.byData[index++] = (byte)0x01;
+                                                                                        poPacket.byData[index++] = 0x01;
                                                                                     }
                                                                                     //Balance
-                                                                                    poPacket.byData[index++] = (byte)(Math.Abs(lBalance) / (long)16777216);
-                                                                                    poPacket.byData[index++] = (byte)((Math.Abs(lBalance) % (long)16777216) / (long)65536);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % (long)16777216) % (long)65536) / (long)256);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % (long)16777216) % (long)65536) % (long)256);
+                                                                                    poPacket.byData[index++] = (byte)(Math.Abs(lBalance) / 16777216);
+                                                                                    poPacket.byData[index++] = (byte)((Math.Abs(lBalance) % 16777216) / 65536);
+                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % 16777216) % 65536) / 256);
+                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lBalance) % 16777216) % 65536) % 256);
                                                                                     poPacket.byData[index++] = (byte)Math.Abs(siRebateBalance);
                                                                                     if ((lBalance < 0) || (siRebateBalance < 0))
                                                                                     {
-                                                                                        poPacket.byData[index++] = (byte)0x00;
+                                                                                        poPacket.byData[index++] = 0x00;
                                                                                     }
                                                                                     else
                                                                                     {
-                                                                                        poPacket.byData[index++] = (byte)0x01;
+                                                                                        poPacket.byData[index++] = 0x01;
                                                                                     }
                                                                                     //Parking
                                                                                     switch (bParkingResponseCode)
@@ -2133,10 +2133,10 @@ namespace PADataCenter
                                                                                             break;
                                                                                     }
                                                                                     index++;
-                                                                                    poPacket.byData[index++] = (byte)(Math.Abs(lParkingBalance) / (long)16777216);
-                                                                                    poPacket.byData[index++] = (byte)((Math.Abs(lParkingBalance) % (long)16777216) / (long)65536);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lParkingBalance) % (long)16777216) % (long)65536) / (long)256);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lParkingBalance) % (long)16777216) % (long)65536) % (long)256);
+                                                                                    poPacket.byData[index++] = (byte)(Math.Abs(lParkingBalance) / 16777216);
+                                                                                    poPacket.byData[index++] = (byte)((Math.Abs(lParkingBalance) % 16777216) / 65536);
+                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lParkingBalance) % 16777216) % 65536) / 256);
+                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lParkingBalance) % 16777216) % 65536) % 256);
                                                                                     poPacket.byData[index++] = (byte)Math.Abs(siParkingRebateBalance);
                                                                                     poPacket.byData[index++] = (byte)sParkingCandidateCode.Length;
                                                                                     for (int i = 0; i < sParkingCandidateCode.Length; i++)
@@ -2189,10 +2189,10 @@ namespace PADataCenter
                                                                                             break;
                                                                                     }
                                                                                     index++;
-                                                                                    poPacket.byData[index++] = (byte)(Math.Abs(lPurseBalance) / (long)16777216);
-                                                                                    poPacket.byData[index++] = (byte)((Math.Abs(lPurseBalance) % (long)16777216) / (long)65536);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lPurseBalance) % (long)16777216) % (long)65536) / (long)256);
-                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lPurseBalance) % (long)16777216) % (long)65536) % (long)256);
+                                                                                    poPacket.byData[index++] = (byte)(Math.Abs(lPurseBalance) / 16777216);
+                                                                                    poPacket.byData[index++] = (byte)((Math.Abs(lPurseBalance) % 16777216) / 65536);
+                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lPurseBalance) % 16777216) % 65536) / 256);
+                                                                                    poPacket.byData[index++] = (byte)(((Math.Abs(lPurseBalance) % 16777216) % 65536) % 256);
                                                                                     poPacket.byData[index++] = (byte)Math.Abs(siPurseRebateBalance);
                                                                                     poPacket.byData[index++] = (byte)sPurseCandidateCode.Length;
                                                                                     for (int i = 0; i < sPurseCandidateCode.Length; i++)
@@ -2418,15 +2418,15 @@ namespace PADataCenter
                                                             //No lot name
                                                             poPacket.byData = new byte[1 + 2 + 2 + 2 + 2 + 1];
                                                             poPacket.byData[0] = 80;
-                                                            poPacket.byData[1] = (byte)(siTotalCapacity / (int)256);
-                                                            poPacket.byData[2] = (byte)(siTotalCapacity % (int)256);
-                                                            poPacket.byData[3] = (byte)(siGraceTimeLimit / (int)256);
-                                                            poPacket.byData[4] = (byte)(siGraceTimeLimit % (int)256);
-                                                            poPacket.byData[5] = (byte)(siRebateTime / (int)256);
-                                                            poPacket.byData[6] = (byte)(siRebateTime % (int)256);
-                                                            poPacket.byData[7] = (byte)(siRebateAmount / (int)256);
-                                                            poPacket.byData[8] = (byte)(siRebateAmount % (int)256);
-                                                            poPacket.byData[9] = (byte)0x00;
+                                                            poPacket.byData[1] = (byte)(siTotalCapacity / 256);
+                                                            poPacket.byData[2] = (byte)(siTotalCapacity % 256);
+                                                            poPacket.byData[3] = (byte)(siGraceTimeLimit / 256);
+                                                            poPacket.byData[4] = (byte)(siGraceTimeLimit % 256);
+                                                            poPacket.byData[5] = (byte)(siRebateTime / 256);
+                                                            poPacket.byData[6] = (byte)(siRebateTime % 256);
+                                                            poPacket.byData[7] = (byte)(siRebateAmount / 256);
+                                                            poPacket.byData[8] = (byte)(siRebateAmount % 256);
+                                                            poPacket.byData[9] = 0x00;
                                                         }
                                                         else
                                                         {
@@ -2440,14 +2440,14 @@ namespace PADataCenter
 
                                                             poPacket.byData = new byte[1 + 2 + 2 + 2 + 2 + 1 + sLotName.Length];
                                                             poPacket.byData[0] = 80;
-                                                            poPacket.byData[1] = (byte)(siTotalCapacity / (int)256);
-                                                            poPacket.byData[2] = (byte)(siTotalCapacity % (int)256);
-                                                            poPacket.byData[3] = (byte)(siGraceTimeLimit / (int)256);
-                                                            poPacket.byData[4] = (byte)(siGraceTimeLimit % (int)256);
-                                                            poPacket.byData[5] = (byte)(siRebateTime / (int)256);
-                                                            poPacket.byData[6] = (byte)(siRebateTime % (int)256);
-                                                            poPacket.byData[7] = (byte)(siRebateAmount / (int)256);
-                                                            poPacket.byData[8] = (byte)(siRebateAmount % (int)256);
+                                                            poPacket.byData[1] = (byte)(siTotalCapacity / 256);
+                                                            poPacket.byData[2] = (byte)(siTotalCapacity % 256);
+                                                            poPacket.byData[3] = (byte)(siGraceTimeLimit / 256);
+                                                            poPacket.byData[4] = (byte)(siGraceTimeLimit % 256);
+                                                            poPacket.byData[5] = (byte)(siRebateTime / 256);
+                                                            poPacket.byData[6] = (byte)(siRebateTime % 256);
+                                                            poPacket.byData[7] = (byte)(siRebateAmount / 256);
+                                                            poPacket.byData[8] = (byte)(siRebateAmount % 256);
                                                             poPacket.byData[9] = (byte)sLotName.Length;
 
                                                             int index = 0;

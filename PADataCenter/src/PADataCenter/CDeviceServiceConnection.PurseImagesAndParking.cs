@@ -104,7 +104,7 @@ namespace PADataCenter
                     // Failures during assembly are logged but do not stop the method. Because
                     // bReturn stays false, the database step is then skipped.
                     CSQLConsole consoleObj = new CSQLConsole();
-                    consoleObj.Write(sConnectionString_Cloned, "RestoreElectronicPurseCapturedImageToDatabase", ee.Message.ToString());
+                    consoleObj.Write(sConnectionString_Cloned, "RestoreElectronicPurseCapturedImageToDatabase", ee.Message);
                 }
                 #endregion
                 #region Restore to, database
@@ -165,7 +165,7 @@ namespace PADataCenter
                     catch (Exception ee)
                     {
                         CSQLConsole consoleObj = new CSQLConsole();
-                        consoleObj.Write(sConnectionString_Cloned, "RestoreElectronicPurseCapturedImageToDatabase", ee.Message.ToString());
+                        consoleObj.Write(sConnectionString_Cloned, "RestoreElectronicPurseCapturedImageToDatabase", ee.Message);
                     }
                 }
                 #endregion
@@ -224,7 +224,7 @@ namespace PADataCenter
                 catch (Exception ee)
                 {
                     CSQLConsole consoleObj = new CSQLConsole();
-                    consoleObj.Write(sConnectionString_Cloned, "RequestElectronicPurseCardInformation", ee.Message.ToString());
+                    consoleObj.Write(sConnectionString_Cloned, "RequestElectronicPurseCardInformation", ee.Message);
                 }
                 #endregion
             }
@@ -323,13 +323,13 @@ namespace PADataCenter
                     else
                     {
                         CSQLConsole consoleObj = new CSQLConsole();
-                        consoleObj.Write(sConnectionString_Cloned, "RestoreElectronicPurseCapturedImageFromIPCameraToDatabase", sExp.Message.ToString());
+                        consoleObj.Write(sConnectionString_Cloned, "RestoreElectronicPurseCapturedImageFromIPCameraToDatabase", sExp.Message);
                     }
                 }
                 catch (Exception ee)
                 {
                     CSQLConsole consoleObj = new CSQLConsole();
-                    consoleObj.Write(sConnectionString_Cloned, "RestoreElectronicPurseCapturedImageFromIPCameraToDatabase", ee.Message.ToString());
+                    consoleObj.Write(sConnectionString_Cloned, "RestoreElectronicPurseCapturedImageFromIPCameraToDatabase", ee.Message);
 
                 }
                 #endregion
@@ -452,7 +452,7 @@ namespace PADataCenter
                 catch (Exception ee)
                 {
                     CSQLConsole consoleObj = new CSQLConsole();
-                    consoleObj.Write(sConnectionString_Cloned, "RequestParkingPlaceFromDatabase", ee.Message.ToString());
+                    consoleObj.Write(sConnectionString_Cloned, "RequestParkingPlaceFromDatabase", ee.Message);
                 }
                 finally
                 {
@@ -488,7 +488,7 @@ namespace PADataCenter
                         catch (Exception ee)
                         {
                             CSQLConsole consoleObj = new CSQLConsole();
-                            consoleObj.Write(sConnectionString_Cloned, "RequestParkingPlaceFromDatabase", ee.Message.ToString());
+                            consoleObj.Write(sConnectionString_Cloned, "RequestParkingPlaceFromDatabase", ee.Message);
                         }
                     }
                 }
@@ -670,7 +670,7 @@ namespace PADataCenter
                 catch (Exception ee)
                 {
                     CSQLConsole consoleObj = new CSQLConsole();
-                    consoleObj.Write(sConnectionString_Cloned, "RequestParkingAccountFromDatabase", ee.Message.ToString());
+                    consoleObj.Write(sConnectionString_Cloned, "RequestParkingAccountFromDatabase", ee.Message);
                 }
                 finally
                 {
@@ -703,7 +703,7 @@ namespace PADataCenter
                         catch (Exception ee)
                         {
                             CSQLConsole consoleObj = new CSQLConsole();
-                            consoleObj.Write(sConnectionString_Cloned, "RequestParkingAccountFromDatabase", ee.Message.ToString());
+                            consoleObj.Write(sConnectionString_Cloned, "RequestParkingAccountFromDatabase", ee.Message);
                         }
                     }
                 }
@@ -805,7 +805,7 @@ namespace PADataCenter
                 catch (Exception ee)
                 {
                     CSQLConsole consoleObj = new CSQLConsole();
-                    consoleObj.Write(sConnectionString_Cloned, "RequestCarSpecificationFromDatabase", ee.Message.ToString());
+                    consoleObj.Write(sConnectionString_Cloned, "RequestCarSpecificationFromDatabase", ee.Message);
                 }
                 #endregion
             }

@@ -69,11 +69,11 @@ namespace PADataCenter
 			{
 				add
 				{
-					i	+=	value;
+					dlgCaptureIPCameraDataReceived	+=	value;
 				}
 				remove
 				{
-					i	-=	value;
+					dlgCaptureIPCameraDataReceived	-=	value;
 				}
 			}
 
@@ -150,7 +150,7 @@ namespace PADataCenter
 				// construction, so listeners always get the transaction that triggered this
 				// capture, not the time the picture arrived. Parameters stay null for device types
 				// other than the two timer extenders.
-				i(lCardID, byYear, byMonth, byDay, byHour, byMinute, bySecond, enDeviceType, bReplaceCapturedImage, sCameraName, streamData, objParameters);
+				dlgCaptureIPCameraDataReceived(lCardID, byYear, byMonth, byDay, byHour, byMinute, bySecond, enDeviceType, bReplaceCapturedImage, sCameraName, streamData, objParameters);
 			}
 
 

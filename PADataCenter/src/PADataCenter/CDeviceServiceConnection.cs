@@ -171,17 +171,17 @@ namespace PADataCenter
                 switch (cCalviTroPacket.usTransmitterID)
                 {
                     case 508:
-                    case 1021:
+                    case PADeviceClient.PADeviceClient.usDeviceList:
                         aDeviceProperty = ReadDeviceList(cCalviTroPacket.byData);
                         SetServiceState(CommunicationCurrentState.Connected);
                         break;
-                    case 1020:
+                    case PADeviceClient.PADeviceClient.usCameraList:
                         aCameraProperty = ReadCameraList(cCalviTroPacket.byData);
                         break;
                     case 507:
                         paDeviceClient.GetCameraIDList();
                         break;
-                    case 1:
+                    case PADeviceClient.PADeviceClient.usNoConnection:
                         SetServiceState(CommunicationCurrentState.Disconnected);
                         break;
                 }
@@ -488,7 +488,7 @@ namespace PADataCenter
         #region Devices response and camera snapshots
 
         /// <summary>Hands a device reply to the service.</summary>
-        private void g(string sDeviceName, DeviceType enDeviceType, CCalviTroPacket.CalviTroCommand enCommand, string sResponse)
+        private void RaiseDevicesResponse(string sDeviceName, DeviceType enDeviceType, CCalviTroPacket.CalviTroCommand enCommand, string sResponse)
         {
             DevicesResponseEvent(sDeviceName, enDeviceType, enCommand, sResponse);
         }
@@ -516,7 +516,7 @@ namespace PADataCenter
         /// <summary>The other half of the camera capture: what it holds for its transaction.</summary>
         private partial class CCaptureIPCamera
         {
-            private DCaptureIPCameraDataReceived i;
+            private DCaptureIPCameraDataReceived dlgCaptureIPCameraDataReceived;
             private long lCardID;
             private byte byYear;
             private byte byMonth;

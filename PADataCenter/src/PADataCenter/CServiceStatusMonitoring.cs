@@ -150,9 +150,8 @@ namespace PADataCenter
                     Application.DoEvents();
                 }
             }
-            catch (SocketException exception)
+            catch (SocketException)
             {
-                SocketError val = exception.SocketErrorCode;
                 _eventNack.Set();
             }
             catch
@@ -250,7 +249,6 @@ namespace PADataCenter
             }
             catch (SocketException exception)
             {
-                SocketError val = exception.SocketErrorCode;
                 LogError(exception.ToString());
                 Application.DoEvents();
             }
@@ -274,7 +272,6 @@ namespace PADataCenter
             }
             catch (SocketException exception)
             {
-                SocketError val = exception.SocketErrorCode;
                 // A disconnect that fails still closes the channel and clears it.
                 ((Socket)_IAsyncResult.AsyncState).Close();
                 tcpMonitoringChannel = null;
