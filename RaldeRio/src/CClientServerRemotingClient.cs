@@ -121,7 +121,6 @@ namespace RaldeRio
 
                                 channel = new IpcChannel(properties, clientFormatter, serverFormatter);
                                 ChannelServices.RegisterChannel(channel, false);
-                                IChannel[] classBuffer = ChannelServices.RegisteredChannels;
                             }
 
                             // The proxy is fetched, and the connection reported, once: when the

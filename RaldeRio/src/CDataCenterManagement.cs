@@ -299,15 +299,13 @@ namespace RaldeRio
                 MessageBox.Show(rm.GetObject("message_database_backup_done").ToString(), rm.GetObject("message_backup_database").ToString(), MessageBoxButtons.OK, MessageBoxIcon.Information);
 
             }
-            catch (SqlException exp)
+            catch (SqlException)
             {
                 if (sqlcon != null)
                 {
                     sqlcon.Close();
                 }
-                int errorcode = exp.ErrorCode;
-                // Every server error produces the same failure message; the error code is read but
-                // does not change the outcome.
+                // Every server error produces the same failure message.
                 MessageBox.Show(rm.GetObject("message_database_backup_failed").ToString(), rm.GetObject("message_backup_database").ToString(), MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }

@@ -647,10 +647,8 @@ namespace RaldeRio
                     //
                     _eventAck.Set();
                 }
-                catch (SocketException se)
+                catch (SocketException)
                 {
-                    SocketError seValue = se.SocketErrorCode;
-                    //
                     DisconnectingCompleted(newSocket);
                     //
                     _eventNack.Set();
@@ -689,10 +687,8 @@ namespace RaldeRio
                     //
                     _eventAck.Set();
                 }
-                catch (SocketException se)
+                catch (SocketException)
                 {
-                    SocketError seValue = se.SocketErrorCode;
-                    //
                     DisconnectingCompleted(newSocket);
                     //
                     _eventNack.Set();

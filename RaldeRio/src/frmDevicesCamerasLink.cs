@@ -1232,7 +1232,7 @@ namespace RaldeRio
                         DeviceType enDeviceType = default(DeviceType);
                         CommunicationProtocol enCommunicationProtocol = default(CommunicationProtocol);
                         String sDeviceName = "";
-                        int nTotalDevices = 0;
+                        int nNameLength = 0;
                         int nDataLength = 0;
                         int i = 0;
                         bool bCompleted = false;
@@ -1266,25 +1266,25 @@ namespace RaldeRio
 
                                     if (i + 1 <= nDataLength)    // TotalDeviceNameChars
                                     {
-                                        // nTotalDevices holds the character count of this one
-                                        // name, 0 to 255, and the name takes twice that many
-                                        // bytes. Example: a count of 3 needs 6 more bytes, so with
-                                        // i = 6 the payload must be at least 12 bytes long.
-                                        nTotalDevices = (int)cCalviTroPacket.byData[i];
+                                        // The name's character count is 0 to 255, and the name
+                                        // takes twice that many bytes. Example: a count of 3 needs
+                                        // 6 more bytes, so with i = 6 the payload must be at least
+                                        // 12 bytes long.
+                                        nNameLength = cCalviTroPacket.byData[i];
                                         i += 1;
 
                                         // A truncated name ends the parse. In a do-while, continue
                                         // jumps to the while test, which now sees bCompleted set,
                                         // so the partial record is dropped and nothing after it is
                                         // read.
-                                        if (i + nTotalDevices * 2 > nDataLength)
+                                        if (i + nNameLength * 2 > nDataLength)
                                         {
                                             bCompleted = true;
                                             continue;
                                         }
 
                                         sDeviceName = "";
-                                        for (int y = 0; y < (nTotalDevices * 2); y += 2)
+                                        for (int y = 0; y < (nNameLength * 2); y += 2)
                                         {
                                             // Each character is byData[i + 1] * 256 + byData[i],
                                             // so the bytes 0x41, 0x00 give 'A'.
@@ -1358,7 +1358,7 @@ namespace RaldeRio
                         String sBypassList = "";
                         String sURI = "";
 
-                        int nTotalCameras = 0;
+                        int nFieldLength = 0;
                         int nDataLength = 0;
                         int i = 0;
                         bool bCompleted = false;
@@ -1387,23 +1387,22 @@ namespace RaldeRio
 
                                     if (i + 1 <= nDataLength)    // TotalCameraNameChars
                                     {
-                                        // nTotalCameras holds the character count of the field
-                                        // being read, not a number of cameras, and is reused for
-                                        // every field below.
-                                        nTotalCameras = (int)cCalviTroPacket.byData[i];
+                                        // The character count of the field being read; it is
+                                        // reused for every field below.
+                                        nFieldLength = cCalviTroPacket.byData[i];
                                         i += 1;
 
                                         // As in the device list, a field that runs past the
                                         // payload ends the parse, and the camera being read is not
                                         // stored.
-                                        if (i + nTotalCameras * 2 > nDataLength)
+                                        if (i + nFieldLength * 2 > nDataLength)
                                         {
                                             bCompleted = true;
                                             continue;
                                         }
 
                                         sCameraName = "";
-                                        for (int y = 0; y < (nTotalCameras * 2); y += 2)
+                                        for (int y = 0; y < (nFieldLength * 2); y += 2)
                                         {
                                             TempChar = (char)(cCalviTroPacket.byData[i + 1] * 256 + cCalviTroPacket.byData[i]);
                                             sCameraName += TempChar.ToString();
@@ -1413,17 +1412,17 @@ namespace RaldeRio
 
                                         if (i + 1 <= nDataLength)    // TotalDomainChars
                                         {
-                                            nTotalCameras = (int)cCalviTroPacket.byData[i];
+                                            nFieldLength = cCalviTroPacket.byData[i];
                                             i += 1;
 
-                                            if (i + nTotalCameras * 2 > nDataLength)
+                                            if (i + nFieldLength * 2 > nDataLength)
                                             {
                                                 bCompleted = true;
                                                 continue;
                                             }
 
                                             sDomain = "";
-                                            for (int y = 0; y < (nTotalCameras * 2); y += 2)
+                                            for (int y = 0; y < (nFieldLength * 2); y += 2)
                                             {
                                                 TempChar = (char)(cCalviTroPacket.byData[i + 1] * 256 + cCalviTroPacket.byData[i]);
                                                 sDomain += TempChar.ToString();
@@ -1433,17 +1432,17 @@ namespace RaldeRio
 
                                             if (i + 1 <= nDataLength)    // TotalUserNameChars
                                             {
-                                                nTotalCameras = (int)cCalviTroPacket.byData[i];
+                                                nFieldLength = cCalviTroPacket.byData[i];
                                                 i += 1;
 
-                                                if (i + nTotalCameras * 2 > nDataLength)
+                                                if (i + nFieldLength * 2 > nDataLength)
                                                 {
                                                     bCompleted = true;
                                                     continue;
                                                 }
 
                                                 sUserName = "";
-                                                for (int y = 0; y < (nTotalCameras * 2); y += 2)
+                                                for (int y = 0; y < (nFieldLength * 2); y += 2)
                                                 {
                                                     TempChar = (char)(cCalviTroPacket.byData[i + 1] * 256 + cCalviTroPacket.byData[i]);
                                                     sUserName += TempChar.ToString();
@@ -1453,17 +1452,17 @@ namespace RaldeRio
 
                                                 if (i + 1 <= nDataLength)    // TotalPasswordChars
                                                 {
-                                                    nTotalCameras = (int)cCalviTroPacket.byData[i];
+                                                    nFieldLength = cCalviTroPacket.byData[i];
                                                     i += 1;
 
-                                                    if (i + nTotalCameras * 2 > nDataLength)
+                                                    if (i + nFieldLength * 2 > nDataLength)
                                                     {
                                                         bCompleted = true;
                                                         continue;
                                                     }
 
                                                     sPassword = "";
-                                                    for (int y = 0; y < (nTotalCameras * 2); y += 2)
+                                                    for (int y = 0; y < (nFieldLength * 2); y += 2)
                                                     {
                                                         TempChar = (char)(cCalviTroPacket.byData[i + 1] * 256 + cCalviTroPacket.byData[i]);
                                                         sPassword += TempChar.ToString();
@@ -1475,29 +1474,29 @@ namespace RaldeRio
                                                     {
                                                         // Only a byte of exactly 1 reads as true; 0, 2 or
                                                         // any other value gives false.
-                                                        bUseProxy = (cCalviTroPacket.byData[i] == (byte)1 ? true : false);
+                                                        bUseProxy = (cCalviTroPacket.byData[i] == 1);
                                                         i += 1;
                                                         _SCameraProperty.bUseProxy = bUseProxy;
 
                                                         if (i + 1 <= nDataLength)    // BypassOnLocal
                                                         {
-                                                            bBypassOnLocal = (cCalviTroPacket.byData[i] == (byte)1 ? true : false);
+                                                            bBypassOnLocal = (cCalviTroPacket.byData[i] == 1);
                                                             i += 1;
                                                             _SCameraProperty.bBypassOnLocal = bBypassOnLocal;
 
                                                             if (i + 1 <= nDataLength)    // TotalProxyAddressChars
                                                             {
-                                                                nTotalCameras = (int)cCalviTroPacket.byData[i];
+                                                                nFieldLength = cCalviTroPacket.byData[i];
                                                                 i += 1;
 
-                                                                if (i + nTotalCameras * 2 > nDataLength)
+                                                                if (i + nFieldLength * 2 > nDataLength)
                                                                 {
                                                                     bCompleted = true;
                                                                     continue;
                                                                 }
 
                                                                 sProxyAddress = "";
-                                                                for (int y = 0; y < (nTotalCameras * 2); y += 2)
+                                                                for (int y = 0; y < (nFieldLength * 2); y += 2)
                                                                 {
                                                                     TempChar = (char)(cCalviTroPacket.byData[i + 1] * 256 + cCalviTroPacket.byData[i]);
                                                                     sProxyAddress += TempChar.ToString();
@@ -1511,17 +1510,17 @@ namespace RaldeRio
                                                                     // characters, or 131070 bytes. Example: {0x2C, 0x01}
                                                                     // is 1 * 256 + 44 = 300 characters and needs 600
                                                                     // bytes.
-                                                                    nTotalCameras = (int)(cCalviTroPacket.byData[i + 1] * 256 + cCalviTroPacket.byData[i]);
+                                                                    nFieldLength = cCalviTroPacket.byData[i + 1] * 256 + cCalviTroPacket.byData[i];
                                                                     i += 2;
 
-                                                                    if (i + nTotalCameras * 2 > nDataLength)
+                                                                    if (i + nFieldLength * 2 > nDataLength)
                                                                     {
                                                                         bCompleted = true;
                                                                         continue;
                                                                     }
 
                                                                     sBypassList = "";
-                                                                    for (int y = 0; y < (nTotalCameras * 2); y += 2)
+                                                                    for (int y = 0; y < (nFieldLength * 2); y += 2)
                                                                     {
                                                                         TempChar = (char)(cCalviTroPacket.byData[i + 1] * 256 + cCalviTroPacket.byData[i]);
                                                                         sBypassList += TempChar.ToString();
@@ -1531,17 +1530,17 @@ namespace RaldeRio
 
                                                                     if (i + 2 <= nDataLength)    // TotalURIChars
                                                                     {
-                                                                        nTotalCameras = (int)(cCalviTroPacket.byData[i + 1] * 256 + cCalviTroPacket.byData[i]);
+                                                                        nFieldLength = cCalviTroPacket.byData[i + 1] * 256 + cCalviTroPacket.byData[i];
                                                                         i += 2;
 
-                                                                        if (i + nTotalCameras * 2 > nDataLength)
+                                                                        if (i + nFieldLength * 2 > nDataLength)
                                                                         {
                                                                             bCompleted = true;
                                                                             continue;
                                                                         }
 
                                                                         sURI = "";
-                                                                        for (int y = 0; y < (nTotalCameras * 2); y += 2)
+                                                                        for (int y = 0; y < (nFieldLength * 2); y += 2)
                                                                         {
                                                                             TempChar = (char)(cCalviTroPacket.byData[i + 1] * 256 + cCalviTroPacket.byData[i]);
                                                                             sURI += TempChar.ToString();

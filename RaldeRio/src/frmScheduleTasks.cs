@@ -237,23 +237,23 @@ namespace RaldeRio
                 {
                     CARRAYLIST scheduletasksitemsArray = new CARRAYLIST();
                     CScheduleTasksItemsProperty property = new CScheduleTasksItemsProperty();
-                    object obj2 = null;
+                    object oMessage = null;
                     // When no file exists the list stays empty, so the write below saves just the
                     // new task. A file that cannot be read stops the save, so it is not rewritten
                     // without the tasks it could not read.
-                    if (property.CheckScheduleTasksItemsPropertyFileExist(Application.StartupPath, ref obj2))
+                    if (property.CheckScheduleTasksItemsPropertyFileExist(Application.StartupPath, ref oMessage))
                     {
-                        if (!property.ReadScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref obj2) && (obj2.ToString().Trim().Length != 0))
+                        if (!property.ReadScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref oMessage) && (oMessage.ToString().Trim().Length != 0))
                         {
-                            MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                            MessageBox.Show(oMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                             bCheck = false;
                         }
-                        for (int num = 0; num < scheduletasksitemsArray.Count; num++)
+                        for (int i = 0; i < scheduletasksitemsArray.Count; i++)
                         {
-                            CScheduleTasksItems items = (CScheduleTasksItems) scheduletasksitemsArray[num];
+                            CScheduleTasksItems oItem = (CScheduleTasksItems) scheduletasksitemsArray[i];
                             // Names must be unique ignoring case and surrounding spaces, so an
                             // existing "Daily" blocks " daily ".
-                            if (items.sScheduleTaskName.ToLower().Equals(this.txtScheduleTaskName.Text.Trim().ToLower()))
+                            if (oItem.sScheduleTaskName.ToLower().Equals(this.txtScheduleTaskName.Text.Trim().ToLower()))
                             {
                                 MessageBox.Show(manager.GetObject("message_schedule_name_already_exist").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                                 bCheck = false;
@@ -263,85 +263,85 @@ namespace RaldeRio
                             Application.DoEvents();
                         }
                     }
-                    else if (obj2.ToString().Trim().Length != 0)
+                    else if (oMessage.ToString().Trim().Length != 0)
                     {
-                        MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        MessageBox.Show(oMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     }
                     if (bCheck)
                     {
-                        CScheduleTasksItems items2 = new CScheduleTasksItems();
-                        items2.bActivate = this.chkActivate.Checked;
-                        items2.sScheduleTaskName = this.txtScheduleTaskName.Text.Trim();
+                        CScheduleTasksItems oNewItem = new CScheduleTasksItems();
+                        oNewItem.bActivate = this.chkActivate.Checked;
+                        oNewItem.sScheduleTaskName = this.txtScheduleTaskName.Text.Trim();
                         // Only index 0 maps to a task type.
                         switch (this.cmbScheduleTaskType.SelectedIndex)
                         {
                             case 0:
-                                items2.enScheduleTaskType = EScheduleTaskType.EXPORT_DATA;
+                                oNewItem.enScheduleTaskType = EScheduleTaskType.EXPORT_DATA;
                                 break;
                         }
                         // Only the fields of the chosen timing mode are set here. The other mode's
                         // fields keep whatever a new CScheduleTasksItems holds.
-                        items2.bSpecifiedTime = this.optTimeSpecified.Checked;
+                        oNewItem.bSpecifiedTime = this.optTimeSpecified.Checked;
                         if (this.optTimeSpecified.Checked)
                         {
                             // The combo index is stored as it is, and UpdateDataView reads it back
                             // as EMonthType and EDayType. The item order filled in
                             // UpdateDataViewStructure must therefore match those enums, with the
                             // "all" entry at index 0.
-                            items2.byMonth = (byte) this.cmbMonth.SelectedIndex;
-                            items2.byDay = (byte) this.cmbDay.SelectedIndex;
-                            items2.sTimeInterval = this.txtTimeInterval.Text.Trim();
+                            oNewItem.byMonth = (byte) this.cmbMonth.SelectedIndex;
+                            oNewItem.byDay = (byte) this.cmbDay.SelectedIndex;
+                            oNewItem.sTimeInterval = this.txtTimeInterval.Text.Trim();
                         }
                         else
                         {
                             // The up-down control allows 1 to 59, so the cast to byte always fits.
-                            items2.byPeriodicTimeValue = (byte) this.nudPeriodicTimeValue.Value;
-                            items2.byPeriodicTimeUnit = (byte) this.cmbPeriodicTimeUnit.SelectedIndex;
+                            oNewItem.byPeriodicTimeValue = (byte) this.nudPeriodicTimeValue.Value;
+                            oNewItem.byPeriodicTimeUnit = (byte) this.cmbPeriodicTimeUnit.SelectedIndex;
                         }
                         // SelectedItem has a value here because the check above requires an index
                         // of 0 or more.
-                        items2.sTemplateName = this.cmbExportDataTemplateName.SelectedItem.ToString().Trim();
+                        oNewItem.sTemplateName = this.cmbExportDataTemplateName.SelectedItem.ToString().Trim();
                         // Combo index n becomes the single bit 1 << n: index 0 gives 1, index 3
                         // gives 8 and index 7 gives 0x80. The loader in btnEdit_Click maps these
                         // bits back, so both places must change together.
                         switch (this.cmbExportDataExportMarkFlag.SelectedIndex)
                         {
                             case 0:
-                                items2.byExportFlagMask = 1;
+                                oNewItem.byExportFlagMask = 1;
                                 break;
 
                             case 1:
-                                items2.byExportFlagMask = 2;
+                                oNewItem.byExportFlagMask = 2;
                                 break;
 
                             case 2:
-                                items2.byExportFlagMask = 4;
+                                oNewItem.byExportFlagMask = 4;
                                 break;
 
                             case 3:
-                                items2.byExportFlagMask = 8;
+                                oNewItem.byExportFlagMask = 8;
                                 break;
 
                             case 4:
-                                items2.byExportFlagMask = 0x10;
+                                oNewItem.byExportFlagMask = 0x10;
                                 break;
 
                             case 5:
-                                items2.byExportFlagMask = 0x20;
+                                oNewItem.byExportFlagMask = 0x20;
                                 break;
 
                             case 6:
-                                items2.byExportFlagMask = 0x40;
+                                oNewItem.byExportFlagMask = 0x40;
                                 break;
 
                             case 7:
-                                items2.byExportFlagMask = 0x80;
+                                oNewItem.byExportFlagMask = 0x80;
                                 break;
                         }
-                        scheduletasksitemsArray.Add(items2);
-                        if (!property.WriteScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref obj2) && (obj2.ToString().Trim().Length != 0))
+                        scheduletasksitemsArray.Add(oNewItem);
+                        if (!property.WriteScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref oMessage) && (oMessage.ToString().Trim().Length != 0))
                         {
-                            MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                            MessageBox.Show(oMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         }
                         this.bScheduleTasksItemsChanged = true;
                         this.bAddingNewRecord = false;
@@ -420,46 +420,46 @@ namespace RaldeRio
             {
                 CARRAYLIST scheduletasksitemsArray = new CARRAYLIST();
                 CScheduleTasksItemsProperty property = new CScheduleTasksItemsProperty();
-                object obj2 = null;
-                if (property.CheckScheduleTasksItemsPropertyFileExist(Application.StartupPath, ref obj2))
+                object oMessage = null;
+                if (property.CheckScheduleTasksItemsPropertyFileExist(Application.StartupPath, ref oMessage))
                 {
                     // A file that cannot be read is left as it is: nothing is deleted.
-                    if (!property.ReadScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref obj2) && (obj2.ToString().Trim().Length != 0))
+                    if (!property.ReadScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref oMessage) && (oMessage.ToString().Trim().Length != 0))
                     {
-                        MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        MessageBox.Show(oMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         return;
                     }
                 }
-                else if (obj2.ToString().Trim().Length != 0)
+                else if (oMessage.ToString().Trim().Length != 0)
                 {
-                    MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    MessageBox.Show(oMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
                 foreach (DataGridViewRow row in selectedRows)
                 {
-                    CScheduleTasksItems items = null;
+                    CScheduleTasksItems oFoundItem = null;
                     for (int i = 0; i < scheduletasksitemsArray.Count; i++)
                     {
-                        CScheduleTasksItems items2 = (CScheduleTasksItems) scheduletasksitemsArray[i];
+                        CScheduleTasksItems oItem = (CScheduleTasksItems) scheduletasksitemsArray[i];
                         // Rows are matched to file entries by exact, case-sensitive name. For each
                         // selected row only the first match is removed, and a row with no match is
                         // skipped.
-                        if (items2.sScheduleTaskName.Equals(row.Cells["ScheduleTaskName"].Value.ToString().Trim()))
+                        if (oItem.sScheduleTaskName.Equals(row.Cells["ScheduleTaskName"].Value.ToString().Trim()))
                         {
-                            items = items2;
+                            oFoundItem = oItem;
                             break;
                         }
                         Application.DoEvents();
                     }
-                    if (items != null)
+                    if (oFoundItem != null)
                     {
-                        scheduletasksitemsArray.Remove(items);
+                        scheduletasksitemsArray.Remove(oFoundItem);
                     }
                     Application.DoEvents();
                 }
                 // The file is written back even when no selected row matched an entry.
-                if (!property.WriteScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref obj2) && (obj2.ToString().Trim().Length != 0))
+                if (!property.WriteScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref oMessage) && (oMessage.ToString().Trim().Length != 0))
                 {
-                    MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    MessageBox.Show(oMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
                 this.bScheduleTasksItemsChanged = true;
                 this.UpdateDataView();
@@ -670,31 +670,31 @@ namespace RaldeRio
                 }
                 if (bCheck)
                 {
-                    CScheduleTasksItems items = null;
+                    CScheduleTasksItems oFoundItem = null;
                     CARRAYLIST scheduletasksitemsArray = new CARRAYLIST();
                     CScheduleTasksItemsProperty property = new CScheduleTasksItemsProperty();
-                    object obj2 = null;
-                    if (property.CheckScheduleTasksItemsPropertyFileExist(Application.StartupPath, ref obj2))
+                    object oMessage = null;
+                    if (property.CheckScheduleTasksItemsPropertyFileExist(Application.StartupPath, ref oMessage))
                     {
-                        if (!property.ReadScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref obj2) && (obj2.ToString().Trim().Length != 0))
+                        if (!property.ReadScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref oMessage) && (oMessage.ToString().Trim().Length != 0))
                         {
-                            MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                            MessageBox.Show(oMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         }
-                        for (int num = 0; num < scheduletasksitemsArray.Count; num++)
+                        for (int i = 0; i < scheduletasksitemsArray.Count; i++)
                         {
-                            CScheduleTasksItems items3 = (CScheduleTasksItems) scheduletasksitemsArray[num];
+                            CScheduleTasksItems oItem = (CScheduleTasksItems) scheduletasksitemsArray[i];
                             // The original entry is found by the name captured when editing began,
                             // so it is still found after the name box has changed. Only the first
                             // case-insensitive match is taken.
-                            if (items3.sScheduleTaskName.ToLower().Equals(this.sEditingItemName.ToLower()) && (items == null))
+                            if (oItem.sScheduleTaskName.ToLower().Equals(this.sEditingItemName.ToLower()) && (oFoundItem == null))
                             {
-                                items = items3;
+                                oFoundItem = oItem;
                             }
                             // A clash means a different task that already has the new name,
                             // compared ignoring case. Renaming to a case variant of the task's own
                             // name, such as "daily" to "Daily", passes because that entry also
                             // equals the editing name.
-                            if (items3.sScheduleTaskName.ToLower().Equals(this.txtScheduleTaskName.Text.Trim().ToLower()) && !items3.sScheduleTaskName.ToLower().Equals(this.sEditingItemName.ToLower()))
+                            if (oItem.sScheduleTaskName.ToLower().Equals(this.txtScheduleTaskName.Text.Trim().ToLower()) && !oItem.sScheduleTaskName.ToLower().Equals(this.sEditingItemName.ToLower()))
                             {
                                 MessageBox.Show(manager.GetObject("message_schedule_name_already_exist").ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                                 bCheck = false;
@@ -704,75 +704,75 @@ namespace RaldeRio
                             Application.DoEvents();
                         }
                     }
-                    else if (obj2.ToString().Trim().Length != 0)
+                    else if (oMessage.ToString().Trim().Length != 0)
                     {
-                        MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        MessageBox.Show(oMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     }
-                    if (bCheck && (items != null))
+                    if (bCheck && (oFoundItem != null))
                     {
-                        CScheduleTasksItems items4 = new CScheduleTasksItems();
-                        items4.bActivate = this.chkActivate.Checked;
-                        items4.sScheduleTaskName = this.txtScheduleTaskName.Text.Trim();
+                        CScheduleTasksItems oNewItem = new CScheduleTasksItems();
+                        oNewItem.bActivate = this.chkActivate.Checked;
+                        oNewItem.sScheduleTaskName = this.txtScheduleTaskName.Text.Trim();
                         switch (this.cmbScheduleTaskType.SelectedIndex)
                         {
                             case 0:
-                                items4.enScheduleTaskType = EScheduleTaskType.EXPORT_DATA;
+                                oNewItem.enScheduleTaskType = EScheduleTaskType.EXPORT_DATA;
                                 break;
                         }
-                        items4.bSpecifiedTime = this.optTimeSpecified.Checked;
+                        oNewItem.bSpecifiedTime = this.optTimeSpecified.Checked;
                         if (this.optTimeSpecified.Checked)
                         {
-                            items4.byMonth = (byte) this.cmbMonth.SelectedIndex;
-                            items4.byDay = (byte) this.cmbDay.SelectedIndex;
-                            items4.sTimeInterval = this.txtTimeInterval.Text.Trim();
+                            oNewItem.byMonth = (byte) this.cmbMonth.SelectedIndex;
+                            oNewItem.byDay = (byte) this.cmbDay.SelectedIndex;
+                            oNewItem.sTimeInterval = this.txtTimeInterval.Text.Trim();
                         }
                         else
                         {
-                            items4.byPeriodicTimeValue = (byte) this.nudPeriodicTimeValue.Value;
-                            items4.byPeriodicTimeUnit = (byte) this.cmbPeriodicTimeUnit.SelectedIndex;
+                            oNewItem.byPeriodicTimeValue = (byte) this.nudPeriodicTimeValue.Value;
+                            oNewItem.byPeriodicTimeUnit = (byte) this.cmbPeriodicTimeUnit.SelectedIndex;
                         }
-                        items4.sTemplateName = this.cmbExportDataTemplateName.SelectedItem.ToString().Trim();
+                        oNewItem.sTemplateName = this.cmbExportDataTemplateName.SelectedItem.ToString().Trim();
                         switch (this.cmbExportDataExportMarkFlag.SelectedIndex)
                         {
                             case 0:
-                                items4.byExportFlagMask = 1;
+                                oNewItem.byExportFlagMask = 1;
                                 break;
 
                             case 1:
-                                items4.byExportFlagMask = 2;
+                                oNewItem.byExportFlagMask = 2;
                                 break;
 
                             case 2:
-                                items4.byExportFlagMask = 4;
+                                oNewItem.byExportFlagMask = 4;
                                 break;
 
                             case 3:
-                                items4.byExportFlagMask = 8;
+                                oNewItem.byExportFlagMask = 8;
                                 break;
 
                             case 4:
-                                items4.byExportFlagMask = 0x10;
+                                oNewItem.byExportFlagMask = 0x10;
                                 break;
 
                             case 5:
-                                items4.byExportFlagMask = 0x20;
+                                oNewItem.byExportFlagMask = 0x20;
                                 break;
 
                             case 6:
-                                items4.byExportFlagMask = 0x40;
+                                oNewItem.byExportFlagMask = 0x40;
                                 break;
 
                             case 7:
-                                items4.byExportFlagMask = 0x80;
+                                oNewItem.byExportFlagMask = 0x80;
                                 break;
                         }
                         // The old entry is removed and the new one appended, so an edited task
                         // moves to the end of the saved list and of the grid.
-                        scheduletasksitemsArray.Remove(items);
-                        scheduletasksitemsArray.Add(items4);
-                        if (!property.WriteScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref obj2) && (obj2.ToString().Trim().Length != 0))
+                        scheduletasksitemsArray.Remove(oFoundItem);
+                        scheduletasksitemsArray.Add(oNewItem);
+                        if (!property.WriteScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref oMessage) && (oMessage.ToString().Trim().Length != 0))
                         {
-                            MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                            MessageBox.Show(oMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         }
                         this.bScheduleTasksItemsChanged = true;
                         this.bEditingExistRecord = false;
@@ -833,12 +833,12 @@ namespace RaldeRio
                 // catch leaves the combo as it was.
                 string[] files = Directory.GetFiles(path, "*.etp", SearchOption.TopDirectoryOnly);
                 this.cmbExportDataTemplateName.Items.Clear();
-                foreach (string str2 in files)
+                foreach (string sFile in files)
                 {
                     // This removes the folder, the separator and the 4-character ".etp". For
                     // "...\Template\Daily.etp" the full length is the path length plus 10, so the
                     // substring starts after the separator and is 10 - 5 = 5 long, giving "Daily".
-                    this.cmbExportDataTemplateName.Items.Add(str2.Substring(path.Length + 1, (str2.Length - path.Length) - 5));
+                    this.cmbExportDataTemplateName.Items.Add(sFile.Substring(path.Length + 1, (sFile.Length - path.Length) - 5));
                 }
             }
             catch
@@ -1436,35 +1436,35 @@ namespace RaldeRio
         {
             CARRAYLIST scheduletasksitemsArray = new CARRAYLIST();
             CScheduleTasksItemsProperty property = new CScheduleTasksItemsProperty();
-            object obj2 = null;
-            if (property.CheckScheduleTasksItemsPropertyFileExist(Application.StartupPath, ref obj2))
+            object oMessage = null;
+            if (property.CheckScheduleTasksItemsPropertyFileExist(Application.StartupPath, ref oMessage))
             {
                 ResourceManager manager = new ResourceManager("RaldeRio.Properties.RaldeRio", Assembly.GetExecutingAssembly());
                 manager.IgnoreCase = false;
-                if (!property.ReadScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref obj2) && (obj2.ToString().Trim().Length != 0))
+                if (!property.ReadScheduleTasksItemsPropertyFile(Application.StartupPath, scheduletasksitemsArray, ref oMessage) && (oMessage.ToString().Trim().Length != 0))
                 {
-                    MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    MessageBox.Show(oMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
                 // The table is cleared only in this branch. When the file check fails, the rows
                 // already shown stay in place.
                 this.dtScheduleTasksItems.Rows.Clear();
                 for (int i = 0; i < scheduletasksitemsArray.Count; i++)
                 {
-                    CScheduleTasksItems items = (CScheduleTasksItems) scheduletasksitemsArray[i];
+                    CScheduleTasksItems oItem = (CScheduleTasksItems) scheduletasksitemsArray[i];
                     DataRow row = this.dtScheduleTasksItems.NewRow();
-                    row["Activate"] = items.bActivate;
-                    row["ScheduleTaskName"] = items.sScheduleTaskName.Trim();
+                    row["Activate"] = oItem.bActivate;
+                    row["ScheduleTaskName"] = oItem.sScheduleTaskName.Trim();
                     // The grid shows localised text, while hidden "Value" columns keep the raw
                     // values that btnEdit_Click loads back into the controls.
-                    row["ScheduleTaskTypeValue"] = items.enScheduleTaskType;
-                    switch (items.enScheduleTaskType)
+                    row["ScheduleTaskTypeValue"] = oItem.enScheduleTaskType;
+                    switch (oItem.enScheduleTaskType)
                     {
                         case EScheduleTaskType.EXPORT_DATA:
                             row["ScheduleTaskType"] = manager.GetObject(this.cmbScheduleTaskType.Name + "_ExportData").ToString().Trim();
                             break;
                     }
-                    row["TimingValue"] = items.bSpecifiedTime;
-                    if (items.bSpecifiedTime)
+                    row["TimingValue"] = oItem.bSpecifiedTime;
+                    if (oItem.bSpecifiedTime)
                     {
                         row["Timing"] = manager.GetObject(this.optTimeSpecified.Name).ToString();
                     }
@@ -1472,10 +1472,10 @@ namespace RaldeRio
                     {
                         row["Timing"] = manager.GetObject(this.optPeriodicTime.Name).ToString();
                     }
-                    if (items.bSpecifiedTime)
+                    if (oItem.bSpecifiedTime)
                     {
-                        row["MonthValue"] = items.byMonth;
-                        switch (((EMonthType) items.byMonth))
+                        row["MonthValue"] = oItem.byMonth;
+                        switch (((EMonthType) oItem.byMonth))
                         {
                             case EMonthType.AllMonths:
                                 row["Month"] = manager.GetObject(this.cmbMonth.Name + "_AllMonths").ToString().Trim();
@@ -1529,8 +1529,8 @@ namespace RaldeRio
                                 row["Month"] = manager.GetObject(this.cmbMonth.Name + "_December").ToString().Trim();
                                 break;
                         }
-                        row["DayValue"] = items.byDay;
-                        switch (((EDayType) items.byDay))
+                        row["DayValue"] = oItem.byDay;
+                        switch (((EDayType) oItem.byDay))
                         {
                             case EDayType.AllDays:
                                 row["Day"] = manager.GetObject(this.cmbDay.Name + "_AllDays").ToString().Trim();
@@ -1564,7 +1564,7 @@ namespace RaldeRio
                                 row["Day"] = manager.GetObject(this.cmbDay.Name + "_Sunday").ToString().Trim();
                                 break;
                         }
-                        row["TimeInterval"] = items.sTimeInterval.Trim();
+                        row["TimeInterval"] = oItem.sTimeInterval.Trim();
                         row["PeriodicTime"] = "";
                     }
                     else
@@ -1574,34 +1574,34 @@ namespace RaldeRio
                         row["Month"] = "";
                         row["Day"] = "";
                         row["TimeInterval"] = "";
-                        row["PeriodicTimeValue"] = items.byPeriodicTimeValue;
-                        row["PeriodicTimeUnit"] = items.byPeriodicTimeUnit;
+                        row["PeriodicTimeValue"] = oItem.byPeriodicTimeValue;
+                        row["PeriodicTimeUnit"] = oItem.byPeriodicTimeUnit;
                         // This builds text such as "Every 10 Minute" for value 10 and unit 1. Unit
                         // 0 is seconds and unit 2 is hours, matching the order filled in
                         // UpdateDataViewStructure. A unit outside 0 to 2 leaves only the label and
                         // the number.
-                        string str = manager.GetObject(this.lblEvery.Name).ToString();
-                        str = str + " ";
-                        str = str + items.byPeriodicTimeValue.ToString();
-                        str = str + " ";
-                        switch (items.byPeriodicTimeUnit)
+                        string sPeriodicTime = manager.GetObject(this.lblEvery.Name).ToString();
+                        sPeriodicTime = sPeriodicTime + " ";
+                        sPeriodicTime = sPeriodicTime + oItem.byPeriodicTimeValue.ToString();
+                        sPeriodicTime = sPeriodicTime + " ";
+                        switch (oItem.byPeriodicTimeUnit)
                         {
                             case 0:
-                                str = str + manager.GetObject(this.cmbPeriodicTimeUnit.Name + "_Second").ToString().Trim();
+                                sPeriodicTime = sPeriodicTime + manager.GetObject(this.cmbPeriodicTimeUnit.Name + "_Second").ToString().Trim();
                                 break;
 
                             case 1:
-                                str = str + manager.GetObject(this.cmbPeriodicTimeUnit.Name + "_Minute").ToString().Trim();
+                                sPeriodicTime = sPeriodicTime + manager.GetObject(this.cmbPeriodicTimeUnit.Name + "_Minute").ToString().Trim();
                                 break;
 
                             case 2:
-                                str = str + manager.GetObject(this.cmbPeriodicTimeUnit.Name + "_Houre").ToString().Trim();
+                                sPeriodicTime = sPeriodicTime + manager.GetObject(this.cmbPeriodicTimeUnit.Name + "_Houre").ToString().Trim();
                                 break;
                         }
-                        row["PeriodicTime"] = str;
+                        row["PeriodicTime"] = sPeriodicTime;
                     }
-                    row["TemplateName"] = items.sTemplateName;
-                    row["ExportFlagMask"] = items.byExportFlagMask;
+                    row["TemplateName"] = oItem.sTemplateName;
+                    row["ExportFlagMask"] = oItem.byExportFlagMask;
                     this.dtScheduleTasksItems.Rows.Add(row);
                     // This lets queued window messages run between rows while the table is being
                     // filled.
@@ -1626,9 +1626,9 @@ namespace RaldeRio
             }
             else
             {
-                if (obj2.ToString().Trim().Length != 0)
+                if (oMessage.ToString().Trim().Length != 0)
                 {
-                    MessageBox.Show(obj2.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    MessageBox.Show(oMessage.ToString(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
                 this.btnAdd.Enabled = true;
                 this.btnEdit.Enabled = false;
@@ -1644,40 +1644,40 @@ namespace RaldeRio
         private void UpdateDataViewStructure()
         {
             this.dtScheduleTasksItems = new DataTable("ScheduleTasksItems");
-            DataColumn column = new DataColumn("Activate", typeof(bool));
-            DataColumn column2 = new DataColumn("ScheduleTaskName", typeof(string));
-            DataColumn column3 = new DataColumn("ScheduleTaskType", typeof(string));
-            DataColumn column4 = new DataColumn("ScheduleTaskTypeValue", typeof(EScheduleTaskType));
-            DataColumn column5 = new DataColumn("Month", typeof(string));
-            DataColumn column6 = new DataColumn("MonthValue", typeof(EMonthType));
-            DataColumn column7 = new DataColumn("Day", typeof(string));
-            DataColumn column8 = new DataColumn("DayValue", typeof(EDayType));
-            DataColumn column9 = new DataColumn("TimeInterval", typeof(string));
-            DataColumn column10 = new DataColumn("Timing", typeof(string));
-            DataColumn column11 = new DataColumn("TimingValue", typeof(bool));
-            DataColumn column12 = new DataColumn("PeriodicTime", typeof(string));
-            DataColumn column13 = new DataColumn("PeriodicTimeValue", typeof(byte));
-            DataColumn column14 = new DataColumn("PeriodicTimeUnit", typeof(byte));
-            DataColumn column15 = new DataColumn("TemplateName", typeof(string));
-            DataColumn column16 = new DataColumn("ExportFlagMask", typeof(byte));
-            this.dtScheduleTasksItems.Columns.Add(column);
-            this.dtScheduleTasksItems.Columns.Add(column2);
-            this.dtScheduleTasksItems.Columns.Add(column3);
-            this.dtScheduleTasksItems.Columns.Add(column4);
+            DataColumn dcActivate = new DataColumn("Activate", typeof(bool));
+            DataColumn dcScheduleTaskName = new DataColumn("ScheduleTaskName", typeof(string));
+            DataColumn dcScheduleTaskType = new DataColumn("ScheduleTaskType", typeof(string));
+            DataColumn dcScheduleTaskTypeValue = new DataColumn("ScheduleTaskTypeValue", typeof(EScheduleTaskType));
+            DataColumn dcMonth = new DataColumn("Month", typeof(string));
+            DataColumn dcMonthValue = new DataColumn("MonthValue", typeof(EMonthType));
+            DataColumn dcDay = new DataColumn("Day", typeof(string));
+            DataColumn dcDayValue = new DataColumn("DayValue", typeof(EDayType));
+            DataColumn dcTimeInterval = new DataColumn("TimeInterval", typeof(string));
+            DataColumn dcTiming = new DataColumn("Timing", typeof(string));
+            DataColumn dcTimingValue = new DataColumn("TimingValue", typeof(bool));
+            DataColumn dcPeriodicTime = new DataColumn("PeriodicTime", typeof(string));
+            DataColumn dcPeriodicTimeValue = new DataColumn("PeriodicTimeValue", typeof(byte));
+            DataColumn dcPeriodicTimeUnit = new DataColumn("PeriodicTimeUnit", typeof(byte));
+            DataColumn dcTemplateName = new DataColumn("TemplateName", typeof(string));
+            DataColumn dcExportFlagMask = new DataColumn("ExportFlagMask", typeof(byte));
+            this.dtScheduleTasksItems.Columns.Add(dcActivate);
+            this.dtScheduleTasksItems.Columns.Add(dcScheduleTaskName);
+            this.dtScheduleTasksItems.Columns.Add(dcScheduleTaskType);
+            this.dtScheduleTasksItems.Columns.Add(dcScheduleTaskTypeValue);
             // Columns are added in display order rather than declaration order, so the timing
             // columns come right after the task type.
-            this.dtScheduleTasksItems.Columns.Add(column10);
-            this.dtScheduleTasksItems.Columns.Add(column11);
-            this.dtScheduleTasksItems.Columns.Add(column5);
-            this.dtScheduleTasksItems.Columns.Add(column6);
-            this.dtScheduleTasksItems.Columns.Add(column7);
-            this.dtScheduleTasksItems.Columns.Add(column8);
-            this.dtScheduleTasksItems.Columns.Add(column9);
-            this.dtScheduleTasksItems.Columns.Add(column12);
-            this.dtScheduleTasksItems.Columns.Add(column13);
-            this.dtScheduleTasksItems.Columns.Add(column14);
-            this.dtScheduleTasksItems.Columns.Add(column15);
-            this.dtScheduleTasksItems.Columns.Add(column16);
+            this.dtScheduleTasksItems.Columns.Add(dcTiming);
+            this.dtScheduleTasksItems.Columns.Add(dcTimingValue);
+            this.dtScheduleTasksItems.Columns.Add(dcMonth);
+            this.dtScheduleTasksItems.Columns.Add(dcMonthValue);
+            this.dtScheduleTasksItems.Columns.Add(dcDay);
+            this.dtScheduleTasksItems.Columns.Add(dcDayValue);
+            this.dtScheduleTasksItems.Columns.Add(dcTimeInterval);
+            this.dtScheduleTasksItems.Columns.Add(dcPeriodicTime);
+            this.dtScheduleTasksItems.Columns.Add(dcPeriodicTimeValue);
+            this.dtScheduleTasksItems.Columns.Add(dcPeriodicTimeUnit);
+            this.dtScheduleTasksItems.Columns.Add(dcTemplateName);
+            this.dtScheduleTasksItems.Columns.Add(dcExportFlagMask);
             this.grdScheduleTasks.DataSource = this.dtScheduleTasksItems;
             // The raw-value columns stay in the table for btnEdit_Click but are hidden from the
             // user.

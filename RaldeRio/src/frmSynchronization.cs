@@ -1276,10 +1276,10 @@ namespace RaldeRio
                         sPeriodicTimeStatus += " ";
                         switch (synchronizationtimetableproperties.byPeriodicTimeUnit)
                         {
-                            case (byte)0:
+                            case 0:
                                 sPeriodicTimeStatus += rmLayoutManager.GetObject(cmbPeriodicTimeUnit.Name + "_Minute").ToString().Trim();
                                 break;
-                            case (byte)1:
+                            case 1:
                                 sPeriodicTimeStatus += rmLayoutManager.GetObject(cmbPeriodicTimeUnit.Name + "_Houre").ToString().Trim();
                                 break;
                         }
@@ -1873,20 +1873,20 @@ namespace RaldeRio
                 if ((bool)selectedRows[0].Cells["TimingValue"].Value)
                 {
                     optTimeSpecified.Checked = true;
-                    cmbMonth.SelectedIndex = (int)(byte)selectedRows[0].Cells["MonthValue"].Value;
-                    cmbDay.SelectedIndex = (int)(byte)selectedRows[0].Cells["DayValue"].Value;
+                    cmbMonth.SelectedIndex = (byte)selectedRows[0].Cells["MonthValue"].Value;
+                    cmbDay.SelectedIndex = (byte)selectedRows[0].Cells["DayValue"].Value;
                     txtTimeInterval.Text = selectedRows[0].Cells["TimeInterval"].Value.ToString().Trim();
                 }
                 else
                 {
                     optPeriodicTime.Checked = true;
-                    nudPeriodicTimeValue.Value = (decimal)(byte)selectedRows[0].Cells["PeriodicTimeValue"].Value;
-                    cmbPeriodicTimeUnit.SelectedIndex = (int)(byte)selectedRows[0].Cells["PeriodicTimeUnit"].Value;
+                    nudPeriodicTimeValue.Value = (byte)selectedRows[0].Cells["PeriodicTimeValue"].Value;
+                    cmbPeriodicTimeUnit.SelectedIndex = (byte)selectedRows[0].Cells["PeriodicTimeUnit"].Value;
                 }
 
                 // The target type is restored first, so its SelectedIndexChanged handler shows the
                 // controls that the values below go into.
-                cmbTargetType.SelectedIndex = (int)(byte)selectedRows[0].Cells["TargetTypeValue"].Value;
+                cmbTargetType.SelectedIndex = (byte)selectedRows[0].Cells["TargetTypeValue"].Value;
                 switch ((byte)selectedRows[0].Cells["TargetTypeValue"].Value)
                 {
                     case (byte)ETargetType.DeviceType:

@@ -291,22 +291,22 @@ namespace RaldeRio
                     CommunicationProtocol enCommunicationProtocol = 0;
                     string sNameBuffer = "";
 
-                    int nDataLength = 0;
+                    int nNameLength = 0;
                     int nDataIndex = 0;
-                    int nDeviceListCount = 0;
+                    int nPayloadLength = 0;
                     bool bFinish = false;
                     CARRAYLIST aDeviceProperty = new CARRAYLIST();
                     char Letter = ' ';
 
                     if (cCalviTroPacket.byData != null)
                     {
-                        nDeviceListCount = cCalviTroPacket.byData.Length;
+                        nPayloadLength = cCalviTroPacket.byData.Length;
                         do
                         {
                             // The loop ends at the first record whose 5-byte header does not fit
                             // in the payload. Any trailing bytes after the last complete record
                             // are ignored.
-                            if (nDataIndex + 5 <= nDeviceListCount)
+                            if (nDataIndex + 5 <= nPayloadLength)
                             {
                                 // Each record starts with a 5-byte header: device ID (2 bytes, low
                                 // byte first), device type (2 bytes, low byte first) and protocol
@@ -324,14 +324,14 @@ namespace RaldeRio
                                 // 2 bytes. With the index at 5 and a length byte of 3, the record
                                 // needs 5 + 1 + 6 = 12 bytes. If the name would run past the
                                 // payload, parsing stops and records already read are kept.
-                                if ((nDataIndex + 1 <= nDeviceListCount) &&
-                                (nDataIndex + 1 + cCalviTroPacket.byData[nDataIndex + 0] * 2 <= nDeviceListCount))
+                                if ((nDataIndex + 1 <= nPayloadLength) &&
+                                (nDataIndex + 1 + cCalviTroPacket.byData[nDataIndex + 0] * 2 <= nPayloadLength))
                                 {
-                                    nDataLength = (int)cCalviTroPacket.byData[nDataIndex + 0];
+                                    nNameLength = cCalviTroPacket.byData[nDataIndex + 0];
                                     nDataIndex += 1;
 
                                     sNameBuffer = "";
-                                    for (int i = 0; i < nDataLength * 2; i += 2)
+                                    for (int i = 0; i < nNameLength * 2; i += 2)
                                     {
                                         // Each name character is one UTF-16 code unit, low byte
                                         // first. For example, 0x41, 0x00 gives 'A'.
@@ -351,7 +351,7 @@ namespace RaldeRio
                                         _SDeviceProperty.enCommunicationProtocol = enCommunicationProtocol;
                                         _SDeviceProperty.aReceivedData = new CARRAYLIST();
                                         aDeviceProperty.Add(
-                                        (object)_SDeviceProperty
+                                        _SDeviceProperty
                                         );
                                     }
                                 }
@@ -385,7 +385,7 @@ namespace RaldeRio
                         _CDisplayStatusbarMessage.aDeviceProperty = aDeviceProperty;
                     }
 
-                    qDisplayStatusBarMessage.Data = (object)_CDisplayStatusbarMessage;
+                    qDisplayStatusBarMessage.Data = _CDisplayStatusbarMessage;
                 }
                 else if (cCalviTroPacket.usTransmitterID == 509)
                 {
@@ -408,19 +408,19 @@ namespace RaldeRio
                     CommunicationProtocol enCommunicationProtocol = 0;
                     string sNameBuffer = "";
 
-                    int nDataLength = 0;
+                    int nNameLength = 0;
                     int nDataIndex = 0;
-                    int nDeviceListCount = 0;
+                    int nPayloadLength = 0;
                     bool bFinish = false;
                     CARRAYLIST aDeviceProperty = new CARRAYLIST();
                     char Letter = ' ';
 
                     if (cCalviTroPacket.byData != null)
                     {
-                        nDeviceListCount = cCalviTroPacket.byData.Length;
+                        nPayloadLength = cCalviTroPacket.byData.Length;
                         do
                         {
-                            if (nDataIndex + 5 <= nDeviceListCount)
+                            if (nDataIndex + 5 <= nPayloadLength)
                             {
                                 usDeviceID = (ushort)(cCalviTroPacket.byData[nDataIndex + 1] * 256 + cCalviTroPacket.byData[nDataIndex + 0]);
                                 nDataIndex += 2;
@@ -431,14 +431,14 @@ namespace RaldeRio
                                 enCommunicationProtocol = (CommunicationProtocol)cCalviTroPacket.byData[nDataIndex + 0];
                                 nDataIndex += 1;
 
-                                if ((nDataIndex + 1 <= nDeviceListCount) &&
-                                (nDataIndex + 1 + cCalviTroPacket.byData[nDataIndex + 0] * 2 <= nDeviceListCount))
+                                if ((nDataIndex + 1 <= nPayloadLength) &&
+                                (nDataIndex + 1 + cCalviTroPacket.byData[nDataIndex + 0] * 2 <= nPayloadLength))
                                 {
-                                    nDataLength = (int)cCalviTroPacket.byData[nDataIndex + 0];
+                                    nNameLength = cCalviTroPacket.byData[nDataIndex + 0];
                                     nDataIndex += 1;
 
                                     sNameBuffer = "";
-                                    for (int i = 0; i < nDataLength * 2; i += 2)
+                                    for (int i = 0; i < nNameLength * 2; i += 2)
                                     {
                                         Letter = (char)(cCalviTroPacket.byData[nDataIndex + 1] * 256 + cCalviTroPacket.byData[nDataIndex + 0]);
                                         sNameBuffer += Letter.ToString();
@@ -454,7 +454,7 @@ namespace RaldeRio
                                         _SDeviceProperty.enCommunicationProtocol = enCommunicationProtocol;
                                         _SDeviceProperty.aReceivedData = new CARRAYLIST();
                                         aDeviceProperty.Add(
-                                        (object)_SDeviceProperty
+                                        _SDeviceProperty
                                         );
                                     }
                                 }
@@ -486,7 +486,7 @@ namespace RaldeRio
                         _CDisplayStatusbarMessage.aDeviceProperty = aDeviceProperty;
                     }
 
-                    qDisplayStatusBarMessage.Data = (object)_CDisplayStatusbarMessage;
+                    qDisplayStatusBarMessage.Data = _CDisplayStatusbarMessage;
                 }
                 else if (cCalviTroPacket.usTransmitterID == 1022)
                 {
@@ -504,14 +504,14 @@ namespace RaldeRio
                         usClientID = (ushort)(cCalviTroPacket.byData[1] * 256 + cCalviTroPacket.byData[0]);
                         _CDisplayStatusbarMessage.sMessageLink = "message_client_id_is";
                         _CDisplayStatusbarMessage.bAddParameters1 = true;
-                        _CDisplayStatusbarMessage.oParameters1 = (object)usClientID;
+                        _CDisplayStatusbarMessage.oParameters1 = usClientID;
                     }
                     else
                     {
                         _CDisplayStatusbarMessage.sMessageLink = "message_getting_client_id_failed";
                     }
 
-                    qDisplayStatusBarMessage.Data = (object)_CDisplayStatusbarMessage;
+                    qDisplayStatusBarMessage.Data = _CDisplayStatusbarMessage;
                 }
                 else
                 {
@@ -524,7 +524,7 @@ namespace RaldeRio
                         _CDisplayStatusbarMessage.bShowMessageLink = true;
                         _CDisplayStatusbarMessage.sMessageLink = "message_no_connection_exist";
 
-                        qDisplayStatusBarMessage.Data = (object)_CDisplayStatusbarMessage;
+                        qDisplayStatusBarMessage.Data = _CDisplayStatusbarMessage;
                     }
                     else
                     {
@@ -533,7 +533,7 @@ namespace RaldeRio
                         _CDisplayStatusbarMessage.bShowMessageLink = true;
                         _CDisplayStatusbarMessage.sMessageLink = "message_loop_test_ok";
 
-                        qDisplayStatusBarMessage.Data = (object)_CDisplayStatusbarMessage;
+                        qDisplayStatusBarMessage.Data = _CDisplayStatusbarMessage;
                     }
                 }
             }
@@ -583,7 +583,7 @@ namespace RaldeRio
             {
                 CDisplayStatusbarMessage _CDisplayStatusbarMessage = (CDisplayStatusbarMessage)qDisplayStatusBarMessage.Data;
                 bgwUpdateDeviceListTreeView.RunWorkerAsync(
-                    (object)_CDisplayStatusbarMessage
+                    _CDisplayStatusbarMessage
                 );
             }
         }
@@ -760,7 +760,7 @@ namespace RaldeRio
             // The message is queued before the request is sent, so it precedes the reply in the
             // queue.
             _CDisplayStatusbarMessage.sMessageLink = "message_getting_device_list";
-            qDisplayStatusBarMessage.Data = (object)_CDisplayStatusbarMessage;
+            qDisplayStatusBarMessage.Data = _CDisplayStatusbarMessage;
 
             _PADeviceClient.GetDeviceIDList();
             Application.DoEvents();
@@ -781,7 +781,7 @@ namespace RaldeRio
             _CDisplayStatusbarMessage.bShowMessageLink = true;
             // Queued ahead of the request so the waiting text precedes the client ID reply.
             _CDisplayStatusbarMessage.sMessageLink = "message_getting_client_id";
-            qDisplayStatusBarMessage.Data = (object)_CDisplayStatusbarMessage;
+            qDisplayStatusBarMessage.Data = _CDisplayStatusbarMessage;
 
             _PADeviceClient.GetClientID();
             Application.DoEvents();
