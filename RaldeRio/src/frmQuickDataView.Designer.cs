@@ -732,9 +732,9 @@ namespace RaldeRio
             this.Name = "frmQuickDataView";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Quick Data View";
-            this.Load += new System.EventHandler(this.frmQuickDataReport_Load);
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.frmQuickDataReport_FormClosed);
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmQuickDataReport_FormClosing);
+            this.Load += new System.EventHandler(this.frmQuickDataView_Load);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.frmQuickDataView_FormClosed);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmQuickDataView_FormClosing);
             this.toolStripContainer1.ContentPanel.ResumeLayout(false);
             this.toolStripContainer1.ContentPanel.PerformLayout();
             this.toolStripContainer1.ResumeLayout(false);

@@ -52,7 +52,7 @@ namespace RaldeRio
             this.Height = 600;
         }
 
-        private void frmQuickDataReport_Load(object sender, EventArgs e)
+        private void frmQuickDataView_Load(object sender, EventArgs e)
         {
             // The designer leaves every option unchecked. Checking Any runs the handlers that make
             // all inputs read-only. The validators treat "not Any and not This" as From/To, so
@@ -65,11 +65,11 @@ namespace RaldeRio
             Application.DoEvents();
         }
 
-        private void frmQuickDataReport_FormClosing(object sender, FormClosingEventArgs e)
+        private void frmQuickDataView_FormClosing(object sender, FormClosingEventArgs e)
         {
         }
 
-        private void frmQuickDataReport_FormClosed(object sender, FormClosedEventArgs e)
+        private void frmQuickDataView_FormClosed(object sender, FormClosedEventArgs e)
         {
         }
 
