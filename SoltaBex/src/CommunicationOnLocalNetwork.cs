@@ -26,6 +26,7 @@ namespace SoltaBex
 			this.enCurrentState = new CommunicationCurrentState [65536];
 			this.nConnectionTimeout = new Int32 [65536];
 			this.bBusyState = new Boolean [65536];
+			this.cDisconnectingThread = new Thread [65536];
 
 			// Empty handlers are attached to the public events so that raising them never throws
 			// NullReferenceException when no outside subscriber exists.
@@ -186,8 +187,32 @@ namespace SoltaBex
 			}
 		}
 
+		/// <summary>
+		/// One Disconnect per port at a time: a second one, such as the receive callback's when the
+		/// peer leaves at the moment of this side's own, leaves the link to the one under way and,
+		/// pumping messages as SendData does, returns once that one has taken the link down. A
+		/// handler of the one under way that calls Disconnect on its thread returns at once.
+		/// </summary>
 		public void Disconnect (UInt16 usPortNumber, String sIP, Boolean bConnectAsClient)
 		{
+			Thread cThreadUnderWay;
+			lock ( this.cDisconnectingThread )
+			{
+				cThreadUnderWay = this.cDisconnectingThread [usPortNumber];
+				if ( cThreadUnderWay == null )
+				{
+					this.cDisconnectingThread [usPortNumber] = Thread.CurrentThread;
+				}
+			}
+			if ( cThreadUnderWay != null )
+			{
+				while ( (cThreadUnderWay != Thread.CurrentThread) && (this.cDisconnectingThread [usPortNumber] == cThreadUnderWay) )
+				{
+					System.Windows.Forms.Application.DoEvents ();
+				}
+				return;
+			}
+
 			try
 			{
 				LocalNetworkJobClass cJob = new LocalNetworkJobClass (this.cSocket [usPortNumber], this.enCurrentState [usPortNumber]);
@@ -204,6 +229,10 @@ namespace SoltaBex
 			{
 				this.ExceptionOccurred (usPortNumber, sIP, ExceptionType.StartingDisconnectThreadFailed, cEx.ToString ());
 				System.Windows.Forms.Application.DoEvents ();
+			}
+			finally
+			{
+				this.cDisconnectingThread [usPortNumber] = null;
 			}
 		}
 
@@ -768,6 +797,7 @@ namespace SoltaBex
 		private CommunicationCurrentState [] enCurrentState;
 		private Int32 [] nConnectionTimeout;
 		private Boolean [] bBusyState;
+		private Thread [] cDisconnectingThread;
 		private Boolean bAutomaticIPAddressDetection;
 		private String sServerIPAddress;
 	}

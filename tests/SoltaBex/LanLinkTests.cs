@@ -79,6 +79,29 @@ namespace Tests.SoltaBexLinks
             Assert.True(TestSupport.WaitFor(() => server.cConnection.TotalConnection() == 0));
         }
 
+        [Fact]
+        public void A_link_whose_peer_leaves_as_it_closes_reports_one_disconnect_and_returns_with_the_link_down()
+        {
+            // The peer's leaving starts the receive callback's disconnect at the moment of this
+            // side's own; the two meet in only some runs.
+            for (int nRun = 0; nRun < 20; nRun++)
+            {
+                ushort usPort = TestSupport.FreePort();
+                TcpListener cPeer = new TcpListener(IPAddress.Loopback, usPort);
+                cPeer.Start();
+                Link client = new Link(usPort, true);
+                client.cConnection.OpenConnection(client.cEndPoint);
+                cPeer.AcceptTcpClient().Close();
+                cPeer.Stop();
+                client.cConnection.CloseConnection(client.cEndPoint);
+                lock (client.aStates)
+                {
+                    Assert.Equal("Connecting,Connected,Disconnecting,Disconnected", string.Join(",", client.aStates));
+                }
+                Assert.Equal(0, client.cConnection.TotalConnection());
+            }
+        }
+
         private static Link ServerLeftByItsPeer(int nBytesSentFirst)
         {
             ushort usPort = TestSupport.FreePort();
